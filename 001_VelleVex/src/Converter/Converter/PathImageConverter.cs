@@ -1,0 +1,25 @@
+using System;
+using System.Globalization;
+using AppKit;
+
+using MvvmCross.Platform.Converters;
+
+namespace CraftNative.Mac.Views.Converters
+{
+    public class PathImageConverter : MvxValueConverter<string, NSImage>
+    {
+        protected override NSImage Convert(string value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if(!string.IsNullOrEmpty(value))
+            {
+                return NSImage.ImageNamed(value);
+            }
+            return null;
+        }
+
+        protected override string ConvertBack(NSImage value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return base.ConvertBack(value, targetType, parameter, culture);
+        }
+    }
+}

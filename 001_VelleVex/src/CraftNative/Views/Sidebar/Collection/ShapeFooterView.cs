@@ -1,0 +1,27 @@
+using System;
+using AppKit;
+using Foundation;
+using ImageIO;
+
+namespace CraftNative.Mac.Views.Cell
+{
+    [Register ("ShapeFooterView")]
+    public class ShapeFooterView : NSView
+    {
+        public ShapeFooterView (IntPtr handle) : base (handle) 
+        {
+            Initialize();
+        }
+
+        [Export("initWithCoder:")]
+        public ShapeFooterView(NSCoder coder) : base (coder)
+        {
+            Initialize();
+        }
+
+        void Initialize()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,363 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using AppKit;
+using CraftNative.Core.ViewModels;
+using CraftNative.Mac.Views.Base;
+using CraftNative.Mac.Views.Converters;
+using CraftNative.Mac.Views.CustomControl;
+using Foundation;
+using MvvmCross.Binding.BindingContext;
+using ScanCanvas.Figure;
+using CraftNative.Resources.Strings;
+
+namespace CraftNative.Mac.Views
+{
+    using Strings = CraftNative.Resources.Strings;
+    using Resources = CraftNative.Resources.Strings.Resources;
+
+    [Register("OffsetView")]
+    public class OffsetView : NSView
+    {
+        public OffsetView(IntPtr handle) : base(handle)
+        {
+            Initialize();
+        }
+
+        [Export("initWithCoder:")]
+        public OffsetView(NSCoder coder) : base(coder)
+        {
+            Initialize();
+        }
+
+        void Initialize()
+        {
+        }
+    }
+
+    [Register("OffsetViewController")]
+    public class OffsetViewController : ViewControllerBase
+    {
+        public OffsetViewController(IntPtr handle) : base(handle)
+        {
+            Initialize();
+        }
+
+        [Export("initWithCoder:")]
+        public OffsetViewController(NSCoder coder) : base(coder)
+        {
+            Initialize();
+        }
+
+        public OffsetViewController() : base("OffsetView", NSBundle.MainBundle)
+        {
+            Initialize();
+        }
+
+        void Initialize()
+        {
+        }
+
+        protected override void InitializeViews()
+        {
+            imageOffset.WantsLayer = true;
+            imageOffset.Layer.BorderWidth = 1;
+            imageOffset.Layer.BorderColor = NSColor.Black.CGColor;
+
+            labelSpacing.StringValue = Strings.Resources.LABEL_SPACING;
+            labelDirection.StringValue = Strings.Resources.LABEL_OFFSET_DIRECTION;
+            labelCorner.StringValue = Strings.Resources.LABEL_CORNER_TYPE;
+            labelOriginalLine.StringValue = Strings.Resources.LABEL_SELECTED_ORIGINAL_LINE;
+            labelOption.StringValue = Strings.Resources.LABEL_OPTION;
+            labelCheckBox.StringValue = Strings.Resources.CHECKBOX_OFFSET_AROUND_OUTER_EDGE;
+
+            buttonOK.Title = Strings.Resources.BUTTON_TITLE_OK;
+            buttonCancel.Title = Strings.Resources.BUTTON_TITLE_CANCEL;
+
+            buttonOK.Activated += (sender, e) =>
+                {
+                    ApplyEditingValues();
+                    ViewModel.ButtonSelectedCommand.Execute(ViewModel.CommonButtonList[0]);
+                };
+
+            buttonCancel.Activated += (sender, e) =>
+                    {
+                        ViewModel.ButtonSelectedCommand.Execute(ViewModel.CommonButtonList[1]);
+                    };
+
+            setupPopupButtoMenus();
+
+            checkBoxOption.State = ViewModel.OnlyOuterEdge ? NSCellStateValue.On : NSCellStateValue.Off;
+        }
+
+        protected override void SetBindings()
+        {
+            var set = this.CreateBindingSet<OffsetViewController, OffsetDialogViewModel>();
+            set.Bind(imageOffset).For(v => v.Image).To(vm => vm.PreviewImagePath).WithConversion(new PathImageConverter(), null);
+            set.Bind(checkBoxOption).For(v => v.State).To(vm => vm.OnlyOuterEdge);
+            set.Bind(checkBoxOption).For(v => v.Enabled).To(vm => vm.CheckBoxOffsetIsEnable);
+
+            numericUpDownSpacing.Bind<OffsetViewController, OffsetDialogViewModel>(set)
+                .With(v => v.Value, _vm => _vm.Spacing)
+                .With(v => v.MaxValue, _vm => _vm.MaxValue)
+                .With(v => v.MinValue, _vm => _vm.MinValue)
+                .With(v => v.Step, _vm => _vm.Step)
+                .With(v => v.Unit, _vm => _vm.Unit)
+                .With(v => v.Decimal, _vm => _vm.Decimal);
+
+            set.Apply();
+        }
+
+        protected override IEnumerable<NumericUpDownView> InitializeTextFields()
+        {
+            return new NumericUpDownView[]
+            {
+                numericUpDownSpacing
+            };
+        }
+
+        public override void ViewWillAppear()
+        {
+            base.ViewWillAppear();
+            PropertyChanged(null, null);
+            ViewModel.PropertyChanged += PropertyChanged;
+        }
+
+        public override void ViewWillDisappear()
+        {
+            base.ViewWillDisappear();
+            ViewModel.PropertyChanged -= PropertyChanged;
+        }
+
+        void PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            RemoveFirstResponderFromTextField();
+        }
+
+        public new OffsetView View
+        { 
+            get { return (OffsetView)base.View;}
+        }
+
+        public new OffsetDialogViewModel ViewModel
+        {
+            get { return (OffsetDialogViewModel)base.ViewModel; }
+            set { base.ViewModel = value; }
+        }
+
+        public override string Title
+        {
+            get
+            {
+                return Resources.TITLEBAR_OFFSET;
+            }
+        }
+
+        private void setupPopupButtoMenus()
+        {
+            //offset direction
+            NSMenu offsetDirectionMenu = new NSMenu();
+
+            foreach (var item in ViewModel.OffsetDirectionCollection)
+            {
+                NSMenuItem menuItem = new NSMenuItem();
+                menuItem.Title = item.DisplayName;
+                menuItem.Image = NSImage.ImageNamed(item.ImagePath);
+                offsetDirectionMenu.AddItem(menuItem);
+            }
+            popupButtonDirection.Menu = offsetDirectionMenu;
+            popupButtonDirection.SelectItem(ViewModel.OffsetDirectionCollection.IndexOf(ViewModel.SelectedOffsetDirection));
+
+            //corner type
+            NSMenu cornerMenu = new NSMenu();
+            foreach (var item in ViewModel.CornerTypeCollection)
+            {
+                NSMenuItem menuItem = new NSMenuItem();
+                menuItem.Title = item.DisplayName;
+                menuItem.Image = NSImage.ImageNamed(item.ImagePath);
+                cornerMenu.AddItem(menuItem);
+            }
+
+            popupButtonCorner.Menu = cornerMenu;
+            popupButtonCorner.SelectItem(ViewModel.CornerTypeCollection.IndexOf(ViewModel.SelectedCornerType));
+
+            //original line
+            NSMenu originalLineMenu = new NSMenu();
+
+            foreach (var item in ViewModel.OriginalLineCollection)
+            {
+                NSMenuItem menuItem = new NSMenuItem();
+                menuItem.Title = item.DisplayName;
+                menuItem.Image = NSImage.ImageNamed(getOriginalLinePopupImage(item));
+                originalLineMenu.AddItem(menuItem);
+            }
+
+            popupButtonLine.Menu = originalLineMenu;
+            popupButtonLine.SelectItem(ViewModel.OriginalLineCollection.IndexOf(ViewModel.SelectedOriginalLine));
+        }
+
+
+
+        private string getOriginalLinePopupImage(OffsetDialogViewModel.OriginalLineHandlingDisplayInformation obj)
+        {
+            switch (obj.OriginalLineHandling)
+            {
+                case OffsetSelectedOriginalLine.Delete:
+                    return "ic_offset_delete";
+                case OffsetSelectedOriginalLine.Outline:
+                    return "ic_s_draw";
+                case OffsetSelectedOriginalLine.Leave:
+                    return "ic_offset_leave";
+                default:
+                    return "";
+            }
+        }
+
+        [Action("popupButtonCornerChanged:")]
+        void popupButtonCornerChanged(NSObject sender)
+        {
+            ViewModel.SelectedCornerType = ViewModel.CornerTypeCollection[(int)popupButtonCorner.IndexOfSelectedItem];
+        }
+
+        [Action("popupButtonDirectionChanged:")]
+        void popupButtonDirectionChanged(NSObject sender)
+        {
+            ViewModel.SelectedOffsetDirection = ViewModel.OffsetDirectionCollection[(int)popupButtonDirection.IndexOfSelectedItem];
+        }
+
+        [Action("popupButtonLineChanged:")]
+        void popupButtonLineChanged(NSObject sender)
+        {
+            ViewModel.SelectedOriginalLine = ViewModel.OriginalLineCollection[(int)popupButtonLine.IndexOfSelectedItem];
+        }
+
+        [Outlet]
+        NSButton buttonCancel { get; set; }
+
+        [Outlet]
+        NSButton buttonOK { get; set; }
+
+        [Outlet]
+        NSButton checkBoxOption { get; set; }
+
+        [Outlet]
+        NSImageView imageOffset { get; set; }
+
+        [Outlet]
+        NSTextField labelCheckBox { get; set; }
+
+        [Outlet]
+        NSTextField labelCorner { get; set; }
+
+        [Outlet]
+        NSTextField labelDirection { get; set; }
+
+        [Outlet]
+        NSTextField labelOption { get; set; }
+
+        [Outlet]
+        NSTextField labelOriginalLine { get; set; }
+
+        [Outlet]
+        NSTextField labelSpacing { get; set; }
+
+        [Outlet]
+        NumericUpDownView numericUpDownSpacing { get; set; }
+
+        [Outlet]
+        NSPopUpButton popupButtonCorner { get; set; }
+
+        [Outlet]
+        NSPopUpButton popupButtonDirection { get; set; }
+
+        [Outlet]
+        NSPopUpButton popupButtonLine { get; set; }
+
+        void ReleaseDesignerOutlets()
+        {
+            if (buttonCancel != null)
+            {
+                buttonCancel.Dispose();
+                buttonCancel = null;
+            }
+
+            if (buttonOK != null)
+            {
+                buttonOK.Dispose();
+                buttonOK = null;
+            }
+
+            if (checkBoxOption != null)
+            {
+                checkBoxOption.Dispose();
+                checkBoxOption = null;
+            }
+
+            if (imageOffset != null)
+            {
+                imageOffset.Dispose();
+                imageOffset = null;
+            }
+
+            if (labelCheckBox != null)
+            {
+                labelCheckBox.Dispose();
+                labelCheckBox = null;
+            }
+
+            if (labelCorner != null)
+            {
+                labelCorner.Dispose();
+                labelCorner = null;
+            }
+
+            if (labelDirection != null)
+            {
+                labelDirection.Dispose();
+                labelDirection = null;
+            }
+
+            if (labelOption != null)
+            {
+                labelOption.Dispose();
+                labelOption = null;
+            }
+
+            if (labelOriginalLine != null)
+            {
+                labelOriginalLine.Dispose();
+                labelOriginalLine = null;
+            }
+
+            if (labelSpacing != null)
+            {
+                labelSpacing.Dispose();
+                labelSpacing = null;
+            }
+
+            if (numericUpDownSpacing != null)
+            {
+                numericUpDownSpacing.Dispose();
+                numericUpDownSpacing = null;
+            }
+
+            if (popupButtonCorner != null)
+            {
+                popupButtonCorner.Dispose();
+                popupButtonCorner = null;
+            }
+
+            if (popupButtonDirection != null)
+            {
+                popupButtonDirection.Dispose();
+                popupButtonDirection = null;
+            }
+
+            if (popupButtonLine != null)
+            {
+                popupButtonLine.Dispose();
+                popupButtonLine = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using CraftNative.Core.Services;
+
+namespace CraftNative.Mac.Services
+{
+    public class ObjectListService : ObjectListServiceBase, IObjectListService
+    {
+        public ObjectListService()
+        {
+        }
+    }
+}

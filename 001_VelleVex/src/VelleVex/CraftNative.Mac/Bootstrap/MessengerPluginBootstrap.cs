@@ -1,0 +1,10 @@
+using MvvmCross.Platform.Plugins;
+using MvvmCross.Plugins.Messenger;
+
+namespace CraftNative.Mac.Bootstrap
+{
+	public class MessengerPluginBootstrap
+		: MvxPluginBootstrapAction<PluginLoader>
+	{
+	}
+}

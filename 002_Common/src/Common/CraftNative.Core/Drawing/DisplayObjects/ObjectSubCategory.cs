@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace CraftNative.Core.DisplayObjects
+{
+	public class ObjectSubCategory
+	{
+		public int Id { get; set; }
+		public string Name { get; set; }
+		public List<ObjectData> ObjectDatas { get; set; }
+	}
+}
