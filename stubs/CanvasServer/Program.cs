@@ -1,0 +1,7 @@
+// Stand-in for the CanvasWorkspace web server: filled by the start issue.
+static class Program
+{
+    static void Main(string[] args)
+    {
+    }
+}
