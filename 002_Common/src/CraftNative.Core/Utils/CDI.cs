@@ -1,5 +1,6 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using MvvmCross.Platform.Plugins;
 using System.Collections.Generic;
 using MvvmCross.Platform.IoC;
