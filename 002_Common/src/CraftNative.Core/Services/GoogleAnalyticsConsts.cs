@@ -1,5 +1,6 @@
 using System;
 using ScanCanvas.Figure;
+using LineProperty = ScanCanvas.Figure.LineProperty;
 using CraftNative.Core.Models;
 using CraftNative.Core.ViewModels;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ScanCanvas.Geometry;
+using UnitConverter = ScanCanvas.Geometry.UnitConversion;
 
 namespace CraftNative.Core.Services
 {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using CraftNative.Core.Models.Canvas;
 using CraftNative.Core.Services;
+using ScanCanvas.Geometry;
 
 namespace CraftNative.Core.Models
 {

@@ -6,6 +6,7 @@ using ScanCanvas;
 using ScanCanvas.Figure;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Geometry;
+using UnitConverter = ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Structures;
 using ScanCanvas.Tiling;
 using System;

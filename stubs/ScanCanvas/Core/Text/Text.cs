@@ -1,0 +1,79 @@
+// Stand-in for the maker's drawing engine ScanCanvas: text settings and text turned into paths.
+using System.Collections.Generic;
+using SkiaSharp;
+
+namespace ScanCanvas.Text
+{
+    public enum OsType
+    {
+        Windows,
+        macOS,
+    }
+
+    public enum AlignPosition
+    {
+        Left,
+        Center,
+        Right,
+    }
+
+    public enum FittingDirection
+    {
+        Outside,
+        Inside,
+    }
+
+    public enum GeometryPosition
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+
+    // Replaces font names that the platform names differently.
+    public class FontCompatibilityConverter
+    {
+        readonly Dictionary<string, string> names = new Dictionary<string, string>();
+
+        public FontCompatibilityConverter(IEnumerable<KeyValuePair<string, string>> values)
+        {
+            foreach (var pair in values ?? new KeyValuePair<string, string>[0])
+            {
+                names[pair.Key] = pair.Value;
+            }
+        }
+
+        public string Convert(string fontName)
+        {
+            return fontName != null && names.TryGetValue(fontName, out var name) ? name : fontName;
+        }
+    }
+
+    public static class TextPath
+    {
+        public const double SCPerPoint = 2540.0 / 72.0;
+
+        public static OsType OS { get; set; } = OsType.macOS;
+
+        // The outline of `text` in `fontName` at `fontSize` points, its first baseline starting at (x, y + ascent).
+        public static SKPath Create(string text, string fontName, double fontSize, float x, float y)
+        {
+            var name = Global.FontCompatibilityConverter?.Convert(fontName) ?? fontName;
+            using (var typeface = SKTypeface.FromFamilyName(name) ?? SKTypeface.Default)
+            using (var paint = new SKPaint { Typeface = typeface, TextSize = (float)(fontSize * SCPerPoint) })
+            {
+                var path = new SKPath();
+                var top = y - paint.FontMetrics.Ascent;
+                foreach (var line in (text ?? "").Split('\n'))
+                {
+                    using (var linePath = paint.GetTextPath(line, x, top))
+                    {
+                        path.AddPath(linePath);
+                    }
+                    top += paint.FontSpacing;
+                }
+                return path;
+            }
+        }
+    }
+}
