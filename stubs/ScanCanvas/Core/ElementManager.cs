@@ -217,16 +217,5 @@ namespace ScanCanvas
             manager.Commit();
         }
 
-        // Sets the font of the selected text objects, keeping their top-left corners.
-        public void SetFont(string fontName, double fontSize)
-        {
-            foreach (var form in manager.SCObjectImpl.SelectedFreeForms().Where(f => f.Figure.IsText))
-            {
-                form.Figure.FontName = fontName;
-                form.Figure.FontSize = fontSize;
-                form.Figure.RebuildText();
-            }
-            manager.Commit();
-        }
     }
 }

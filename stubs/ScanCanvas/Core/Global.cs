@@ -40,16 +40,9 @@ namespace ScanCanvas
         public string ClipboardData { get; set; }
     }
 
-    // Platform services a canvas asks for: here, the fonts of the machine.
+    // The platform services a canvas is created with; the engine needs none beyond SkiaSharp here.
     public class DependencyInjectionService
     {
-        public virtual bool FontExists(string fontName)
-        {
-            using (var typeface = SkiaSharp.SKTypeface.FromFamilyName(fontName))
-            {
-                return typeface != null && string.Equals(typeface.FamilyName, fontName, StringComparison.OrdinalIgnoreCase);
-            }
-        }
     }
 
     // Runs work on the thread the canvas was created on.

@@ -60,15 +60,6 @@ namespace ScanCanvas
             return freeForm;
         }
 
-        public IFreeForm AddText(string text, string fontName, double fontSize, Point position)
-        {
-            var figure = new SCFigure { Text = text, FontName = fontName, FontSize = fontSize };
-            figure.Path = ScanCanvas.Text.TextPath.Create(text, fontName, fontSize, (float)position.X, (float)position.Y);
-            var freeForm = new FreeForm(figure);
-            AddFreeFormToCanvas(new IFreeForm[] { freeForm }, null, true);
-            return freeForm;
-        }
-
         #endregion
 
         #region Moving and sizing

@@ -54,14 +54,7 @@ namespace ScanCanvas
             {
                 var options = new RenderOptions { HideImage = setting.HideImage, Mono = setting.MonoImage };
                 options.StrokeWidth = (float)(setting.StrokeThickness / canvas.TotalMatrix.ScaleX);
-                if (setting.MatVisible || setting.AlignMarkVisible)
-                {
-                    var cm = manager.CanvasManager;
-                    var marks = cm.AlignMarkVisible;
-                    cm.AlignMarkVisible = setting.AlignMarkVisible && marks;
-                    CanvasRenderer.DrawMat(canvas, cm, options.StrokeWidth);
-                    cm.AlignMarkVisible = marks;
-                }
+                if (setting.MatVisible) CanvasRenderer.DrawMat(canvas, manager.CanvasManager, options.StrokeWidth);
                 CanvasRenderer.DrawObjects(canvas, manager, options);
             });
             if (setting.NeedCancelHistory) manager.HistoryManager.Cancel();

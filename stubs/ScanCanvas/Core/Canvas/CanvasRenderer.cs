@@ -2,9 +2,6 @@
 using System;
 using System.Linq;
 using ScanCanvas.Figure.LineProperty;
-using ScanCanvas.Geometry;
-using ScanCanvas.Geometry.UnitConverter;
-using ScanCanvas.Structures;
 using SkiaSharp;
 
 namespace ScanCanvas.Canvas
@@ -20,7 +17,6 @@ namespace ScanCanvas.Canvas
     public static class CanvasRenderer
     {
         const uint DrawLineColor = 0xFF0060FF, SelectionColor = 0xFF2080FF;
-        const float RulerSize = 20;
 
         public static void Draw(Manager manager, SKCanvas canvas)
         {
@@ -36,7 +32,6 @@ namespace ScanCanvas.Canvas
             manager.ElementManager.DrawPoints(canvas, px);
             manager.ToolManager.CurrentTool.DrawPreview(canvas, px);
             canvas.Restore();
-            if (cm.RulerVisible) DrawRulers(canvas, cm);
         }
 
         public static void DrawMat(SKCanvas canvas, CanvasManager cm, float px)
@@ -61,18 +56,6 @@ namespace ScanCanvas.Canvas
                 }
                 paint.Color = new SKColor(0xFF808080);
                 canvas.DrawRect(area, paint);
-                if (cm.AlignMarkActuallyVisible)
-                {
-                    paint.Color = SKColors.Black;
-                    paint.StrokeWidth = 50;
-                    foreach (var corner in new[] { new SKPoint(area.Left + 500, area.Top + 500), new SKPoint(area.Right - 500, area.Top + 500), new SKPoint(area.Left + 500, area.Bottom - 500) })
-                    {
-                        var dx = corner.X < area.MidX ? 1000 : -1000;
-                        var dy = corner.Y < area.MidY ? 1000 : -1000;
-                        canvas.DrawLine(corner.X, corner.Y, corner.X + dx, corner.Y, paint);
-                        canvas.DrawLine(corner.X, corner.Y, corner.X, corner.Y + dy, paint);
-                    }
-                }
             }
         }
 
@@ -101,7 +84,7 @@ namespace ScanCanvas.Canvas
                 canvas.Save();
                 var matrix = figure.ImageMatrix;
                 canvas.Concat(ref matrix);
-                using (var paint = new SKPaint { FilterQuality = SKFilterQuality.Medium, ColorFilter = options.Mono ? Grayscale() : null })
+                using (var paint = new SKPaint { FilterQuality = SKFilterQuality.Medium })
                 {
                     canvas.DrawBitmap(figure.Bitmap, 0, 0, paint);
                 }
@@ -152,34 +135,6 @@ namespace ScanCanvas.Canvas
             }
         }
 
-        static void DrawRulers(SKCanvas canvas, CanvasManager cm)
-        {
-            var view = cm.ViewSize;
-            var unit = UnitConversion.ToSC(1, cm.RulerUnit == Unit.INCH ? Unit.INCH : Unit.MM);
-            var step = unit;
-            while (step * cm.Scale < 50) step *= cm.RulerUnit == Unit.INCH ? 2 : 10;
-            using (var back = new SKPaint { Color = new SKColor(0xFFF4F4F4) })
-            using (var line = new SKPaint { Color = SKColors.Gray, IsAntialias = true, TextSize = 9 })
-            {
-                canvas.DrawRect(0, 0, view.Width, RulerSize, back);
-                canvas.DrawRect(0, 0, RulerSize, view.Height, back);
-                var first = Math.Floor(cm.Origin.X / step) * step;
-                for (var v = first; cm.CanvasToView(new Point(v, 0)).X < view.Width; v += step)
-                {
-                    var x = (float)cm.CanvasToView(new Point(v, 0)).X;
-                    canvas.DrawLine(x, 0, x, RulerSize, line);
-                    canvas.DrawText(Math.Round(v / unit).ToString(), x + 2, 10, line);
-                }
-                first = Math.Floor(cm.Origin.Y / step) * step;
-                for (var v = first; cm.CanvasToView(new Point(0, v)).Y < view.Height; v += step)
-                {
-                    var y = (float)cm.CanvasToView(new Point(0, v)).Y;
-                    canvas.DrawLine(0, y, RulerSize, y, line);
-                    canvas.DrawText(Math.Round(v / unit).ToString(), 2, y + 10, line);
-                }
-            }
-        }
-
         static SKRect Inflate(SKRect r, float amount) => new SKRect(r.Left - amount, r.Top - amount, r.Right + amount, r.Bottom + amount);
 
         static SKColor Gray(uint argb)
@@ -187,17 +142,6 @@ namespace ScanCanvas.Canvas
             var c = new SKColor(argb);
             var v = (byte)(0.3 * c.Red + 0.59 * c.Green + 0.11 * c.Blue);
             return new SKColor(v, v, v, c.Alpha);
-        }
-
-        static SKColorFilter Grayscale()
-        {
-            return SKColorFilter.CreateColorMatrix(new float[]
-            {
-                0.3f, 0.59f, 0.11f, 0, 0,
-                0.3f, 0.59f, 0.11f, 0, 0,
-                0.3f, 0.59f, 0.11f, 0, 0,
-                0, 0, 0, 1, 0,
-            });
         }
     }
 }

@@ -58,11 +58,6 @@ namespace ScanCanvas.Figure
             }
         }
 
-        public void RebuildText()
-        {
-            var bounds = Path.PointCount > 0 ? Path.TightBounds : SKRect.Empty;
-            Path = ScanCanvas.Text.TextPath.Create(Text, FontName, FontSize, bounds.Left, bounds.Top);
-        }
     }
 
     public class FreeForm : SCObject, IFreeForm

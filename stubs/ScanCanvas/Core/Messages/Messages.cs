@@ -20,50 +20,42 @@ namespace ScanCanvas.Messages
     // Document-level notices.
     public class CanvasMessage_SelectionChanged : SCMessageBase
     {
-        public const int ID = 100;
-        public CanvasMessage_SelectionChanged() : base(ID) { }
+        public CanvasMessage_SelectionChanged() : base(100) { }
     }
 
     public class CanvasMessage_ObjectsChanged : SCMessageBase
     {
-        public const int ID = 101;
-        public CanvasMessage_ObjectsChanged() : base(ID) { }
+        public CanvasMessage_ObjectsChanged() : base(101) { }
     }
 
     public class CanvasMessage_HistoryChanged : SCMessageBase
     {
-        public const int ID = 102;
-        public CanvasMessage_HistoryChanged() : base(ID) { }
+        public CanvasMessage_HistoryChanged() : base(102) { }
     }
 
     public class CanvasMessage_ToolChanged : SCMessageBase
     {
-        public const int ID = 103;
-        public CanvasMessage_ToolChanged() : base(ID) { }
+        public CanvasMessage_ToolChanged() : base(103) { }
     }
 
     public class CanvasMessage_SettingChanged : SCMessageBase
     {
-        public const int ID = 104;
-        public CanvasMessage_SettingChanged() : base(ID) { }
+        public CanvasMessage_SettingChanged() : base(104) { }
     }
 
     public class CanvasMessage_ZoomChanged : SCMessageBase
     {
-        public const int ID = 505;
-        public CanvasMessage_ZoomChanged() : base(ID) { }
+        public CanvasMessage_ZoomChanged() : base(505) { }
     }
 
     public class CanvasMessage_ZoomStart : SCMessageBase
     {
-        public const int ID = 506;
-        public CanvasMessage_ZoomStart() : base(ID) { }
+        public CanvasMessage_ZoomStart() : base(506) { }
     }
 
     public class CanvasMessage_ZoomEnd : SCMessageBase
     {
-        public const int ID = 507;
-        public CanvasMessage_ZoomEnd() : base(ID) { }
+        public CanvasMessage_ZoomEnd() : base(507) { }
     }
 
     // A mouse button going down or up under a tool; the id says which tool and which button
@@ -84,26 +76,22 @@ namespace ScanCanvas.Messages
 
     public class InputPathMessage_BeginInput : SCMessageBase
     {
-        public const int ID = 1400;
-        public InputPathMessage_BeginInput() : base(ID) { }
+        public InputPathMessage_BeginInput() : base(1400) { }
     }
 
     public class InputPathMessage_EndInput : SCMessageBase
     {
-        public const int ID = 1401;
-        public InputPathMessage_EndInput() : base(ID) { }
+        public InputPathMessage_EndInput() : base(1401) { }
     }
 
     public class InputFreeHandMessage_BeginInput : SCMessageBase
     {
-        public const int ID = 1500;
-        public InputFreeHandMessage_BeginInput() : base(ID) { }
+        public InputFreeHandMessage_BeginInput() : base(1500) { }
     }
 
     public class InputFreeHandMessage_EndInput : SCMessageBase
     {
-        public const int ID = 1501;
-        public InputFreeHandMessage_EndInput() : base(ID) { }
+        public InputFreeHandMessage_EndInput() : base(1501) { }
     }
 
     public class MessageCenter

@@ -78,8 +78,6 @@ namespace ScanCanvas.Rhinestone
                     return PathUtil.PointsAlong(path, pitch);
                 case ArrangementPatterns.LATTICE_FILL:
                     return LatticeGraph.PointsInside(path, pitch, StoneSize / 2, new SKPoint(bounds.Left, bounds.Top));
-                case ArrangementPatterns.FIT_FILL:
-                    return LatticeGraph.PointsInside(path, pitch, StoneSize / 2, new SKPoint(bounds.MidX, bounds.MidY));
                 case ArrangementPatterns.CONTOUR_FILL:
                     var result = new List<SKPoint>();
                     for (var inset = StoneSize / 2; ; inset += pitch)
@@ -91,22 +89,7 @@ namespace ScanCanvas.Rhinestone
                         }
                     }
                 default:
-                    var rings = new List<SKPoint>();
-                    var radiusMax = Math.Sqrt(bounds.Width * bounds.Width + bounds.Height * bounds.Height) / 2;
-                    using (var inside = LatticeGraph.Inset(path, StoneSize / 2))
-                    {
-                        for (var r = 0.0; r <= radiusMax; r += pitch)
-                        {
-                            var count = r == 0 ? 1 : (int)(2 * Math.PI * r / pitch);
-                            for (var i = 0; i < count; i++)
-                            {
-                                var a = 2 * Math.PI * i / count;
-                                var p = new SKPoint((float)(bounds.MidX + r * Math.Cos(a)), (float)(bounds.MidY + r * Math.Sin(a)));
-                                if (inside.Contains(p.X, p.Y)) rings.Add(p);
-                            }
-                        }
-                    }
-                    return rings;
+                    return LatticeGraph.PointsInside(path, pitch, StoneSize / 2, new SKPoint(bounds.MidX, bounds.MidY));
             }
         }
 

@@ -8,19 +8,18 @@ using SkiaSharp;
 
 namespace ScanCanvas.Tool
 {
-    // A click selects the front-most object under the point, a drag moves the selection,
-    // a drag from empty space selects the objects it touches.
+    // A click selects the front-most object under the point, a drag moves the selection.
     public class ToolSelect : ToolBase
     {
-        Point start, last;
-        bool moving, banding, dragged;
+        Point last;
+        bool moving, dragged;
 
         protected override int[] MouseMessageIds => new[] { 208, 209, 206, 207 };
 
         protected internal override void OnMouseDown(MouseButton button, Point p, ModifierKeyCombination keys)
         {
             if (button != MouseButton.Left) return;
-            start = last = p;
+            last = p;
             dragged = false;
             var elements = Manager.ElementManager;
             if (elements.IsActive())
@@ -40,7 +39,6 @@ namespace ScanCanvas.Tool
             if (hit == null)
             {
                 if (!keys.Shift) selection.ClearSelection();
-                banding = true;
             }
             else if (keys.Shift)
             {
@@ -71,7 +69,6 @@ namespace ScanCanvas.Tool
                 dragged = true;
             }
             last = p;
-            Manager.Invalidate();
         }
 
         protected internal override void OnMouseUp(MouseButton button, Point p, ModifierKeyCombination keys)
@@ -87,26 +84,8 @@ namespace ScanCanvas.Tool
                 }
                 Manager.Commit();
             }
-            if (banding)
-            {
-                var band = Band(p);
-                var touched = Manager.LayerManager.Layers.Where(l => l.Visible).SelectMany(l => l.Items.Items)
-                    .Where(o => o.Visible && !o.Locked && band.IntersectsWith(o.Bounds));
-                Manager.SelectionImpl.Set(Manager.SelectionImpl.SelectedItems.Concat(touched).ToList());
-            }
-            moving = banding = false;
+            moving = false;
             Manager.Invalidate();
-        }
-
-        Rect Band(Point p) => new Rect(System.Math.Min(start.X, p.X), System.Math.Min(start.Y, p.Y), System.Math.Abs(p.X - start.X), System.Math.Abs(p.Y - start.Y));
-
-        protected internal override void DrawPreview(SKCanvas canvas, float px)
-        {
-            if (!banding) return;
-            using (var paint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = px, Color = new SKColor(0xFF2080FF) })
-            {
-                canvas.DrawRect(Band(last).ToSK(), paint);
-            }
         }
     }
 
@@ -130,48 +109,29 @@ namespace ScanCanvas.Tool
         }
     }
 
-    // A click zooms in (out with Alt) at the point; a drag zooms to the dragged rectangle.
+    // A click zooms in (out with Alt) at the point.
     public class ToolZoom : ToolBase
     {
-        Point start, last;
-        bool dragging;
+        bool pressed;
 
         protected override int[] MouseMessageIds => new[] { 601, 604, 602, 603 };
 
         protected internal override void OnMouseDown(MouseButton button, Point p, ModifierKeyCombination keys)
         {
             if (button != MouseButton.Left) return;
-            start = last = p;
-            dragging = true;
+            pressed = true;
             Manager.MessageCenter.Send(new CanvasMessage_ZoomStart());
-        }
-
-        protected internal override void OnMouseDrag(Point p, ModifierKeyCombination keys)
-        {
-            last = p;
-            Manager.Invalidate();
         }
 
         protected internal override void OnMouseUp(MouseButton button, Point p, ModifierKeyCombination keys)
         {
-            if (!dragging) return;
-            dragging = false;
+            if (!pressed) return;
+            pressed = false;
             var cm = Manager.CanvasManager;
             var view = cm.CanvasToView(p);
-            var rect = new Rect(System.Math.Min(start.X, p.X), System.Math.Min(start.Y, p.Y), System.Math.Abs(p.X - start.X), System.Math.Abs(p.Y - start.Y));
-            if (rect.Width * cm.Scale > 4 && rect.Height * cm.Scale > 4) cm.FitRect(rect);
-            else if (keys.Alt) cm.ZoomOut(view.X, view.Y);
+            if (keys.Alt) cm.ZoomOut(view.X, view.Y);
             else cm.ZoomIn(view.X, view.Y);
             Manager.MessageCenter.Send(new CanvasMessage_ZoomEnd());
-        }
-
-        protected internal override void DrawPreview(SKCanvas canvas, float px)
-        {
-            if (!dragging) return;
-            using (var paint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = px, Color = SKColors.Gray })
-            {
-                canvas.DrawRect(SKRect.Create(start.ToSK(), new SKSize((float)(last.X - start.X), (float)(last.Y - start.Y))).Standardized, paint);
-            }
         }
     }
 }
