@@ -22,6 +22,7 @@ using CraftNative.Resources.Strings;
 
 namespace CraftNative.Mac.Views
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	[Register("ImageTraceViewController")]
 	public class ImageTraceViewController : ViewControllerBase
 	{

@@ -10,6 +10,7 @@ using WebKit;
 
 namespace CraftNative.Mac.Views
 {
+    using Resources = CraftNative.Resources.Strings.Resources;
     public class WebViewNavigationDelegate : WKNavigationDelegate
     {
         public string AuthHeaderKeyAndValue;

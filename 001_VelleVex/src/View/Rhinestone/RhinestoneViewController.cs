@@ -9,6 +9,7 @@ using MvvmCross.Binding.BindingContext;
 
 namespace CraftNative.Mac.Views
 {
+    using Resources = CraftNative.Resources.Strings.Resources;
     [Register ("RhinestoneViewController")]
     public partial class RhinestoneViewController : ViewControllerBase
     {

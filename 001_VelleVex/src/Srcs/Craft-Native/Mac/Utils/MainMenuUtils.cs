@@ -9,6 +9,7 @@ using System.Collections.Generic;
 
 namespace CraftNative.Mac.Utils
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class MainMenuUtils
 	{
 		private static Dictionary<MainMenuTypes, string> title_labels = new Dictionary<MainMenuTypes, string>() {

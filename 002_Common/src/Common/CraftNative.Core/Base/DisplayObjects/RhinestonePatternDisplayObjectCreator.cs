@@ -6,6 +6,7 @@ using CraftNative.Core.Services;
 
 namespace CraftNative.Core.DisplayObjects
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class RhinestonePatternDisplayObjectCreator <T> : PropertyDisplayObjectCreator<T>
 	{
 		protected override string GetDisplayName(T modelValue)

@@ -4,6 +4,7 @@ using ScanCanvas.Figure;
 
 namespace CraftNative.Core.DisplayObjects
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class WeedingBoxTypeDisplayObjectCreator <T> : PropertyDisplayObjectCreator<T>
 	{
 		protected override string GetDisplayName(T modelValue)

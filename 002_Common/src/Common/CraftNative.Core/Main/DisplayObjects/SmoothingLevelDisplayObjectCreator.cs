@@ -5,6 +5,7 @@ using CraftNative.Core.Services;
 
 namespace CraftNative.Core.DisplayObjects
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class SmoothingLevelDisplayObjectCreator<T> : PropertyDisplayObjectCreator<T>
 	{
 		protected override string GetDisplayName(T modelValue)

@@ -6,6 +6,7 @@ using MvvmCross.Platform;
 
 namespace CraftNative.Core.DisplayObjects
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class TraceProcTypeDisplayObjectCreator<T> : PropertyDisplayObjectCreator<T>
 	{
 		protected override string GetDisplayName(T modelValue)

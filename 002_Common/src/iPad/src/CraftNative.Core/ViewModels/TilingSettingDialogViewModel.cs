@@ -14,6 +14,7 @@ using ScanCanvas;
 
 namespace CraftNative.Core.ViewModels
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class TilingSettingDialogViewModel : BaseDialogViewModel, IDisposable
 	{
 		private CanvasViewModel canvasViewModel;

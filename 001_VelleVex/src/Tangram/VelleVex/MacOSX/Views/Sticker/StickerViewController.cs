@@ -17,6 +17,7 @@ using ScanCanvas.Structures;
 
 namespace CraftNative.Mac.Views.Sticker
 {
+    using Resources = CraftNative.Resources.Strings.Resources;
     /// <summary>
     /// ステッカー
     /// </summary>

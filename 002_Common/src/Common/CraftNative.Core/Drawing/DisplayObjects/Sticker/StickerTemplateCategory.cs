@@ -5,6 +5,7 @@ using CraftNative.Resources.Strings;
 
 namespace CraftNative.Core.DisplayObjects.Sticker
 {
+	using Resources = CraftNative.Resources.Strings.Resources;
 	public class StickerTemplateCategory
 	{
 		public string Category {
