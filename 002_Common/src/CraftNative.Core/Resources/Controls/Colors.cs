@@ -1,7 +1,7 @@
 namespace CraftNative.Resources.Controls
 {
     /// <summary>
-    /// Colours the views and the shape contents use, as HTML colour strings ("#RRGGBB").
+    /// Colors the views and the shape contents use, as HTML color strings ("#RRGGBB").
     /// </summary>
     public static class Colors
     {
