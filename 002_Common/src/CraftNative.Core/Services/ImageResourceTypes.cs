@@ -2,6 +2,7 @@ namespace CraftNative.Core.Services
 {
     /// <summary>
     /// The images the views show; IImagePathService gives each one's image name.
+    /// Rhinestone_* and Message_* are the names the core gives the same images.
     /// </summary>
     public enum ImageResourceTypes
     {
@@ -36,12 +37,12 @@ namespace CraftNative.Core.Services
         Arrange_Contour,
         Arrange_Circular,
         Arrange_Fit,
-        Rhinestone_None,
-        Rhinestone_AlongLine,
-        Rhinestone_LatticeFill,
-        Rhinestone_ContourFill,
-        Rhinestone_CircularFill,
-        Rhinestone_FitFill,
+        Rhinestone_None = Arrange_None,
+        Rhinestone_AlongLine = Arrange_Along,
+        Rhinestone_LatticeFill = Arrange_Lattice,
+        Rhinestone_ContourFill = Arrange_Contour,
+        Rhinestone_CircularFill = Arrange_Circular,
+        Rhinestone_FitFill = Arrange_Fit,
         Horizontal_Left,
         Horizontal_Center,
         Horizontal_Right,
@@ -56,7 +57,7 @@ namespace CraftNative.Core.Services
         MessageQuestion,
         MessageSucceeded,
         MessageError,
-        Message_Information,
-        Message_Question
+        Message_Information = MessageInfo,
+        Message_Question = MessageQuestion
     }
 }
