@@ -482,7 +482,7 @@ namespace CraftNative.Core.Services
             }
         }
 
-        public static string GetSelectedObjectCategory(MajorShapeTypes type)
+        public static string GetSelectedObjectCategory(this MajorShapeTypes type)
         {
             switch (type)
             {
@@ -560,14 +560,14 @@ namespace CraftNative.Core.Services
             }
         }
 
-        public static string GetOnOffLabel(bool value)
+        public static string GetOnOffLabel(this bool value)
         {
             if (!value)
                 return GoogleAnalyticsConsts.GALabel_OFF;
             return GoogleAnalyticsConsts.GALabel_ON;
         }
 
-        public static string GetExportPDFAction(PDFExportMode mode)
+        public static string GetExportPDFAction(this PDFExportMode mode)
         {
             switch (mode)
             {
@@ -580,7 +580,7 @@ namespace CraftNative.Core.Services
             }
         }
 
-        public static string GetHelpURLAction(Utils.HelpURLType type)
+        public static string GetHelpURLAction(this Utils.HelpURLType type)
         {
             switch(type)
             {

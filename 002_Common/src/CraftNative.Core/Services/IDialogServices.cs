@@ -1,0 +1,105 @@
+using System;
+using CraftNative.Core.Models;
+using MvvmCross.Core.ViewModels;
+
+namespace CraftNative.Core.Services
+{
+    // A window a service shows; Dismiss closes the one it shows now.
+    public interface IWindowService
+    {
+        void Dismiss();
+    }
+
+    // Show runs the dialog modally: it returns once a button was pressed.
+    public interface IMessageDialogService : IWindowService
+    {
+        void Show(MessageData messageData);
+
+        void ShowError(ErrorCode code);
+
+        void ShowMultiLine(MessageData messageData);
+    }
+
+    public interface IBaseDialogService : IWindowService
+    {
+        void ShowAboutDialog();
+
+        void ShowLicenseDialog();
+
+        void ShowLanguageSettingDialog();
+
+        void ShowAuthentificationInformationDialog();
+
+        void ShowStickerDialog();
+
+        // The file is the cutting data made for the machine.
+        void ShowExportDialog(string fcmFilePath);
+    }
+
+    public interface IIndicatorDialogService : IWindowService
+    {
+        void Show(string message);
+
+        // Shows the message while the action runs, and returns when it is done.
+        void ShowSynchronously(string message, Action action);
+    }
+
+    public interface IWebViewDialogService
+    {
+        void CloseContentsCatalogDialog();
+    }
+
+    public interface IDockFloatWindowService
+    {
+        void ShowFloatWindow(MvxViewModel vm, double height, double width);
+
+        void CloseFloatWindow(MvxViewModel vm);
+    }
+
+    public interface IGeneralWindowService : IWindowService
+    {
+        void Show(MvxViewModel viewmodel, float w, float h, string title = "");
+
+        void Show(MvxViewModel viewmodel, WindowTypes type, float w, float h, string title = "");
+    }
+
+    public interface IFileDialogService
+    {
+        // The folder chosen, or null when the user cancels.
+        string ShowFolderBrowserDialog(string initialFolder, string title);
+    }
+
+    public interface IColorPickerService
+    {
+        bool ShowColorPicker(out uint valueARGB, uint intialARGB);
+    }
+
+    public interface ILoginService
+    {
+        void ShowSplash();
+
+        void CloseSplash();
+
+        // Item1: the user chose to update; Item2: the user's "always check for updates" choice.
+        Tuple<bool, bool> ShowUpdateDialog(bool isMandatoryUpdate, bool isLatest);
+
+        void CloseUpdateDialog();
+    }
+
+    public interface IMainWindowService
+    {
+        void SetMainWindowTitle(string title);
+
+        void Close();
+    }
+
+    public interface IGuidanceDialogService
+    {
+        void ShowWindow();
+    }
+
+    public interface IProxyDialogService
+    {
+        void ShowProxyDialog();
+    }
+}
