@@ -1,0 +1,30 @@
+// Stand-in for CoreGraphics' CGImage and CGColor (macOS host): a SkiaSharp bitmap and an RGBA colour.
+using System;
+using SkiaSharp;
+
+namespace CoreGraphics
+{
+    public class CGImage
+    {
+        internal CGImage(SKBitmap bitmap)
+        {
+            Bitmap = bitmap;
+        }
+
+        internal SKBitmap Bitmap { get; }
+
+        public nint Width => Bitmap.Width;
+
+        public nint Height => Bitmap.Height;
+    }
+
+    public class CGColor
+    {
+        internal CGColor(SKColor color)
+        {
+            Color = color;
+        }
+
+        internal SKColor Color { get; }
+    }
+}
