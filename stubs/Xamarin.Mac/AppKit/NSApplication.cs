@@ -15,7 +15,6 @@ namespace AppKit
         readonly List<NSWindow> ordered = new List<NSWindow>();
         NSWindow keyWindow;
         NSWindow mainWindow;
-
         public static NSApplication SharedApplication => shared ??= new NSApplication();
 
         public NSApplicationDelegate Delegate { get; set; }
@@ -27,12 +26,10 @@ namespace AppKit
         public NSWindow ModalWindow { get; private set; }
 
         public NSWindow KeyWindow => keyWindow != null && ordered.Contains(keyWindow) ? keyWindow : null;
-
         public NSWindow MainWindow => mainWindow != null && ordered.Contains(mainWindow) ? mainWindow : null;
 
         // The visible windows, front to back.
         public NSWindow[] Windows => ordered.ToArray();
-
         internal IReadOnlyList<NSWindow> OrderedWindows => ordered;
 
         // Makes this thread the one main thread, with its synchronization context.
@@ -207,32 +204,25 @@ namespace AppKit
         }
 
         public virtual NSApplicationTerminateReply ApplicationShouldTerminate(NSApplication sender) => NSApplicationTerminateReply.Now;
-
         public virtual bool ApplicationShouldTerminateAfterLastWindowClosed(NSApplication sender) => false;
-
         public virtual bool OpenFile(NSApplication sender, string filename) => false;
-
         public virtual bool ApplicationShouldOpenUntitledFile(NSApplication sender) => true;
-
         public virtual bool ApplicationOpenUntitledFile(NSApplication sender) => false;
     }
 
     public class NSRunningApplication : NSObject
     {
-        NSRunningApplication(string bundleIdentifier, int processIdentifier)
+        NSRunningApplication(string bundleIdentifier)
         {
             BundleIdentifier = bundleIdentifier;
-            ProcessIdentifier = processIdentifier;
         }
 
         public string BundleIdentifier { get; }
 
-        public int ProcessIdentifier { get; }
-
         // Only this process is known here.
         public static NSRunningApplication[] GetRunningApplications(string bundleIdentifier) =>
             bundleIdentifier == NSBundle.MainBundle.BundleIdentifier
-                ? new[] { new NSRunningApplication(bundleIdentifier, Environment.ProcessId) }
+                ? new[] { new NSRunningApplication(bundleIdentifier) }
                 : new NSRunningApplication[0];
     }
 

@@ -11,7 +11,6 @@ namespace AppKit
     public static class NSCollectionElementKind
     {
         public static NSString SectionHeader { get; } = new NSString("UICollectionElementKindSectionHeader");
-
         public static NSString SectionFooter { get; } = new NSString("UICollectionElementKindSectionFooter");
     }
 
@@ -37,7 +36,6 @@ namespace AppKit
     public class NSCollectionView : NSView
     {
         readonly Dictionary<string, Type> itemClasses = new Dictionary<string, Type>();
-        readonly Dictionary<(string, string), Type> supplementaryClasses = new Dictionary<(string, string), Type>();
         readonly Dictionary<NSIndexPath, NSCollectionViewItem> items = new Dictionary<NSIndexPath, NSCollectionViewItem>();
         readonly List<NSView> placed = new List<NSView>();
         NSCollectionViewLayout layout;
@@ -47,13 +45,11 @@ namespace AppKit
         {
         }
 
-        public NSCollectionView(IntPtr handle)
-            : base(handle)
+        public NSCollectionView(IntPtr handle) : base(handle)
         {
         }
 
-        public NSCollectionView(NSCoder coder)
-            : base(coder)
+        public NSCollectionView(NSCoder coder) : base(coder)
         {
         }
 
@@ -64,8 +60,6 @@ namespace AppKit
         public NSCollectionViewDelegate Delegate { get; set; }
 
         public bool Selectable { get; set; }
-
-        public bool AllowsMultipleSelection { get; set; }
 
         public NSCollectionViewLayout CollectionViewLayout
         {
@@ -87,20 +81,15 @@ namespace AppKit
             set => Select(value.Select(i => PathAt((nint)i)).Where(p => p != null), false);
         }
 
-        public nint NumberOfSections => DataSource?.GetNumberOfSections(this) ?? 0;
-
-        public nint GetNumberOfItems(nint section) => DataSource?.GetNumberofItems(this, section) ?? 0;
+        internal nint NumberOfSections => DataSource?.GetNumberOfSections(this) ?? 0;
+        internal nint GetNumberOfItems(nint section) => DataSource?.GetNumberofItems(this, section) ?? 0;
 
         internal IEnumerable<NSIndexPath> AllPaths() =>
             Enumerable.Range(0, (int)NumberOfSections).SelectMany(s => Enumerable.Range(0, (int)GetNumberOfItems(s)).Select(i => NSIndexPath.FromItemSection(i, s)));
 
         nint FlatIndex(NSIndexPath path) => AllPaths().ToList().IndexOf(path);
-
         internal NSIndexPath PathAt(nint index) => index < 0 ? null : AllPaths().ElementAtOrDefault((int)index);
-
         public void RegisterClassForItem(Type itemClass, string identifier) => itemClasses[identifier] = itemClass;
-
-        public void RegisterClassForSupplementaryView(Type viewClass, NSString kind, string identifier) => supplementaryClasses[(kind, identifier)] = viewClass;
 
         // A registered class, or else the nib named like the identifier.
         public NSCollectionViewItem MakeItem(string identifier, NSIndexPath indexPath)
@@ -113,19 +102,12 @@ namespace AppKit
                 ?? throw new InvalidOperationException($"no item class or nib for {identifier}");
         }
 
-        public NSView MakeSupplementaryView(NSString elementKind, string identifier, NSIndexPath indexPath)
-        {
-            if (supplementaryClasses.TryGetValue((elementKind, identifier), out var type))
-            {
-                return (NSView)NibLoader.Instantiate(type);
-            }
-            return NibLoader.Load(identifier, null).TopLevel.OfType<NSView>().FirstOrDefault()
-                ?? throw new InvalidOperationException($"no view class or nib for {identifier}");
-        }
+        // The nib named like the identifier.
+        public NSView MakeSupplementaryView(NSString elementKind, string identifier, NSIndexPath indexPath) =>
+            NibLoader.Load(identifier, null).TopLevel.OfType<NSView>().FirstOrDefault() ?? throw new InvalidOperationException($"no view in {identifier}.xib");
 
         public NSCollectionViewItem ItemAtIndex(nint index) => ItemAtIndexPath(PathAt(index));
-
-        public NSCollectionViewItem ItemAtIndexPath(NSIndexPath indexPath) => indexPath != null && items.TryGetValue(indexPath, out var item) ? item : null;
+        internal NSCollectionViewItem ItemAtIndexPath(NSIndexPath indexPath) => indexPath != null && items.TryGetValue(indexPath, out var item) ? item : null;
 
         public CGRect FrameForItemAtIndex(nint index)
         {
@@ -192,7 +174,7 @@ namespace AppKit
         }
 
         // The user clicked an item: the delegate may narrow the choice, then hears what was selected.
-        internal string UserSelect(nint index, bool extend)
+        internal string UserSelect(nint index)
         {
             var path = PathAt(index);
             if (path == null)
@@ -208,7 +190,7 @@ namespace AppKit
             {
                 return "selection refused";
             }
-            Select((AllowsMultipleSelection && extend ? selection : new List<NSIndexPath>()).Concat(chosen.OfType<NSIndexPath>()), true);
+            Select(chosen.OfType<NSIndexPath>(), true);
             return "ok";
         }
     }
@@ -219,18 +201,15 @@ namespace AppKit
         {
         }
 
-        public NSCollectionViewItem(IntPtr handle)
-            : base(handle)
+        public NSCollectionViewItem(IntPtr handle) : base(handle)
         {
         }
 
-        public NSCollectionViewItem(NSCoder coder)
-            : base(coder)
+        public NSCollectionViewItem(NSCoder coder) : base(coder)
         {
         }
 
-        public NSCollectionViewItem(string nibNameOrNull, NSBundle nibBundleOrNull)
-            : base(nibNameOrNull, nibBundleOrNull)
+        public NSCollectionViewItem(string nibNameOrNull, NSBundle nibBundleOrNull) : base(nibNameOrNull, nibBundleOrNull)
         {
         }
 
@@ -260,7 +239,6 @@ namespace AppKit
         public NSEdgeInsets SectionInset { get; set; }
 
         public nfloat MinimumInteritemSpacing { get; set; } = 10;
-
         public nfloat MinimumLineSpacing { get; set; } = 10;
 
         public CGSize HeaderReferenceSize { get; set; }
@@ -330,11 +308,8 @@ namespace AppKit
     public class NSCollectionViewDataSource : NSObject
     {
         public virtual nint GetNumberOfSections(NSCollectionView collectionView) => 1;
-
         public virtual nint GetNumberofItems(NSCollectionView collectionView, nint section) => 0;
-
         public virtual NSCollectionViewItem GetItem(NSCollectionView collectionView, NSIndexPath indexPath) => null;
-
         public virtual NSView GetView(NSCollectionView collectionView, NSString kind, NSIndexPath indexPath) => null;
     }
 

@@ -16,28 +16,16 @@ namespace AppKit
         {
         }
 
-        public NSCell(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSCell(NSCoder coder)
-            : base(coder)
+        public NSCell(IntPtr handle) : base(handle)
         {
         }
 
         public string StringValue { get; set; } = "";
-
         public string Title { get; set; } = "";
-
         public NSImage Image { get; set; }
-
         public bool Enabled { get; set; } = true;
-
         public NSCellStateValue State { get; set; }
-
         public NSFont Font { get; set; }
-
         public NSTextAlignment Alignment { get; set; }
 
         public NSAttributedString AttributedStringValue
@@ -49,9 +37,8 @@ namespace AppKit
                     return attributed;
                 }
                 var text = new NSMutableAttributedString(StringValue);
-                var range = new NSRange(0, text.Length);
-                text.AddAttribute(NSStringAttributeKey.Font, Font ?? NSFont.SystemFontOfSize(NSFont.SystemFontSize), range);
-                text.AddAttribute(NSStringAttributeKey.ForegroundColor, (this as NSTextFieldCell)?.TextColor ?? NSColor.ControlText, range);
+                text.AddAttribute(NSStringAttributeKey.Font, Font ?? NSFont.SystemFontOfSize(NSFont.SystemFontSize), new NSRange(0, text.Length));
+                text.AddAttribute(NSStringAttributeKey.ForegroundColor, (this as NSTextFieldCell)?.TextColor ?? NSColor.ControlText, new NSRange(0, text.Length));
                 return text;
             }
             set
@@ -62,11 +49,8 @@ namespace AppKit
         }
 
         public virtual CGRect DrawingRectForBounds(CGRect theRect) => theRect;
-
         public virtual CGRect TitleRectForBounds(CGRect theRect) => theRect;
-
         public virtual CGRect ImageRectForBounds(CGRect theRect) => theRect;
-
         public virtual void DrawWithFrame(CGRect cellFrame, NSView inView) => DrawInteriorWithFrame(cellFrame, inView);
 
         public virtual void DrawInteriorWithFrame(CGRect cellFrame, NSView inView)
@@ -80,8 +64,7 @@ namespace AppKit
         {
         }
 
-        public NSButtonCell(IntPtr handle)
-            : base(handle)
+        public NSButtonCell(IntPtr handle) : base(handle)
         {
         }
 
@@ -94,39 +77,30 @@ namespace AppKit
         {
         }
 
-        public NSTextFieldCell(IntPtr handle)
-            : base(handle)
+        public NSTextFieldCell(IntPtr handle) : base(handle)
         {
         }
 
         public NSColor BackgroundColor { get; set; } = NSColor.White;
-
         public NSColor TextColor { get; set; }
     }
 
     public class NSControl : NSView
     {
-        // The action that tells the Activated event's handlers, as a control with handlers has no other action.
-        static readonly Selector activated = new Selector("activated:");
+        // The action that tells the Activated event's handlers: a control with handlers has no other action.
+        internal static readonly Selector Activation = new Selector("activated:");
         NSCell cell;
-        EventHandler activatedHandlers;
+        EventHandler activated;
 
         public NSControl()
         {
         }
 
-        public NSControl(CGRect frameRect)
-            : base(frameRect)
+        public NSControl(IntPtr handle) : base(handle)
         {
         }
 
-        public NSControl(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSControl(NSCoder coder)
-            : base(coder)
+        public NSControl(NSCoder coder) : base(coder)
         {
         }
 
@@ -137,6 +111,9 @@ namespace AppKit
         }
 
         internal virtual NSCell CreateCell() => new NSCell();
+        public nint Tag { get; set; }
+        public Selector Action { get; set; }
+        public NSObject Target { get; set; }
 
         public virtual bool Enabled
         {
@@ -162,47 +139,33 @@ namespace AppKit
             set => StringValue = value.ToString(CultureInfo.InvariantCulture);
         }
 
-        public NSFont Font
-        {
-            get => Cell.Font;
-            set => Cell.Font = value;
-        }
-
         public NSTextAlignment Alignment
         {
             get => Cell.Alignment;
             set => Cell.Alignment = value;
         }
 
-        public nint Tag { get; set; }
-
-        public Selector Action { get; set; }
-
-        public NSObject Target { get; set; }
-
         public event EventHandler Activated
         {
             add
             {
-                activatedHandlers += value;
-                Action = activated;
-                Target = null;
+                activated += value;
+                (Action, Target) = (Activation, null);
             }
-            remove => activatedHandlers -= value;
+            remove => activated -= value;
         }
 
         public bool SendAction(Selector theAction, NSObject theTarget)
         {
-            if (theAction == activated)
+            if (theAction != Activation)
             {
-                activatedHandlers?.Invoke(this, EventArgs.Empty);
-                return activatedHandlers != null;
+                return NSApplication.SharedApplication.SendAction(theAction, theTarget, this);
             }
-            return NSApplication.SharedApplication.SendAction(theAction, theTarget, this);
+            activated?.Invoke(this, EventArgs.Empty);
+            return activated != null;
         }
 
         internal bool PerformAction() => XibBinding.SendTarget(this) || Action != null && SendAction(Action, Target);
-
         public override void DrawRect(CGRect dirtyRect) => Cell.DrawWithFrame(Bounds, this);
     }
 
@@ -212,22 +175,18 @@ namespace AppKit
         {
         }
 
-        public NSButton(CGRect frameRect)
-            : base(frameRect)
+        public NSButton(IntPtr handle) : base(handle)
         {
         }
 
-        public NSButton(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSButton(NSCoder coder)
-            : base(coder)
+        public NSButton(NSCoder coder) : base(coder)
         {
         }
 
         internal override NSCell CreateCell() => new NSButtonCell();
+        internal NSButtonType ButtonType { get; private set; } = NSButtonType.MomentaryPushIn;
+        internal bool Toggles => ButtonType != NSButtonType.MomentaryPushIn && ButtonType != NSButtonType.MomentaryChange && ButtonType != NSButtonType.MomentaryLightButton;
+        public void SetButtonType(NSButtonType aType) => ButtonType = aType;
 
         public new NSButtonCell Cell
         {
@@ -253,13 +212,6 @@ namespace AppKit
             set => Cell.State = value;
         }
 
-        internal NSButtonType ButtonType { get; private set; } = NSButtonType.MomentaryPushIn;
-
-        internal bool Toggles => ButtonType == NSButtonType.Switch || ButtonType == NSButtonType.Radio || ButtonType == NSButtonType.Toggle
-            || ButtonType == NSButtonType.PushOnPushOff || ButtonType == NSButtonType.OnOff;
-
-        public void SetButtonType(NSButtonType aType) => ButtonType = aType;
-
         // A click: a toggling button changes its state, then the action is sent.
         public virtual void PerformClick(NSObject sender)
         {
@@ -277,61 +229,36 @@ namespace AppKit
         {
         }
 
-        public NSTextField(CGRect frameRect)
-            : base(frameRect)
+        public NSTextField(IntPtr handle) : base(handle)
         {
         }
 
-        public NSTextField(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSTextField(NSCoder coder)
-            : base(coder)
+        public NSTextField(NSCoder coder) : base(coder)
         {
         }
 
         internal override NSCell CreateCell() => new NSTextFieldCell();
-
-        NSTextFieldCell FieldCell => Cell as NSTextFieldCell ?? (NSTextFieldCell)(Cell = new NSTextFieldCell { StringValue = StringValue });
+        public bool Editable { get; set; } = true;
+        public bool Selectable { get; set; } = true;
+        public NSTextFieldDelegate Delegate { get; set; }
+        public event EventHandler EditingBegan;
+        public event EventHandler Changed;
+        public event EventHandler EditingEnded;
+        public override bool AcceptsFirstResponder() => Enabled && (Editable || Selectable);
 
         public NSColor TextColor
         {
-            get => FieldCell.TextColor;
-            set => FieldCell.TextColor = value;
+            get => (Cell as NSTextFieldCell)?.TextColor;
+            set => ((NSTextFieldCell)Cell).TextColor = value;
         }
 
-        public NSColor BackgroundColor
-        {
-            get => FieldCell.BackgroundColor;
-            set => FieldCell.BackgroundColor = value;
-        }
-
-        public bool Editable { get; set; } = true;
-
-        public bool Selectable { get; set; } = true;
-
-        public string PlaceholderString { get; set; }
-
-        public NSTextFieldDelegate Delegate { get; set; }
-
-        public event EventHandler EditingBegan;
-
-        public event EventHandler Changed;
-
-        public event EventHandler EditingEnded;
-
-        public override bool AcceptsFirstResponder() => Enabled && (Editable || Selectable);
-
-        // The user typed text: editing begins, the value changes, editing ends and the action is sent, as AppKit does on Return.
+        // The user typed: editing begins, the value changes and editing ends, as AppKit tells them.
         internal void TypeText(string text)
         {
             Tell("NSControlTextDidBeginEditingNotification", EditingBegan, d => d.EditingBegan);
             StringValue = text;
             Tell("NSControlTextDidChangeNotification", Changed, d => d.Changed);
             Tell("NSControlTextDidEndEditingNotification", EditingEnded, d => d.EditingEnded);
-            PerformAction();
         }
 
         void Tell(string name, EventHandler handlers, Func<NSTextFieldDelegate, Action<NSNotification>> method)
@@ -348,19 +275,6 @@ namespace AppKit
 
     public class NSSecureTextField : NSTextField
     {
-        public NSSecureTextField()
-        {
-        }
-
-        public NSSecureTextField(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSSecureTextField(NSCoder coder)
-            : base(coder)
-        {
-        }
     }
 
     public class NSTextFieldDelegate : NSObject
@@ -380,20 +294,6 @@ namespace AppKit
 
     public class NSImageView : NSControl
     {
-        public NSImageView()
-        {
-        }
-
-        public NSImageView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSImageView(NSCoder coder)
-            : base(coder)
-        {
-        }
-
         public NSImage Image
         {
             get => Cell.Image;
@@ -403,18 +303,5 @@ namespace AppKit
 
     public class NSTextView : NSView
     {
-        public NSTextView()
-        {
-        }
-
-        public NSTextView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSTextView(NSCoder coder)
-            : base(coder)
-        {
-        }
     }
 }

@@ -27,12 +27,9 @@ namespace AppKit
         public ushort KeyCode { get; internal set; }
 
         public string Characters { get; internal set; } = "";
-
         public string CharactersIgnoringModifiers { get; internal set; } = "";
 
         public CGPoint LocationInWindow { get; internal set; }
-
-        public nint ClickCount { get; internal set; }
 
         // In screen coordinates.
         public static CGPoint CurrentMouseLocation { get; internal set; }

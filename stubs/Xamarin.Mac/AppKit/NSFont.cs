@@ -18,13 +18,8 @@ namespace AppKit
         internal SKTypeface Typeface { get; }
 
         public nfloat PointSize { get; }
-
-        public string FamilyName => Typeface.FamilyName;
-
         public string FontName => Typeface.FamilyName + (Typeface.IsBold ? (Typeface.IsItalic ? "-BoldItalic" : "-Bold") : Typeface.IsItalic ? "-Italic" : "");
-
         public static nfloat LabelFontSize => 10;
-
         public static nfloat SystemFontSize => 13;
 
         // Null when this machine has no such font, as AppKit answers for an unknown name.
@@ -39,15 +34,10 @@ namespace AppKit
         }
 
         public static NSFont SystemFontOfSize(nfloat fontSize) => new NSFont(SKTypeface.Default, fontSize);
-
         public static NSFont BoldSystemFontOfSize(nfloat fontSize) => new NSFont(SKFontManager.Default.MatchTypeface(SKTypeface.Default, SKFontStyle.Bold) ?? SKTypeface.Default, fontSize);
-
         public static NSFont UserFontOfSize(nfloat fontSize) => SystemFontOfSize(fontSize);
-
         internal static NSFont FromTypeface(SKTypeface typeface, nfloat size) => new NSFont(typeface, size);
-
         internal SKFont ToSKFont() => new SKFont(Typeface, (float)PointSize);
-
         internal SKPaint ToPaint() => new SKPaint { Typeface = Typeface, TextSize = (float)PointSize, IsAntialias = true };
 
         public CGSize AdvancementForGlyph(uint glyph)
@@ -78,16 +68,13 @@ namespace AppKit
     public static class NSStringAttributeKey
     {
         public static NSString Font { get; } = new NSString("NSFont");
-
         public static NSString ForegroundColor { get; } = new NSString("NSColor");
-
         public static NSString ParagraphStyle { get; } = new NSString("NSParagraphStyle");
     }
 
     public class NSParagraphStyle : NSObject
     {
         public NSLineBreakMode LineBreakMode { get; set; } = NSLineBreakMode.ByWordWrapping;
-
         public NSTextAlignment Alignment { get; set; } = NSTextAlignment.Natural;
     }
 

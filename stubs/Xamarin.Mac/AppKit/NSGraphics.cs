@@ -23,14 +23,11 @@ namespace AppKit
         public SKCanvas Canvas { get; }
 
         internal NSColor Fill { get; set; } = NSColor.Black;
-
         internal NSColor Stroke { get; set; } = NSColor.Black;
 
         // True when y grows downwards on the canvas, as in a flipped view.
         internal bool IsFlipped => Canvas.TotalMatrix.ScaleY > 0;
-
         internal static void Push(NSGraphicsContext context) => (stack ??= new Stack<NSGraphicsContext>()).Push(context);
-
         internal static void Pop() => stack.Pop();
 
         internal static SKPaint Paint(NSColor color, bool fill, nfloat width = default) =>
@@ -56,25 +53,14 @@ namespace AppKit
         public nfloat AlphaComponent { get; }
 
         public static NSColor Clear { get; } = new NSColor(0, 0, 0, 0);
-
         public static NSColor White { get; } = new NSColor(1, 1, 1, 1);
-
         public static NSColor Black { get; } = new NSColor(0, 0, 0, 1);
-
         public static NSColor ControlText { get; } = new NSColor(0, 0, 0, 0.85);
-
         public static NSColor DisabledControlText { get; } = new NSColor(0, 0, 0, 0.25);
-
         public static NSColor SelectedContentBackground { get; } = new NSColor(0, 0.39, 0.88, 1);
-
         public static NSColor FromRgb(int red, int green, int blue) => new NSColor(red / 255.0, green / 255.0, blue / 255.0, 1);
-
-        public static NSColor FromRgba(nfloat red, nfloat green, nfloat blue, nfloat alpha) => new NSColor(red, green, blue, alpha);
-
         public CGColor CGColor => new CGColor(ToSKColor());
-
         internal SKColor ToSKColor() => new SKColor(Byte(RedComponent), Byte(GreenComponent), Byte(BlueComponent), Byte(AlphaComponent));
-
         static byte Byte(double component) => (byte)Math.Round(Math.Clamp(component, 0, 1) * 255);
 
         public void Set()
@@ -119,9 +105,7 @@ namespace AppKit
     public class NSBezierPath : NSObject
     {
         internal SKPath Path { get; } = new SKPath();
-
         public nfloat LineWidth { get; set; } = 1;
-
         public nfloat MiterLimit { get; set; } = 10;
 
         public NSLineJoinStyle LineJoinStyle { get; set; }
@@ -153,16 +137,13 @@ namespace AppKit
         }
 
         public void MoveTo(CGPoint point) => Path.MoveTo((float)point.X, (float)point.Y);
-
         public void LineTo(CGPoint point) => Path.LineTo((float)point.X, (float)point.Y);
 
         public void CurveTo(CGPoint endPoint, CGPoint controlPoint1, CGPoint controlPoint2) =>
             Path.CubicTo((float)controlPoint1.X, (float)controlPoint1.Y, (float)controlPoint2.X, (float)controlPoint2.Y, (float)endPoint.X, (float)endPoint.Y);
 
         public void ClosePath() => Path.Close();
-
         public void AppendPath(NSBezierPath path) => Path.AddPath(path.Path);
-
         public void AppendPathWithCGGlyph(ushort glyph, NSFont font) => AppendPathWithGlyphs(new uint[] { glyph }, font);
 
         // Glyph outlines from the current point along the baseline, upright in AppKit's y-up coordinates.
@@ -212,11 +193,8 @@ namespace AppKit
     public class NSAffineTransform : NSObject
     {
         internal SKMatrix Matrix { get; private set; } = SKMatrix.Identity;
-
         public void Translate(nfloat deltaX, nfloat deltaY) => Matrix = Matrix.PreConcat(SKMatrix.CreateTranslation((float)deltaX, (float)deltaY));
-
         public void Scale(nfloat scaleX, nfloat scaleY) => Matrix = Matrix.PreConcat(SKMatrix.CreateScale((float)scaleX, (float)scaleY));
-
         public void RotateByDegrees(nfloat angle) => Matrix = Matrix.PreConcat(SKMatrix.CreateRotationDegrees((float)angle));
 
         public void Concat()

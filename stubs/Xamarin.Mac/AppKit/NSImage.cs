@@ -18,13 +18,7 @@ namespace AppKit
             .Where(f => extensions.Contains(Path.GetExtension(f).ToLowerInvariant())).ToArray());
         SKBitmap bitmap;
 
-        public NSImage(NSData data)
-            : this(CGImageSource.FromData(data).CreateImage(0)?.Bitmap ?? throw new ArgumentException("the data is no image"))
-        {
-        }
-
-        public NSImage(string fileName)
-            : this(SKBitmap.Decode(fileName) ?? throw new ArgumentException($"no image in {fileName}"))
+        public NSImage(NSData data) : this(CGImageSource.FromData(data).CreateImage(0)?.Bitmap ?? throw new ArgumentException("the data is no image"))
         {
         }
 
@@ -50,7 +44,6 @@ namespace AppKit
         public CGSize Size { get; set; }
 
         internal SKBitmap Bitmap => bitmap ??= new SKBitmap(Math.Max(1, (int)Math.Ceiling(Size.Width)), Math.Max(1, (int)Math.Ceiling(Size.Height)));
-
         public CGImage CGImage => new CGImage(Bitmap);
 
         // An image file named so in the program's folder or below, with or without its extension.
@@ -127,8 +120,7 @@ namespace AppKit
             Bitmap = bitmap;
         }
 
-        public NSBitmapImageRep(NSData data)
-            : this(CGImageSource.FromData(data).CreateImage(0)?.Bitmap ?? throw new ArgumentException("the data is no image"))
+        public NSBitmapImageRep(NSData data) : this(CGImageSource.FromData(data).CreateImage(0)?.Bitmap ?? throw new ArgumentException("the data is no image"))
         {
         }
 

@@ -12,49 +12,22 @@ namespace AppKit
     public class NSMenu : NSObject
     {
         readonly List<NSMenuItem> items = new List<NSMenuItem>();
-
-        public NSMenu()
-        {
-        }
-
-        public NSMenu(string aTitle)
-        {
-            Title = aTitle;
-        }
-
-        public NSMenu(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSMenu(NSCoder coder)
-            : base(coder)
-        {
-        }
-
         public string Title { get; set; } = "";
-
         public bool AutoEnablesItems { get; set; } = true;
-
         public NSMenuDelegate Delegate { get; set; }
+        public NSMenuItem[] Items => items.ToArray();
+        public nint Count => items.Count;
 
         // The item whose submenu this is.
         internal NSMenuItem Parent { get; set; }
-
-        public NSMenuItem[] Items => items.ToArray();
-
-        public nint Count => items.Count;
-
         public NSMenuItem ItemAt(nint index) => index >= 0 && index < items.Count ? items[(int)index] : null;
-
         public NSMenuItem ItemWithTag(nint tag) => items.FirstOrDefault(i => i.Tag == tag);
+        internal IEnumerable<NSMenuItem> AllItems() => items.SelectMany(i => new[] { i }.Concat(i.Submenu?.AllItems() ?? new NSMenuItem[0]));
 
-        public void AddItem(NSMenuItem newItem) => InsertItem(newItem, items.Count);
-
-        public void InsertItem(NSMenuItem newItem, nint index)
+        public void AddItem(NSMenuItem newItem)
         {
             newItem.Menu?.items.Remove(newItem);
-            items.Insert((int)Math.Min(index, items.Count), newItem);
+            items.Add(newItem);
             newItem.Menu = this;
         }
 
@@ -70,7 +43,7 @@ namespace AppKit
             items.Clear();
         }
 
-        // Shows the menu at a point and waits for the user's choice ("menu <title>") or "cancel"; true when an item was chosen.
+        // Shows the menu and waits for the user's choice ("menu <title>") or "cancel"; true when an item was chosen.
         public bool PopUpMenu(NSMenuItem positionedItem, CGPoint location, NSView view)
         {
             Delegate?.MenuWillOpen(this);
@@ -83,15 +56,12 @@ namespace AppKit
                 Delegate?.MenuDidClose(this);
             }
         }
-
-        internal IEnumerable<NSMenuItem> AllItems() => items.SelectMany(i => new[] { i }.Concat(i.Submenu?.AllItems() ?? Enumerable.Empty<NSMenuItem>()));
     }
 
     public class NSMenuItem : NSObject
     {
-        static readonly Selector activated = new Selector("activated:");
         NSMenu submenu;
-        EventHandler activatedHandlers;
+        EventHandler activated;
 
         public NSMenuItem()
         {
@@ -102,59 +72,37 @@ namespace AppKit
             Title = title;
         }
 
-        public NSMenuItem(string title, string charCode)
-        {
-            Title = title;
-            KeyEquivalent = charCode;
-        }
-
         public NSMenuItem(string title, string charCode, EventHandler handler)
-            : this(title, charCode)
         {
+            (Title, KeyEquivalent) = (title, charCode);
             Activated += handler;
         }
 
-        public NSMenuItem(IntPtr handle)
-            : base(handle)
+        public NSMenuItem(IntPtr handle) : base(handle)
         {
         }
 
-        public NSMenuItem(NSCoder coder)
-            : base(coder)
+        public NSMenuItem(NSCoder coder) : base(coder)
         {
         }
 
-        public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true, Enabled = false };
-
+        public static NSMenuItem SeparatorItem => new NSMenuItem { IsSeparatorItem = true };
         public bool IsSeparatorItem { get; internal set; }
-
         public string Title { get; set; } = "";
-
         public NSAttributedString AttributedTitle { get; set; }
-
         public NSImage Image { get; set; }
-
         public string ToolTip { get; set; }
-
         public string Identifier { get; set; }
-
         public bool Enabled { get; set; } = true;
-
         public bool Hidden { get; set; }
-
         public NSCellStateValue State { get; set; }
-
         public nint Tag { get; set; }
-
         public string KeyEquivalent { get; set; } = "";
-
         public NSEventModifierMask KeyEquivalentModifierMask { get; set; } = NSEventModifierMask.CommandKeyMask;
-
         public NSObject Target { get; set; }
-
         public Selector Action { get; set; }
-
         public NSMenu Menu { get; internal set; }
+        public bool HasSubmenu => submenu != null;
 
         public NSMenu Submenu
         {
@@ -173,25 +121,20 @@ namespace AppKit
             }
         }
 
-        public bool HasSubmenu => submenu != null;
-
-        internal bool HasHandlers => activatedHandlers != null;
-
         public event EventHandler Activated
         {
             add
             {
-                activatedHandlers += value;
-                Action = activated;
-                Target = null;
+                activated += value;
+                (Action, Target) = (NSControl.Activation, null);
             }
-            remove => activatedHandlers -= value;
+            remove => activated -= value;
         }
 
-        // Enabled as AppKit's automatic enabling finds it: a target answers the action (taking modal sessions into account) and validateMenuItem: agrees.
+        // Enabled as AppKit's automatic enabling finds it: a target takes the action (in a modal session only one that works there) and its validateMenuItem: agrees.
         internal bool Validate()
         {
-            if (IsSeparatorItem || Menu?.AutoEnablesItems == false || HasSubmenu || HasHandlers)
+            if (IsSeparatorItem || Menu?.AutoEnablesItems == false || HasSubmenu || Action == NSControl.Activation)
             {
                 return Enabled && !IsSeparatorItem;
             }
@@ -199,7 +142,7 @@ namespace AppKit
             var target = app.TargetForAction(Action, Target);
             var modal = app.ModalWindow;
             if (target == null || modal != null && !(target == modal || target == modal.Delegate || target == modal.WindowController || (target as NSView)?.Window == modal
-                || (target as NSViewController)?.IsViewLoaded == true && ((NSViewController)target).View.Window == modal
+                || target is NSViewController controller && controller.IsViewLoaded && controller.View.Window == modal
                 || Registrar.FindKey(target.GetType(), "worksWhenModal", false)?.GetValue(target) is true))
             {
                 return false;
@@ -210,12 +153,12 @@ namespace AppKit
         // Sends the item's action as a menu does when the item is chosen.
         internal bool Perform()
         {
-            if (Action == activated)
+            if (Action != NSControl.Activation)
             {
-                activatedHandlers?.Invoke(this, EventArgs.Empty);
-                return HasHandlers;
+                return NSApplication.SharedApplication.SendAction(Action, Target, this);
             }
-            return NSApplication.SharedApplication.SendAction(Action, Target, this);
+            activated?.Invoke(this, EventArgs.Empty);
+            return activated != null;
         }
     }
 
@@ -243,15 +186,18 @@ namespace AppKit
         {
         }
 
-        public NSPopUpButton(IntPtr handle)
-            : base(handle)
+        public NSPopUpButton(IntPtr handle) : base(handle)
         {
         }
 
-        public NSPopUpButton(NSCoder coder)
-            : base(coder)
-        {
-        }
+        public nint ItemCount => menu.Count;
+        public NSMenuItem SelectedItem => selected?.Menu == menu ? selected : null;
+        public nint IndexOfSelectedItem => Array.IndexOf(menu.Items, SelectedItem);
+        public string TitleOfSelectedItem => SelectedItem?.Title;
+        public NSMenuItem ItemAtIndex(nint index) => menu.ItemAt(index);
+        public void SelectItem(nint index) => selected = menu.ItemAt(index);
+        public void SelectItem(NSMenuItem item) => selected = item;
+        public void AddItems(string[] itemTitles) => Array.ForEach(itemTitles, AddItem);
 
         // A new menu starts with its first item chosen.
         public NSMenu Menu
@@ -264,28 +210,10 @@ namespace AppKit
             }
         }
 
-        public nint ItemCount => menu.Count;
-
-        public NSMenuItem SelectedItem => selected != null && selected.Menu == menu ? selected : (selected = null);
-
-        public nint IndexOfSelectedItem => SelectedItem == null ? -1 : Array.IndexOf(menu.Items, SelectedItem);
-
-        public string TitleOfSelectedItem => SelectedItem?.Title;
-
-        public NSMenuItem ItemAtIndex(nint index) => menu.ItemAt(index);
-
         public void AddItem(string title)
         {
             menu.AddItem(new NSMenuItem(title));
             selected = SelectedItem ?? menu.ItemAt(0);
-        }
-
-        public void AddItems(string[] itemTitles)
-        {
-            foreach (var title in itemTitles)
-            {
-                AddItem(title);
-            }
         }
 
         public void RemoveItem(nint index)
@@ -294,14 +222,6 @@ namespace AppKit
             selected = SelectedItem ?? menu.ItemAt(0);
         }
 
-        public void RemoveAllItems()
-        {
-            menu.RemoveAllItems();
-            selected = null;
-        }
-
-        public void SelectItem(nint index) => selected = menu.ItemAt(index);
-
-        public void SelectItem(NSMenuItem item) => selected = item;
+        public void RemoveAllItems() => menu.RemoveAllItems();
     }
 }

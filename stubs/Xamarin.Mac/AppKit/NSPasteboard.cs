@@ -12,7 +12,6 @@ namespace AppKit
     public interface INSPasteboardWriting
     {
         string[] GetWritableTypesForPasteboard(NSPasteboard pasteboard);
-
         NSObject GetPasteboardPropertyListForType(string type);
     }
 
@@ -25,7 +24,6 @@ namespace AppKit
     public interface INSPasteboardItemDataProvider
     {
         void FinishedWithDataProvider(NSPasteboard pasteboard);
-
         void ProvideDataForType(NSPasteboard pasteboard, NSPasteboardItem item, string type);
     }
 
@@ -41,10 +39,7 @@ namespace AppKit
         internal NSPasteboard Pasteboard { get; set; }
 
         public string[] Types => values.Keys.Union(providers.Keys).ToArray();
-
         public bool SetDataForType(NSData data, string type) => SetValue(data, type);
-
-        public bool SetStringForType(string str, string type) => SetValue(new NSString(str), type);
 
         internal bool SetValue(NSObject value, string type)
         {
@@ -72,11 +67,7 @@ namespace AppKit
         }
 
         public NSData GetDataForType(string type) => GetValue(type) as NSData;
-
-        public string GetStringForType(string type) => GetValue(type)?.ToString();
-
         public string[] GetWritableTypesForPasteboard(NSPasteboard pasteboard) => Types;
-
         public NSObject GetPasteboardPropertyListForType(string type) => GetValue(type);
     }
 
@@ -84,11 +75,7 @@ namespace AppKit
     {
         internal static readonly NSPasteboard Drag = new NSPasteboard();
         readonly List<NSPasteboardItem> items = new List<NSPasteboardItem>();
-
         public static NSPasteboard GeneralPasteboard { get; } = new NSPasteboard();
-
-        public NSPasteboardItem[] PasteboardItems => items.ToArray();
-
         public string[] Types => items.SelectMany(i => i.Types).Distinct().ToArray();
 
         public nint ClearContents()
@@ -96,8 +83,6 @@ namespace AppKit
             items.Clear();
             return Handle;
         }
-
-        public nint DeclareTypes(string[] newTypes, NSObject newOwner) => ClearContents();
 
         NSPasteboardItem First
         {
@@ -118,12 +103,7 @@ namespace AppKit
         }
 
         public bool SetDataForType(NSData data, string dataType) => First.SetValue(data, dataType);
-
-        public bool SetStringForType(string str, string dataType) => First.SetValue(new NSString(str), dataType);
-
         public NSData GetDataForType(string dataType) => items.Select(i => i.GetDataForType(dataType)).FirstOrDefault(d => d != null);
-
-        public string GetStringForType(string dataType) => items.Select(i => i.GetStringForType(dataType)).FirstOrDefault(s => s != null);
 
         // Each writer becomes an item holding every type it writes.
         public bool WriteObjects(INSPasteboardWriting[] objects)
@@ -186,8 +166,6 @@ namespace AppKit
         }
 
         public INSPasteboardWriting Item { get; }
-
-        public CGRect DraggingFrame { get; set; }
     }
 
     public class NSDraggingSession : NSObject
@@ -214,11 +192,10 @@ namespace AppKit
 
     public class NSDraggingInfo : NSObject
     {
-        internal NSDraggingInfo(NSObject source, CGPoint location, NSDragOperation mask)
+        internal NSDraggingInfo(NSObject source, CGPoint location)
         {
             DraggingSource = source;
             DraggingLocation = location;
-            DraggingSourceOperationMask = mask;
         }
 
         public NSPasteboard DraggingPasteboard => NSPasteboard.Drag;
@@ -227,7 +204,5 @@ namespace AppKit
 
         // In the destination window's coordinates.
         public CGPoint DraggingLocation { get; }
-
-        public NSDragOperation DraggingSourceOperationMask { get; }
     }
 }

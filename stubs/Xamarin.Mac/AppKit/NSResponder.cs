@@ -10,13 +10,11 @@ namespace AppKit
         {
         }
 
-        public NSResponder(IntPtr handle)
-            : base(handle)
+        public NSResponder(IntPtr handle) : base(handle)
         {
         }
 
-        public NSResponder(NSCoder coder)
-            : base(coder)
+        public NSResponder(NSCoder coder) : base(coder)
         {
         }
 
@@ -26,23 +24,14 @@ namespace AppKit
         internal static bool Unhandled { get; set; }
 
         public virtual bool AcceptsFirstResponder() => false;
-
         public virtual bool BecomeFirstResponder() => true;
-
         public virtual bool ResignFirstResponder() => true;
-
         public virtual void KeyDown(NSEvent theEvent) => Pass(r => r.KeyDown(theEvent));
-
         public virtual void KeyUp(NSEvent theEvent) => Pass(r => r.KeyUp(theEvent));
-
         public virtual void MouseDown(NSEvent theEvent) => Pass(r => r.MouseDown(theEvent));
-
         public virtual void MouseDragged(NSEvent theEvent) => Pass(r => r.MouseDragged(theEvent));
-
         public virtual void MouseUp(NSEvent theEvent) => Pass(r => r.MouseUp(theEvent));
-
         public virtual void RightMouseDown(NSEvent theEvent) => Pass(r => r.RightMouseDown(theEvent));
-
         public virtual void RightMouseUp(NSEvent theEvent) => Pass(r => r.RightMouseUp(theEvent));
 
         void Pass(Action<NSResponder> send)

@@ -11,22 +11,13 @@ namespace AppKit
     {
         public static NSSavePanel SavePanel => new NSSavePanel();
 
-        public string Message { get; set; }
-
-        public string Prompt { get; set; }
-
-        public string NameFieldStringValue { get; set; } = "";
-
         public string[] AllowedFileTypes { get; set; }
-
-        public bool CanCreateDirectories { get; set; } = true;
 
         public NSUrl DirectoryUrl { get; set; }
 
         public NSUrl Url { get; protected set; }
 
         public string Filename => Url?.Path;
-
         internal virtual string Kind => "save";
 
         // Runs a nested loop until the user chooses a path or cancels; the end of input cancels.
@@ -60,15 +51,11 @@ namespace AppKit
     public class NSOpenPanel : NSSavePanel
     {
         public static NSOpenPanel OpenPanel => new NSOpenPanel();
-
         public bool CanChooseFiles { get; set; } = true;
 
         public bool CanChooseDirectories { get; set; }
 
-        public bool AllowsMultipleSelection { get; set; }
-
         public NSUrl[] Urls => Url == null ? new NSUrl[0] : new[] { Url };
-
         internal override string Kind => "open";
 
         internal override string Choose(string path)

@@ -9,22 +9,7 @@ namespace AppKit
 {
     public class NSClipView : NSView
     {
-        public NSClipView()
-        {
-        }
-
-        public NSClipView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSClipView(NSCoder coder)
-            : base(coder)
-        {
-        }
-
         public bool DrawsBackground { get; set; } = true;
-
         public NSColor BackgroundColor { get; set; } = NSColor.White;
 
         public NSView DocumentView
@@ -52,20 +37,6 @@ namespace AppKit
 
     public class NSScrollView : NSView
     {
-        public NSScrollView()
-        {
-        }
-
-        public NSScrollView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSScrollView(NSCoder coder)
-            : base(coder)
-        {
-        }
-
         public NSClipView ContentView
         {
             get => Subviews.OfType<NSClipView>().FirstOrDefault() ?? (ContentView = new NSClipView());
@@ -96,19 +67,6 @@ namespace AppKit
     {
         readonly HashSet<NSView> collapsed = new HashSet<NSView>();
 
-        public NSSplitView()
-        {
-        }
-
-        public NSSplitView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSSplitView(NSCoder coder)
-            : base(coder)
-        {
-        }
 
         // Vertical dividers, so panes side by side.
         public bool IsVertical { get; set; }
@@ -116,8 +74,6 @@ namespace AppKit
         public nfloat DividerThickness { get; set; } = 1;
 
         public NSSplitViewDelegate Delegate { get; set; }
-
-        public NSView[] ArrangedSubviews => Subviews;
 
         public void InsertArrangedSubview(NSView view, nint index)
         {
@@ -133,9 +89,7 @@ namespace AppKit
         }
 
         public bool IsSubviewCollapsed(NSView subview) => collapsed.Contains(subview);
-
         nfloat Thickness(int divider) => Delegate?.ShouldHideDivider(this, divider) == true ? 0 : DividerThickness;
-
         nfloat Length(NSView view) => collapsed.Contains(view) ? 0 : IsVertical ? view.Frame.Width : view.Frame.Height;
 
         // Moves a divider: the panes on either side change size, a pane pushed to nothing collapses when the delegate lets it.
@@ -195,24 +149,10 @@ namespace AppKit
     public class NSSplitViewDelegate : NSObject
     {
         public virtual bool CanCollapse(NSSplitView splitView, NSView subview) => false;
-
         public virtual bool ShouldHideDivider(NSSplitView splitView, nint dividerIndex) => false;
     }
 
     public class NSStackView : NSView
     {
-        public NSStackView()
-        {
-        }
-
-        public NSStackView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSStackView(NSCoder coder)
-            : base(coder)
-        {
-        }
     }
 }

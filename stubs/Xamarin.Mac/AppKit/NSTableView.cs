@@ -19,60 +19,54 @@ namespace AppKit
         {
         }
 
-        public NSTableView(IntPtr handle)
-            : base(handle)
+        public NSTableView(IntPtr handle) : base(handle)
         {
         }
 
-        public NSTableView(NSCoder coder)
-            : base(coder)
+        public NSTableView(NSCoder coder) : base(coder)
         {
         }
 
         public static NSString SelectionDidChangeNotification => selectionDidChange;
-
         public override bool IsFlipped => true;
-
         public NSTableViewDataSource DataSource { get; set; }
-
         public NSTableViewDelegate Delegate { get; set; }
-
         public nfloat RowHeight { get; set; } = 17;
-
         public bool AllowsMultipleSelection { get; set; }
-
-        public NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
-
         public NSTableColumn[] TableColumns => columns.ToArray();
-
         public nint RowCount => rowViews.Count;
-
         public nint SelectedRow => selected.Count == 0 ? -1 : selected.Min;
-
         public nint SelectedRowCount => selected.Count;
-
         public NSIndexSet SelectedRows => new NSIndexSet(selected);
+        public void AddColumn(NSTableColumn tableColumn) => columns.Add(tableColumn);
+        public bool IsRowSelected(nint row) => selected.Contains(row);
+        public NSTableRowView GetRowView(nint row, bool makeIfNecessary) => row >= 0 && row < rowViews.Count ? rowViews[(int)row] : null;
+        public nint GetRow(CGPoint point) => rowViews.FindIndex(r => point.Y >= r.Frame.Y && point.Y < r.Frame.GetMaxY());
+        public NSDragOperation DraggingSourceOperationMaskForLocal(bool flag) => flag ? NSDragOperation.Every : NSDragOperation.Copy;
+        public void SelectRow(nint row, bool byExtendingSelection) => SetSelection(byExtendingSelection ? selected.Append(row) : new[] { row });
+        public void DeselectRow(nint row) => SetSelection(selected.Where(r => r != row));
+        public void DeselectAll(NSObject sender) => SetSelection(new nint[0]);
+
+        // Row animations are not played here, so there is nothing to group.
+        public void BeginUpdates()
+        {
+        }
+
+        public void EndUpdates()
+        {
+        }
 
         // The array controller a xib "content" binding shows.
         internal NSArrayController Content { get; set; }
-
-        public void AddColumn(NSTableColumn tableColumn)
-        {
-            columns.Add(tableColumn);
-            tableColumn.TableView = this;
-        }
-
-        public bool IsRowSelected(nint row) => selected.Contains(row);
-
         internal virtual nint CountRows() => DataSource?.GetRowCount(this) ?? Content?.ArrangedObjects().Length ?? 0;
-
         internal virtual NSView ViewFor(NSTableColumn column, nint row) => Delegate?.GetViewForItem(this, column, row) ?? (Content != null ? ContentCell(column, row) : null);
-
         internal virtual NSTableRowView RowViewFor(nint row) => null;
-
         internal virtual nfloat HeightOf(nint row) => Delegate?.GetRowHeight(this, row) ?? RowHeight;
+        internal virtual void SelectionDidChange(NSNotification notification) => Delegate?.SelectionDidChange(notification);
+        internal virtual bool SelectionShouldChange() => Delegate?.SelectionShouldChange(this) ?? true;
+        internal virtual bool ShouldSelect(nint row) => Delegate?.ShouldSelectRow(this, row) ?? true;
 
-        // A cell view for an arranged object: the column's prototype, its object value set, its text field showing the object unless bound.
+        // An arranged object's cell: the column's prototype with the object as its value, its text field showing the object unless bound.
         NSView ContentCell(NSTableColumn column, nint row)
         {
             var value = Content.ArrangedObjects()[row];
@@ -136,27 +130,6 @@ namespace AppKit
             return view;
         }
 
-        public NSTableRowView GetRowView(nint row, bool makeIfNecessary) => row >= 0 && row < rowViews.Count ? rowViews[(int)row] : null;
-
-        public nint GetRow(CGPoint point) => rowViews.FindIndex(r => point.Y >= r.Frame.Y && point.Y < r.Frame.GetMaxY());
-
-        // Row animations are not played here, so there is nothing to group.
-        public void BeginUpdates()
-        {
-        }
-
-        public void EndUpdates()
-        {
-        }
-
-        public NSDragOperation DraggingSourceOperationMaskForLocal(bool flag) => flag ? NSDragOperation.Every : NSDragOperation.Copy;
-
-        public void SelectRow(nint row, bool byExtendingSelection) => SetSelection(byExtendingSelection ? selected.Append(row) : new[] { row });
-
-        public void DeselectRow(nint row) => SetSelection(selected.Where(r => r != row));
-
-        public void DeselectAll(NSObject sender) => SetSelection(new nint[0]);
-
         // Programmatic selection: the delegate only hears that it changed.
         void SetSelection(IEnumerable<nint> rows)
         {
@@ -175,12 +148,6 @@ namespace AppKit
             NSNotificationCenter.DefaultCenter.PostNotification(notification);
         }
 
-        internal virtual void SelectionDidChange(NSNotification notification) => Delegate?.SelectionDidChange(notification);
-
-        internal virtual bool SelectionShouldChange() => Delegate?.SelectionShouldChange(this) ?? true;
-
-        internal virtual bool ShouldSelect(nint row) => Delegate?.ShouldSelectRow(this, row) ?? true;
-
         // The user clicked a row (with command: toggled; with shift: a range from the first selected row).
         internal string UserSelect(nint row, bool toggle, bool range)
         {
@@ -192,10 +159,10 @@ namespace AppKit
             {
                 return "selection refused";
             }
-            var multiple = AllowsMultipleSelection && (toggle || range);
-            var rows = !multiple ? new[] { row }
+            var anchor = Math.Max(SelectedRow, 0);
+            var rows = !AllowsMultipleSelection || !toggle && !range ? new[] { row }
                 : toggle ? (selected.Contains(row) ? selected.Where(r => r != row) : selected.Append(row))
-                : Enumerable.Range((int)Math.Min(row, Math.Max(SelectedRow, 0)), (int)Math.Abs(row - Math.Max(SelectedRow, 0)) + 1).Select(r => (nint)r);
+                : Enumerable.Range((int)Math.Min(row, anchor), (int)Math.Abs(row - anchor) + 1).Select(r => (nint)r);
             SetSelection(rows.ToList());
             PerformAction();
             return "ok";
@@ -212,21 +179,27 @@ namespace AppKit
         {
         }
 
-        public NSOutlineView(IntPtr handle)
-            : base(handle)
+        public NSOutlineView(IntPtr handle) : base(handle)
         {
         }
 
-        public NSOutlineView(NSCoder coder)
-            : base(coder)
+        public NSOutlineView(NSCoder coder) : base(coder)
         {
         }
 
         public static NSString ItemDidExpandNotification => itemDidExpand;
-
         public new NSOutlineViewDataSource DataSource { get; set; }
-
         public new NSOutlineViewDelegate Delegate { get; set; }
+        public NSObject ItemAtRow(nint row) => row >= 0 && row < rows.Count ? rows[(int)row].Item : null;
+        public nint RowForItem(NSObject item) => rows.FindIndex(r => r.Item == item);
+        public bool IsItemExpanded(NSObject item) => expanded.Contains(item);
+        public bool IsExpandable(NSObject item) => DataSource?.ItemExpandable(this, item) ?? false;
+        internal override NSView ViewFor(NSTableColumn column, nint row) => Delegate?.GetView(this, column, rows[(int)row].Item);
+        internal override NSTableRowView RowViewFor(nint row) => Delegate?.RowViewForItem(this, rows[(int)row].Item);
+        internal override nfloat HeightOf(nint row) => Delegate?.GetRowHeight(this, rows[(int)row].Item) ?? RowHeight;
+        internal override void SelectionDidChange(NSNotification notification) => Delegate?.SelectionDidChange(notification);
+        internal override bool SelectionShouldChange() => Delegate?.SelectionShouldChange(this) ?? true;
+        internal override bool ShouldSelect(nint row) => Delegate?.ShouldSelectItem(this, ItemAtRow(row)) ?? true;
 
         // The visible items, depth first through the expanded ones.
         internal override nint CountRows()
@@ -234,8 +207,7 @@ namespace AppKit
             rows = new List<(NSObject, NSObject, int)>();
             void Add(NSObject parent)
             {
-                var count = DataSource?.GetChildrenCount(this, parent) ?? 0;
-                for (var i = 0; i < count; i++)
+                for (var i = 0; i < (DataSource?.GetChildrenCount(this, parent) ?? 0); i++)
                 {
                     var child = DataSource.GetChild(this, i, parent);
                     rows.Add((child, parent, i));
@@ -248,26 +220,6 @@ namespace AppKit
             Add(null);
             return rows.Count;
         }
-
-        internal override NSView ViewFor(NSTableColumn column, nint row) => Delegate?.GetView(this, column, rows[(int)row].Item);
-
-        internal override NSTableRowView RowViewFor(nint row) => Delegate?.RowViewForItem(this, rows[(int)row].Item);
-
-        internal override nfloat HeightOf(nint row) => Delegate?.GetRowHeight(this, rows[(int)row].Item) ?? RowHeight;
-
-        internal override void SelectionDidChange(NSNotification notification) => Delegate?.SelectionDidChange(notification);
-
-        internal override bool SelectionShouldChange() => Delegate?.SelectionShouldChange(this) ?? true;
-
-        internal override bool ShouldSelect(nint row) => Delegate?.ShouldSelectItem(this, ItemAtRow(row)) ?? true;
-
-        public NSObject ItemAtRow(nint row) => row >= 0 && row < rows.Count ? rows[(int)row].Item : null;
-
-        public nint RowForItem(NSObject item) => rows.FindIndex(r => r.Item == item);
-
-        public bool IsItemExpanded(NSObject item) => expanded.Contains(item);
-
-        public bool IsExpandable(NSObject item) => DataSource?.ItemExpandable(this, item) ?? false;
 
         public void ExpandItem(NSObject item)
         {
@@ -287,7 +239,7 @@ namespace AppKit
             }
         }
 
-        // Where a drop at a point lands: on an item's middle, or between children above and below it.
+        // Where a drop lands: on the middle of a row's item, or between children above or below it.
         internal (NSObject Item, nint Index) DropTarget(CGPoint point)
         {
             var row = GetRow(point);
@@ -310,11 +262,8 @@ namespace AppKit
     public class NSTableViewDelegate : NSObject
     {
         public virtual NSView GetViewForItem(NSTableView tableView, NSTableColumn tableColumn, nint row) => null;
-
         public virtual nfloat GetRowHeight(NSTableView tableView, nint row) => tableView.RowHeight;
-
         public virtual bool SelectionShouldChange(NSTableView tableView) => true;
-
         public virtual bool ShouldSelectRow(NSTableView tableView, nint row) => true;
 
         public virtual void SelectionDidChange(NSNotification notification)
@@ -325,32 +274,23 @@ namespace AppKit
     public class NSOutlineViewDataSource : NSObject
     {
         public virtual nint GetChildrenCount(NSOutlineView outlineView, NSObject item) => 0;
-
         public virtual NSObject GetChild(NSOutlineView outlineView, nint childIndex, NSObject item) => null;
-
         public virtual bool ItemExpandable(NSOutlineView outlineView, NSObject item) => false;
-
         public virtual INSPasteboardWriting PasteboardWriterForItem(NSOutlineView outlineView, NSObject item) => null;
+        public virtual NSDragOperation ValidateDrop(NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => NSDragOperation.None;
+        public virtual bool AcceptDrop(NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => false;
 
         public virtual void DraggingSessionWillBegin(NSOutlineView outlineView, NSDraggingSession session, CGPoint screenPoint, NSArray draggedItems)
         {
         }
-
-        public virtual NSDragOperation ValidateDrop(NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => NSDragOperation.None;
-
-        public virtual bool AcceptDrop(NSOutlineView outlineView, NSDraggingInfo info, NSObject item, nint index) => false;
     }
 
     public class NSOutlineViewDelegate : NSObject
     {
         public virtual NSView GetView(NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => null;
-
         public virtual NSTableRowView RowViewForItem(NSOutlineView outlineView, NSObject item) => null;
-
         public virtual nfloat GetRowHeight(NSOutlineView outlineView, NSObject item) => outlineView.RowHeight;
-
         public virtual bool SelectionShouldChange(NSOutlineView outlineView) => true;
-
         public virtual bool ShouldSelectItem(NSOutlineView outlineView, NSObject item) => true;
 
         public virtual void SelectionDidChange(NSNotification notification)
@@ -360,22 +300,8 @@ namespace AppKit
 
     public class NSTableColumn : NSObject
     {
-        public NSTableColumn()
-        {
-        }
-
-        public NSTableColumn(string identifier)
-        {
-            Identifier = identifier;
-        }
-
         public string Identifier { get; set; }
-
-        public string Title { get; set; } = "";
-
         public nfloat Width { get; set; } = 100;
-
-        public NSTableView TableView { get; internal set; }
 
         // The xib's prototype cell views by identifier.
         internal Dictionary<string, NibPrototype> Prototypes { get; } = new Dictionary<string, NibPrototype>();
@@ -383,28 +309,10 @@ namespace AppKit
 
     public class NSTableRowView : NSView
     {
-        public NSTableRowView()
-        {
-        }
-
-        public NSTableRowView(IntPtr handle)
-            : base(handle)
-        {
-        }
-
-        public NSTableRowView(NSCoder coder)
-            : base(coder)
-        {
-        }
-
         public override bool IsFlipped => true;
-
         public virtual bool Selected { get; set; }
-
         public NSTableViewSelectionHighlightStyle SelectionHighlightStyle { get; set; }
-
         public virtual NSBackgroundStyle InteriorBackgroundStyle => Selected ? NSBackgroundStyle.Dark : NSBackgroundStyle.Light;
-
         public NSView ViewAtColumn(nint column) => column >= 0 && column < Subviews.Length ? Subviews[column] : null;
 
         public virtual void DrawSelection(CGRect dirtyRect)
@@ -430,19 +338,15 @@ namespace AppKit
         {
         }
 
-        public NSTableCellView(IntPtr handle)
-            : base(handle)
+        public NSTableCellView(IntPtr handle) : base(handle)
         {
         }
 
-        public NSTableCellView(NSCoder coder)
-            : base(coder)
+        public NSTableCellView(NSCoder coder) : base(coder)
         {
         }
 
         public NSTextField TextField { get; set; }
-
-        public NSImageView ImageView { get; set; }
 
         public NSObject ObjectValue
         {
@@ -459,15 +363,7 @@ namespace AppKit
     public class NSArrayController : NSObject
     {
         readonly List<NSObject> content = new List<NSObject>();
-
-        public NSArrayController()
-        {
-        }
-
-        public NSArrayController(NSCoder coder)
-            : base(coder)
-        {
-        }
+        public NSObject[] ArrangedObjects() => content.ToArray();
 
         public void AddObject(NSObject obj)
         {
@@ -475,7 +371,5 @@ namespace AppKit
             content.Add(obj);
             DidChangeValue("arrangedObjects");
         }
-
-        public NSObject[] ArrangedObjects() => content.ToArray();
     }
 }

@@ -16,13 +16,11 @@ namespace AppKit
         {
         }
 
-        public NSViewController(IntPtr handle)
-            : base(handle)
+        public NSViewController(IntPtr handle) : base(handle)
         {
         }
 
-        public NSViewController(NSCoder coder)
-            : base(coder)
+        public NSViewController(NSCoder coder) : base(coder)
         {
         }
 

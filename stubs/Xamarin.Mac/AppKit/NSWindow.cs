@@ -20,13 +20,11 @@ namespace AppKit
         {
         }
 
-        public NSWindow(IntPtr handle)
-            : base(handle)
+        public NSWindow(IntPtr handle) : base(handle)
         {
         }
 
-        public NSWindow(NSCoder coder)
-            : base(coder)
+        public NSWindow(NSCoder coder) : base(coder)
         {
         }
 
@@ -59,15 +57,13 @@ namespace AppKit
         }
 
         public bool IsKeyWindow => NSApplication.SharedApplication.KeyWindow == this;
-
-        public virtual bool CanBecomeMainWindow => true;
+        internal virtual bool CanBecomeMainWindow => true;
 
         public NSWindowController WindowController { get; set; }
 
         public NSWindowDelegate Delegate { get; set; }
 
         public override NSResponder NextResponder => WindowController;
-
         public NSResponder FirstResponder => firstResponder ?? this;
 
         public NSView ContentView
@@ -154,9 +150,7 @@ namespace AppKit
         }
 
         public void OrderFront(NSObject sender) => NSApplication.SharedApplication.Order(this, false);
-
         public void MakeKeyAndOrderFront(NSObject sender) => NSApplication.SharedApplication.Order(this, true);
-
         public void OrderOut(NSObject sender) => NSApplication.SharedApplication.Unorder(this);
 
         public void Close()
@@ -170,22 +164,18 @@ namespace AppKit
 
     public class NSPanel : NSWindow
     {
-        public override bool CanBecomeMainWindow => false;
+        internal override bool CanBecomeMainWindow => false;
     }
 
     public class NSColorPanel : NSPanel
     {
         static NSColorPanel shared;
-
         public static bool SharedColorPanelExists => shared != null;
-
         public static NSColorPanel SharedColorPanel => shared ??= new NSColorPanel();
     }
 
     public class NSWindowDelegate : NSObject
     {
-        public virtual bool WindowShouldClose(NSObject sender) => true;
-
         public virtual void WillClose(NSNotification notification)
         {
         }
@@ -196,13 +186,11 @@ namespace AppKit
         NSWindow window;
         NSViewController contentViewController;
 
-        public NSWindowController(IntPtr handle)
-            : base(handle)
+        public NSWindowController(IntPtr handle) : base(handle)
         {
         }
 
-        public NSWindowController(NSCoder coder)
-            : base(coder)
+        public NSWindowController(NSCoder coder) : base(coder)
         {
         }
 
@@ -211,14 +199,7 @@ namespace AppKit
             WindowNibName = windowNibName;
         }
 
-        public NSWindowController(NSWindow window)
-        {
-            Window = window;
-        }
-
         public string WindowNibName { get; }
-
-        public bool IsWindowLoaded => window != null;
 
         // Loaded from the nib on first use; a content view controller set before then is shown once the window exists.
         public NSWindow Window
@@ -269,7 +250,6 @@ namespace AppKit
         }
 
         public virtual void ShowWindow(NSObject sender) => Window?.MakeKeyAndOrderFront(sender);
-
         public virtual void Close() => window?.Close();
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for CoreGraphics' CGImage and CGColor (macOS host): a SkiaSharp bitmap and an RGBA colour.
-using System;
 using SkiaSharp;
 
 namespace CoreGraphics
@@ -12,10 +11,6 @@ namespace CoreGraphics
         }
 
         internal SKBitmap Bitmap { get; }
-
-        public nint Width => Bitmap.Width;
-
-        public nint Height => Bitmap.Height;
     }
 
     public class CGColor

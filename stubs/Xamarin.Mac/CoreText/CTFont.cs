@@ -26,8 +26,7 @@ namespace CoreText
 
     public class CTFont
     {
-        public CTFont(string name, nfloat size)
-            : this(NSFont.FromFontName(name, size) ?? NSFont.SystemFontOfSize(size))
+        public CTFont(string name, nfloat size) : this(NSFont.FromFontName(name, size) ?? NSFont.SystemFontOfSize(size))
         {
         }
 
@@ -39,7 +38,6 @@ namespace CoreText
         internal NSFont Font { get; }
 
         public string FullName => Font.FontName;
-
         public nfloat Size => Font.PointSize;
 
         // A font without glyphs for plain Latin letters is a symbol font.

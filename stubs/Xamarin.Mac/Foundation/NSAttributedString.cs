@@ -20,19 +20,12 @@ namespace Foundation
         public string Value { get; protected set; }
 
         public nint Length => Value.Length;
-
         public CGSize Size => TextLayout.Size(this);
-
         public void DrawString(CGPoint point) => TextLayout.Draw(this, new CGRect(point, Size));
-
         public void DrawInRect(CGRect rect) => TextLayout.Draw(this, rect);
-
         internal NSObject AttributeAt(string key, int index) => Attributes.LastOrDefault(a => a.Key == key && index >= a.Start && index < a.Start + a.Length).Value;
-
         internal NSFont FontAt(int index) => AttributeAt(NSStringAttributeKey.Font, index) as NSFont ?? defaultFont;
-
         internal NSColor ColorAt(int index) => AttributeAt(NSStringAttributeKey.ForegroundColor, index) as NSColor ?? NSColor.Black;
-
         internal NSParagraphStyle ParagraphStyleAt(int index) => AttributeAt(NSStringAttributeKey.ParagraphStyle, index) as NSParagraphStyle;
 
         // Stretches of text whose font and colour stay the same.
@@ -58,8 +51,7 @@ namespace Foundation
 
     public class NSMutableAttributedString : NSAttributedString
     {
-        public NSMutableAttributedString(string str)
-            : base(str)
+        public NSMutableAttributedString(string str) : base(str)
         {
         }
 

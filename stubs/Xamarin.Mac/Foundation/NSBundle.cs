@@ -3,30 +3,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Xamarin.Mac.Host;
 
 namespace Foundation
 {
     public class NSBundle : NSObject
     {
         public static NSBundle MainBundle { get; } = new NSBundle();
-
         public string BundleIdentifier => (Assembly.GetEntryAssembly() ?? typeof(NSBundle).Assembly).GetName().Name;
-
         public string ResourcePath => AppContext.BaseDirectory;
-
-        public string BundlePath => AppContext.BaseDirectory;
 
         public string PathForResource(string name, string ofType)
         {
             var path = Path.Combine(ResourcePath, string.IsNullOrEmpty(ofType) ? name : name + "." + ofType.TrimStart('.'));
             return File.Exists(path) || Directory.Exists(path) ? path : null;
-        }
-
-        public bool LoadNib(string nibName, NSObject owner, out NSArray topLevelObjects)
-        {
-            topLevelObjects = new NSArray(NibLoader.Load(nibName, owner).TopLevel);
-            return true;
         }
     }
 
@@ -40,9 +29,7 @@ namespace Foundation
         }
 
         public nint Major { get; set; }
-
         public nint Minor { get; set; }
-
         public nint PatchVersion { get; set; }
     }
 
@@ -64,27 +51,17 @@ namespace Foundation
         {
             var current = OperatingSystemVersion;
             return current.Major != version.Major ? current.Major > version.Major
-                : current.Minor != version.Minor ? current.Minor > version.Minor
-                : current.PatchVersion >= version.PatchVersion;
+                : current.Minor != version.Minor ? current.Minor > version.Minor : current.PatchVersion >= version.PatchVersion;
         }
     }
 
     public class NSUserDefaults : NSObject
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
         public static NSUserDefaults StandardUserDefaults { get; } = new NSUserDefaults();
-
         public void SetBool(bool value, string defaultName) => values[defaultName] = value;
-
         public void SetInt(nint value, string defaultName) => values[defaultName] = value;
-
-        public void SetString(string value, string defaultName) => values[defaultName] = value;
-
         public bool BoolForKey(string defaultName) => values.TryGetValue(defaultName, out var value) && value is bool b && b;
-
         public nint IntForKey(string defaultName) => values.TryGetValue(defaultName, out var value) && value is nint n ? n : 0;
-
-        public string StringForKey(string defaultName) => values.TryGetValue(defaultName, out var value) ? value as string : null;
     }
 }

@@ -16,9 +16,7 @@ namespace Foundation
     public class NSCoder : NSObject
     {
         internal readonly Dictionary<string, string> Values = new Dictionary<string, string>();
-
         public void Encode(int val, string key) => Values[key] = val.ToString(CultureInfo.InvariantCulture);
-
         public int DecodeInt(string key) => Values.TryGetValue(key, out var value) ? int.Parse(value, CultureInfo.InvariantCulture) : 0;
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Foundation's NSData (macOS host): bytes from streams, files and base64, saved to files.
+// Stand-in for Foundation's NSData (macOS host): bytes from streams and base64, saved to files.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,14 +11,9 @@ namespace Foundation
         IgnoreUnknownCharacters = 1,
     }
 
-    [Flags]
     public enum NSDataBase64EncodingOptions : ulong
     {
         None = 0,
-        SixtyFourCharacterLineLength = 1,
-        SeventySixCharacterLineLength = 2,
-        EndLineWithCarriageReturn = 16,
-        EndLineWithLineFeed = 32,
     }
 
     public class NSData : NSObject
@@ -32,16 +27,9 @@ namespace Foundation
 
         public NSData(string base64String, NSDataBase64DecodingOptions options)
             : this(Convert.FromBase64String(options == NSDataBase64DecodingOptions.IgnoreUnknownCharacters
-                ? new string(base64String.Where(c => char.IsLetterOrDigit(c) && c < 128 || c == '+' || c == '/' || c == '=').ToArray())
-                : base64String))
+                ? new string(base64String.Where(c => c < 128 && char.IsLetterOrDigit(c) || c == '+' || c == '/' || c == '=').ToArray()) : base64String))
         {
         }
-
-        public nuint Length => (nuint)bytes.Length;
-
-        public static NSData FromArray(byte[] buffer) => new NSData(buffer.ToArray());
-
-        public static NSData FromFile(string path) => File.Exists(path) ? new NSData(File.ReadAllBytes(path)) : null;
 
         public static NSData FromStream(Stream stream)
         {
@@ -53,18 +41,16 @@ namespace Foundation
         }
 
         public byte[] ToArray() => bytes.ToArray();
-
-        public Stream AsStream() => new MemoryStream(bytes, false);
+        public string GetBase64EncodedString(NSDataBase64EncodingOptions options) => Convert.ToBase64String(bytes);
 
         public bool Save(string file, bool auxiliaryFile)
         {
             try
             {
-                var target = auxiliaryFile ? file + ".tmp" : file;
-                File.WriteAllBytes(target, bytes);
+                File.WriteAllBytes(auxiliaryFile ? file + ".tmp" : file, bytes);
                 if (auxiliaryFile)
                 {
-                    File.Move(target, file, true);
+                    File.Move(file + ".tmp", file, true);
                 }
                 return true;
             }
@@ -72,20 +58,6 @@ namespace Foundation
             {
                 return false;
             }
-        }
-
-        public string GetBase64EncodedString(NSDataBase64EncodingOptions options)
-        {
-            var text = Convert.ToBase64String(bytes);
-            var width = options.HasFlag(NSDataBase64EncodingOptions.SixtyFourCharacterLineLength) ? 64
-                : options.HasFlag(NSDataBase64EncodingOptions.SeventySixCharacterLineLength) ? 76 : 0;
-            if (width == 0)
-            {
-                return text;
-            }
-            var end = options.HasFlag(NSDataBase64EncodingOptions.EndLineWithCarriageReturn) ? "\r" : "";
-            end += options.HasFlag(NSDataBase64EncodingOptions.EndLineWithLineFeed) || end == "" ? "\n" : "";
-            return string.Join(end, Enumerable.Range(0, (text.Length + width - 1) / width).Select(i => text.Substring(i * width, Math.Min(width, text.Length - i * width))));
         }
     }
 }

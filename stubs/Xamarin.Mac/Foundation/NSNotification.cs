@@ -21,7 +21,6 @@ namespace Foundation
     public class NSNotificationCenter : NSObject
     {
         readonly List<Observer> observers = new List<Observer>();
-
         public static NSNotificationCenter DefaultCenter { get; } = new NSNotificationCenter();
 
         public NSObject AddObserver(NSString aName, Action<NSNotification> notify, NSObject fromObject = null)

@@ -13,41 +13,39 @@ namespace Foundation
         static readonly Dictionary<IntPtr, WeakReference<NSObject>> live = new Dictionary<IntPtr, WeakReference<NSObject>>();
         Dictionary<string, List<Action>> observers;
 
-        public NSObject()
-            : this(IntPtr.Zero)
+        public NSObject() : this(IntPtr.Zero)
         {
         }
 
-        public NSObject(NSCoder coder)
-            : this(IntPtr.Zero)
+        public NSObject(NSCoder coder) : this(IntPtr.Zero)
         {
         }
 
         // A zero handle gets a new one; a known handle keeps pointing at the object first made with it.
         public NSObject(IntPtr handle)
         {
+            Register(handle);
+        }
+
+        public IntPtr Handle { get; private set; }
+        internal List<XibBinding> XibBindings { get; set; }
+        internal Dictionary<string, string> RuntimeAttributes { get; set; }
+
+        void Register(IntPtr handle)
+        {
             Handle = handle == IntPtr.Zero ? (IntPtr)Interlocked.Increment(ref lastHandle) : handle;
             lock (live)
             {
-                if (!live.TryGetValue(Handle, out var known) || !known.TryGetTarget(out _))
+                if (Lookup(Handle) == null)
                 {
                     live[Handle] = new WeakReference<NSObject>(this);
                 }
                 if (live.Count % 4096 == 0)
                 {
-                    foreach (var dead in live.Where(p => !p.Value.TryGetTarget(out _)).Select(p => p.Key).ToList())
-                    {
-                        live.Remove(dead);
-                    }
+                    live.Where(p => !p.Value.TryGetTarget(out _)).Select(p => p.Key).ToList().ForEach(h => live.Remove(h));
                 }
             }
         }
-
-        public IntPtr Handle { get; private set; }
-
-        internal List<XibBinding> XibBindings { get; set; }
-
-        internal Dictionary<string, string> RuntimeAttributes { get; set; }
 
         internal static NSObject Lookup(IntPtr handle)
         {
@@ -62,9 +60,7 @@ namespace Foundation
         }
 
         public void InvokeOnMainThread(Action action) => MainLoop.Invoke(action);
-
         public void BeginInvokeOnMainThread(Action action) => MainLoop.BeginInvoke(action);
-
         public virtual bool IsEqual(NSObject anObject) => Equals(anObject);
 
         public virtual NSObject Copy()
@@ -72,15 +68,9 @@ namespace Foundation
             var copy = (NSObject)MemberwiseClone();
             copy.observers = null;
             copy.XibBindings = null;
-            copy.Handle = (IntPtr)Interlocked.Increment(ref lastHandle);
-            lock (live)
-            {
-                live[copy.Handle] = new WeakReference<NSObject>(copy);
-            }
+            copy.Register(IntPtr.Zero);
             return copy;
         }
-
-        public virtual NSObject MutableCopy() => Copy();
 
         // Observers here ask for the new value only, so nothing is told before the change.
         public void WillChangeValue(string forKey)
@@ -92,19 +82,12 @@ namespace Foundation
             List<Action> told;
             lock (this)
             {
-                if (observers == null || !observers.TryGetValue(forKey, out var list))
-                {
-                    return;
-                }
-                told = list.ToList();
+                told = observers != null && observers.TryGetValue(forKey, out var list) ? list.ToList() : null;
             }
-            foreach (var observer in told)
-            {
-                observer();
-            }
+            told?.ForEach(o => o());
         }
 
-        internal IDisposable Observe(string key, Action changed)
+        internal void Observe(string key, Action changed)
         {
             lock (this)
             {
@@ -114,26 +97,7 @@ namespace Foundation
                     observers[key] = list = new List<Action>();
                 }
                 list.Add(changed);
-                return new Unobserve(() =>
-                {
-                    lock (this)
-                    {
-                        list.Remove(changed);
-                    }
-                });
             }
-        }
-
-        sealed class Unobserve : IDisposable
-        {
-            readonly Action undo;
-
-            public Unobserve(Action undo)
-            {
-                this.undo = undo;
-            }
-
-            public void Dispose() => undo();
         }
 
         public void Dispose()
@@ -146,7 +110,7 @@ namespace Foundation
         {
             lock (live)
             {
-                if (live.TryGetValue(Handle, out var known) && known.TryGetTarget(out var target) && target == this)
+                if (Lookup(Handle) == this)
                 {
                     live.Remove(Handle);
                 }

@@ -12,28 +12,18 @@ namespace Foundation
         }
 
         internal string Value { get; set; }
-
-        public nint Length => Value.Length;
-
         public static implicit operator string(NSString str) => str?.Value;
-
         public static explicit operator NSString(string str) => str == null ? null : new NSString(str);
-
         public static bool operator ==(NSString a, NSString b) => a?.Value == b?.Value;
-
         public static bool operator !=(NSString a, NSString b) => a?.Value != b?.Value;
-
         public override bool Equals(object obj) => obj is NSString other && other.Value == Value;
-
         public override int GetHashCode() => Value.GetHashCode();
-
         public override string ToString() => Value;
     }
 
     public class NSMutableString : NSString
     {
-        public NSMutableString()
-            : base("")
+        public NSMutableString() : base("")
         {
         }
 
@@ -48,29 +38,13 @@ namespace Foundation
         }
 
         internal double DoubleValue { get; }
-
         public static implicit operator NSNumber(long value) => new NSNumber(value);
-
         public static implicit operator NSNumber(ulong value) => new NSNumber(value);
-
         public static implicit operator NSNumber(double value) => new NSNumber(value);
-
-        public static implicit operator NSNumber(bool value) => new NSNumber(value ? 1 : 0);
-
         public static explicit operator int(NSNumber number) => (int)number.DoubleValue;
-
-        public static explicit operator long(NSNumber number) => (long)number.DoubleValue;
-
         public static explicit operator ulong(NSNumber number) => (ulong)number.DoubleValue;
-
-        public static explicit operator double(NSNumber number) => number.DoubleValue;
-
-        public static explicit operator bool(NSNumber number) => number.DoubleValue != 0;
-
         public override bool Equals(object obj) => obj is NSNumber other && other.DoubleValue.Equals(DoubleValue);
-
         public override int GetHashCode() => DoubleValue.GetHashCode();
-
         public override string ToString() => DoubleValue.ToString(CultureInfo.InvariantCulture);
     }
 }

@@ -23,7 +23,6 @@ namespace Foundation
         internal DateTime FireDate { get; set; }
 
         public bool IsValid { get; private set; } = true;
-
         public static NSTimer CreateScheduledTimer(double seconds, Action<NSTimer> block) => CreateScheduledTimer(seconds, false, block);
 
         public static NSTimer CreateScheduledTimer(double seconds, bool repeats, Action<NSTimer> block)

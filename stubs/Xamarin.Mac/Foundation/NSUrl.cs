@@ -11,18 +11,9 @@ namespace Foundation
             AbsoluteString = urlString;
         }
 
-        public static NSUrl FromFilename(string url) => new NSUrl(new Uri(System.IO.Path.GetFullPath(url)).AbsoluteUri);
-
         public string AbsoluteString { get; }
-
-        public bool IsFileUrl => AbsoluteString.StartsWith("file:", StringComparison.OrdinalIgnoreCase);
-
         public string Path => Uri.TryCreate(AbsoluteString, UriKind.Absolute, out var uri) ? (uri.IsFile ? uri.LocalPath : uri.AbsolutePath) : AbsoluteString;
-
-        public override bool Equals(object obj) => obj is NSUrl other && other.AbsoluteString == AbsoluteString;
-
-        public override int GetHashCode() => AbsoluteString.GetHashCode();
-
+        public static NSUrl FromFilename(string url) => new NSUrl(new Uri(System.IO.Path.GetFullPath(url)).AbsoluteUri);
         public override string ToString() => AbsoluteString;
     }
 
@@ -34,21 +25,15 @@ namespace Foundation
             MainDocumentURL = url;
         }
 
-        public static NSUrlRequest FromUrl(NSUrl url) => new NSUrlRequest(url);
-
-        public virtual NSUrl Url { get; set; }
-
-        public virtual NSUrl MainDocumentURL { get; set; }
-
-        public virtual NSDictionary Headers { get; set; } = new NSDictionary();
-
-        public override NSObject MutableCopy() => new NSMutableUrlRequest(Url) { MainDocumentURL = MainDocumentURL, Headers = new NSMutableDictionary(Headers, false) };
+        public NSUrl Url { get; set; }
+        public NSUrl MainDocumentURL { get; set; }
+        public NSDictionary Headers { get; set; } = new NSDictionary();
+        public NSObject MutableCopy() => new NSMutableUrlRequest(Url) { MainDocumentURL = MainDocumentURL, Headers = new NSMutableDictionary(Headers, false) };
     }
 
     public class NSMutableUrlRequest : NSUrlRequest
     {
-        public NSMutableUrlRequest(NSUrl url)
-            : base(url)
+        public NSMutableUrlRequest(NSUrl url) : base(url)
         {
         }
     }
@@ -62,16 +47,13 @@ namespace Foundation
         }
 
         public NSUrl Url { get; }
-
         public string MimeType { get; }
-
-        public string SuggestedFilename => System.IO.Path.GetFileName(Url?.Path ?? "") is var name && name != "" ? name : "Unknown";
+        public string SuggestedFilename => System.IO.Path.GetFileName(Url.Path);
     }
 
     public class NSHttpUrlResponse : NSUrlResponse
     {
-        public NSHttpUrlResponse(NSUrl url, string mimeType, NSData bodyData)
-            : base(url, mimeType)
+        public NSHttpUrlResponse(NSUrl url, string mimeType, NSData bodyData) : base(url, mimeType)
         {
             BodyData = bodyData;
         }
@@ -83,25 +65,18 @@ namespace Foundation
     {
         public NSHttpCookie(string name, string value, string path, string domain)
         {
-            Name = name;
-            Value = value;
-            Path = path;
-            Domain = domain;
+            (Name, Value, Path, Domain) = (name, value, path, domain);
         }
 
         public string Name { get; }
-
         public string Value { get; }
-
         public string Path { get; }
-
         public string Domain { get; }
     }
 
     public class NSHttpCookieStorage : NSObject
     {
         internal readonly List<NSHttpCookie> Cookies = new List<NSHttpCookie>();
-
         public static NSHttpCookieStorage SharedStorage { get; } = new NSHttpCookieStorage();
 
         public void SetCookie(NSHttpCookie cookie)
@@ -123,20 +98,13 @@ namespace Foundation
         }
 
         public string Domain { get; }
-
         public nint Code { get; }
-
-        public string LocalizedDescription => $"{Domain} error {Code}";
     }
 
     public enum NSUrlError
     {
-        Unknown = -1,
         Cancelled = -999,
-        BadURL = -1000,
         TimedOut = -1001,
-        CannotFindHost = -1003,
-        CannotConnectToHost = -1004,
         NotConnectedToInternet = -1009,
     }
 }

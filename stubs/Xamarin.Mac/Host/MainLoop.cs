@@ -102,9 +102,7 @@ namespace Xamarin.Mac.Host
 
         // async void methods count themselves here while they run.
         public override void OperationStarted() => Locked(() => operations++);
-
         public override void OperationCompleted() => Locked(() => stuck = Math.Min(stuck, --operations));
-
         public override SynchronizationContext CreateCopy() => this;
 
         internal void ReadInput(TextReader reader)

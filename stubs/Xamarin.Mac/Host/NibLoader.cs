@@ -1,17 +1,16 @@
-// Stand-in for AppKit's nib loading (macOS host): reads <name>.xib beside the program in this subset of Xcode's format:
-//   <document><objects> ... </objects></document>; placeholders customObject id="-2" (File's Owner, the owner passed in), "-1" (First Responder), "-3" (Application).
-//   Objects by element (view customView button textField secureTextField popUpButton imageView scrollView clipView splitView stackView
-//   collectionView collectionViewItem tableView outlineView tableColumn tableCellView tableRowView textView wkWebView webView menu menuItem
-//   window panel customObject arrayController viewController collectionViewFlowLayout) or by customClass="<[Register] name>".
-//   Attributes: id identifier title tag state(on/off/mixed) enabled="NO" hidden="YES" toolTip image stringValue keyEquivalent isSeparatorItem
-//   vertical selectable editable allowsMultipleSelection rowHeight width autoenablesItems visibleAtLaunch="YES" (windows stay hidden otherwise).
-//   Children: <rect key="frame|contentRect" x y width height/>, <autoresizingMask key="autoresizingMask" widthSizable="YES" .../>, <subviews>, <items>,
-//   <tableColumns>/<prototypeCellViews>, <buttonCell|textFieldCell|popUpButtonCell key="cell" title type="check|radio" state editable customClass/>,
-//   <menu key="submenu|menu">, <view key="contentView">, <modifierMask key="keyEquivalentModifierMask" command shift option control/>,
-//   <constraints><constraint firstItem firstAttribute secondItem secondAttribute relation multiplier constant/></constraints>,
-//   <connections><outlet property destination/><action selector target/><binding name keyPath destination/></connections>,
-//   <userDefinedRuntimeAttributes><userDefinedRuntimeAttribute type="string|number|boolean" keyPath value/></userDefinedRuntimeAttributes>.
-//   An outlet's destination without an identifier takes the outlet's name as its identifier. AwakeFromNib then runs on the made objects and the owner.
+// Stand-in for AppKit's nib loading (macOS host): reads <name>.xib beside the program, in this subset of Xcode's format:
+//   <document><objects>...</objects></document>; placeholders customObject id="-2" (File's Owner: the owner passed in), "-1" (First Responder), "-3" (Application).
+//   Objects by element (view customView button textField secureTextField popUpButton imageView scrollView clipView splitView stackView collectionView
+//   collectionViewItem collectionViewFlowLayout tableView outlineView tableColumn tableCellView tableRowView textView wkWebView menu menuItem window panel
+//   customObject arrayController viewController) or by customClass (a [Register] name). An attribute sets the property of that name (identifier title tag
+//   toolTip enabled="NO" hidden="YES" state="on" image stringValue keyEquivalent rowHeight selectable autoenablesItems ...); vertical, isSeparatorItem,
+//   visibleAtLaunch="YES" (else a window stays hidden until shown). Children: <rect key="frame|contentRect" x y width height/>, <autoresizingMask
+//   widthSizable="YES" .../>, <subviews>, <items>, <tableColumns>, <prototypeCellViews>, a <...Cell key="cell" title type="check|radio" editable customClass>
+//   whose attributes are the control's (a popUpButtonCell holds <menu key="menu"> and selectedItem), <modifierMask command shift option control/>,
+//   <size key="itemSize"/>, any object with key="x" (contentView, submenu, documentView...) set as property x, <userDefinedRuntimeAttributes>
+//   (<userDefinedRuntimeAttribute type="string|number|boolean" keyPath value/>), <connections> with <outlet property destination/>,
+//   <action selector target/> and <binding name keyPath destination/>. An outlet's destination without an identifier takes the outlet's name.
+//   After the connections, AwakeFromNib runs on the made objects and the owner.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,18 +29,17 @@ namespace Xamarin.Mac.Host
     static class NibLoader
     {
         internal static string PathOf(string name) => Path.Combine(AppContext.BaseDirectory, name + ".xib");
-
         internal static bool Exists(string name) => File.Exists(PathOf(name));
+        internal static void Warn(string message) => Console.Error.WriteLine("nib: " + message);
 
         internal static Nib Load(string name, NSObject owner, NSObject existing = null)
         {
-            var path = PathOf(name);
-            var objects = File.Exists(path) ? XDocument.Load(path).Root?.Element("objects") : null;
+            var objects = Exists(name) ? XDocument.Load(PathOf(name)).Root?.Element("objects") : null;
             var nib = new Nib(name, owner, existing, null);
-            foreach (var element in objects?.Elements() ?? throw new FileNotFoundException($"no nib {name}.xib with <objects> beside the program", path))
+            foreach (var element in objects?.Elements() ?? throw new FileNotFoundException($"no nib {name}.xib with <objects> beside the program", PathOf(name)))
             {
                 var obj = nib.Build(element);
-                if (obj != null && !nib.IsPlaceholder(element))
+                if (obj != null && !((string)element.Attribute("id")).StartsWith("-"))
                 {
                     nib.TopLevel.Add(obj);
                 }
@@ -50,7 +48,7 @@ namespace Xamarin.Mac.Host
             return nib;
         }
 
-        // Made as the runtime makes a class: from a nib through initWithCoder:, else the handle constructor; else init.
+        // Made as the runtime makes a class: from a nib through initWithCoder:, else the handle constructor, else init.
         internal static NSObject Instantiate(Type type, bool decoding = false)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -69,8 +67,6 @@ namespace Xamarin.Mac.Host
                 throw;
             }
         }
-
-        internal static void Warn(string message) => Console.Error.WriteLine("nib: " + message);
     }
 
     // A cell view prototype of a table column, made anew for each MakeView.
@@ -96,18 +92,13 @@ namespace Xamarin.Mac.Host
 
     sealed class Nib
     {
-        static readonly Dictionary<string, Type> elements = new Dictionary<string, Type>
+        static readonly Dictionary<string, Type> elements = new[]
         {
-            ["view"] = typeof(NSView), ["customView"] = typeof(NSView), ["button"] = typeof(NSButton), ["textField"] = typeof(NSTextField),
-            ["secureTextField"] = typeof(NSSecureTextField), ["popUpButton"] = typeof(NSPopUpButton), ["imageView"] = typeof(NSImageView),
-            ["scrollView"] = typeof(NSScrollView), ["clipView"] = typeof(NSClipView), ["splitView"] = typeof(NSSplitView), ["stackView"] = typeof(NSStackView),
-            ["collectionView"] = typeof(NSCollectionView), ["collectionViewItem"] = typeof(NSCollectionViewItem), ["tableView"] = typeof(NSTableView),
-            ["outlineView"] = typeof(NSOutlineView), ["tableColumn"] = typeof(NSTableColumn), ["tableCellView"] = typeof(NSTableCellView),
-            ["tableRowView"] = typeof(NSTableRowView), ["textView"] = typeof(NSTextView), ["wkWebView"] = typeof(WKWebView), ["webView"] = typeof(WKWebView),
-            ["menu"] = typeof(NSMenu), ["menuItem"] = typeof(NSMenuItem), ["window"] = typeof(NSWindow), ["panel"] = typeof(NSPanel),
-            ["customObject"] = typeof(NSObject), ["arrayController"] = typeof(NSArrayController), ["viewController"] = typeof(NSViewController),
-            ["collectionViewFlowLayout"] = typeof(NSCollectionViewFlowLayout),
-        };
+            typeof(NSButton), typeof(NSTextField), typeof(NSSecureTextField), typeof(NSPopUpButton), typeof(NSImageView), typeof(NSScrollView), typeof(NSClipView),
+            typeof(NSSplitView), typeof(NSStackView), typeof(NSCollectionView), typeof(NSCollectionViewItem), typeof(NSCollectionViewFlowLayout), typeof(NSTableView),
+            typeof(NSOutlineView), typeof(NSTableColumn), typeof(NSTableCellView), typeof(NSTableRowView), typeof(NSTextView), typeof(WKWebView), typeof(NSMenu),
+            typeof(NSMenuItem), typeof(NSWindow), typeof(NSPanel), typeof(NSArrayController), typeof(NSViewController), typeof(NSView),
+        }.ToDictionary(t => char.ToLowerInvariant(t.Name[2]) + t.Name.Substring(3));
 
         readonly Dictionary<string, NSObject> ids = new Dictionary<string, NSObject>();
         readonly List<Action> connections = new List<Action>();
@@ -118,21 +109,16 @@ namespace Xamarin.Mac.Host
 
         internal Nib(string name, NSObject owner, NSObject existing, Nib outer)
         {
-            Name = name;
-            this.owner = owner;
-            this.existing = existing;
-            this.outer = outer;
+            (Name, this.owner, this.existing, this.outer) = (name, owner, existing, outer);
         }
 
         internal string Name { get; }
-
         internal List<NSObject> Created { get; } = new List<NSObject>();
-
         internal List<NSObject> TopLevel { get; } = new List<NSObject>();
-
-        internal bool IsPlaceholder(XElement e) => ((string)e.Attribute("id"))?.StartsWith("-") == true;
-
         NSObject Resolve(string id) => id == null ? null : ids.TryGetValue(id, out var obj) ? obj : outer?.Resolve(id);
+        static CGRect Rect(XElement e) => new CGRect(Number(e, "x"), Number(e, "y"), Number(e, "width"), Number(e, "height"));
+        static double Number(XElement e, string name) => double.Parse((string)e.Attribute(name) ?? "0", CultureInfo.InvariantCulture);
+        static bool Yes(XElement e, string name) => (string)e.Attribute(name) == "YES";
 
         internal NSObject Build(XElement e)
         {
@@ -152,27 +138,26 @@ namespace Xamarin.Mac.Host
         NSObject Create(XElement e)
         {
             var name = (string)e.Attribute("customClass");
-            elements.TryGetValue(e.Name.LocalName, out var baseType);
+            var element = e.Name.LocalName == "customView" ? "view" : e.Name.LocalName == "wkWebView" ? "webView" : e.Name.LocalName;
             var type = name == null ? null : Registrar.FindType(name);
             if (name != null && type == null)
             {
                 NibLoader.Warn($"{Name}.xib: no class registered as {name}");
             }
-            type ??= baseType;
-            if (type == null)
+            type ??= elements.TryGetValue(element, out var known) ? known : element == "customObject" ? typeof(NSObject) : null;
+            var obj = type == null ? null : existing != null && type.IsInstanceOfType(existing) ? existing : NibLoader.Instantiate(type, name != null);
+            if (obj != null)
             {
-                return null;
+                Created.Add(obj);
             }
-            var obj = existing != null && type.IsInstanceOfType(existing) ? existing : NibLoader.Instantiate(type, name != null);
-            Created.Add(obj);
             return obj;
         }
 
         void Configure(XElement e, NSObject obj)
         {
-            if (obj is NSTextField field && e.Element("textFieldCell") == null && e.Element("secureTextFieldCell") == null)
+            if (obj is NSTextField label)
             {
-                field.Editable = false;
+                label.Editable = label.Selectable = false;
             }
             foreach (var attribute in e.Attributes())
             {
@@ -189,34 +174,24 @@ namespace Xamarin.Mac.Host
                     case "rect" when key == "contentRect" && obj is NSWindow window:
                         window.SetFrame(Rect(child), false);
                         break;
-                    case "size" when key == "itemSize" && obj is NSCollectionViewFlowLayout layout:
+                    case "size" when obj is NSCollectionViewFlowLayout layout:
                         layout.ItemSize = new CGSize(Number(child, "width"), Number(child, "height"));
                         break;
                     case "autoresizingMask" when obj is NSView view:
-                        view.AutoresizingMask = new[] { "flexibleMinX", "widthSizable", "flexibleMaxX", "flexibleMinY", "heightSizable", "flexibleMaxY" }
-                            .Select((a, i) => (string)child.Attribute(a) == "YES" ? (NSViewResizingMask)(1 << i) : 0).Aggregate((a, b) => a | b);
+                        view.AutoresizingMask = (NSViewResizingMask)new[] { "flexibleMinX", "widthSizable", "flexibleMaxX", "flexibleMinY", "heightSizable", "flexibleMaxY" }
+                            .Select((a, i) => Yes(child, a) ? 1 << i : 0).Sum();
                         break;
                     case "modifierMask" when obj is NSMenuItem item:
-                        item.KeyEquivalentModifierMask = new[] { ("shift", NSEventModifierMask.ShiftKeyMask), ("control", NSEventModifierMask.ControlKeyMask), ("option", NSEventModifierMask.AlternateKeyMask), ("command", NSEventModifierMask.CommandKeyMask) }
-                            .Where(m => (string)child.Attribute(m.Item1) == "YES").Select(m => m.Item2).Aggregate((NSEventModifierMask)0, (a, b) => a | b);
+                        item.KeyEquivalentModifierMask = (NSEventModifierMask)new[] { "shift", "control", "option", "command" }.Select((a, i) => Yes(child, a) ? 1UL << (17 + i) : 0).Sum(m => (long)m);
                         break;
                     case "subviews":
-                        foreach (var sub in child.Elements().Select(Build).OfType<NSView>())
-                        {
-                            ((NSView)obj).AddSubview(sub);
-                        }
+                        child.Elements().Select(Build).OfType<NSView>().ToList().ForEach(((NSView)obj).AddSubview);
                         break;
                     case "items":
-                        foreach (var item in child.Elements().Select(Build).OfType<NSMenuItem>())
-                        {
-                            ((NSMenu)obj).AddItem(item);
-                        }
+                        child.Elements().Select(Build).OfType<NSMenuItem>().ToList().ForEach(((NSMenu)obj).AddItem);
                         break;
                     case "tableColumns":
-                        foreach (var column in child.Elements().Select(Build).OfType<NSTableColumn>())
-                        {
-                            ((NSTableView)obj).AddColumn(column);
-                        }
+                        child.Elements().Select(Build).OfType<NSTableColumn>().ToList().ForEach(((NSTableView)obj).AddColumn);
                         break;
                     case "prototypeCellViews":
                         foreach (var prototype in child.Elements())
@@ -226,9 +201,6 @@ namespace Xamarin.Mac.Host
                         break;
                     case "connections":
                         connections.Add(() => Connect(child, obj));
-                        break;
-                    case "constraints":
-                        connections.Add(() => Constrain(child, (NSView)obj));
                         break;
                     case "userDefinedRuntimeAttributes":
                         RuntimeAttributes(child, obj);
@@ -248,87 +220,51 @@ namespace Xamarin.Mac.Host
             }
         }
 
-        static CGRect Rect(XElement e) => new CGRect(Number(e, "x"), Number(e, "y"), Number(e, "width"), Number(e, "height"));
-
-        static double Number(XElement e, string name) => double.Parse((string)e.Attribute(name) ?? "0", CultureInfo.InvariantCulture);
-
+        // An attribute sets the property of its name; a few values need reading first.
         void Apply(NSObject obj, string name, string value)
         {
-            var yes = value == "YES";
+            object converted = value;
             switch (name)
             {
-                case "identifier" when obj is NSView view:
-                    view.Identifier = value;
-                    break;
-                case "identifier" when obj is NSMenuItem item:
-                    item.Identifier = value;
-                    break;
-                case "identifier" when obj is NSTableColumn column:
-                    column.Identifier = value;
-                    break;
-                case "title":
-                    var titled = Registrar.FindKey(obj.GetType(), "Title", true);
-                    if (titled?.PropertyType == typeof(string))
-                    {
-                        titled.SetValue(obj, value);
-                    }
-                    else if (obj is NSTextField text)
-                    {
-                        text.StringValue = value;
-                    }
-                    break;
-                case "stringValue" when obj is NSControl control:
-                    control.StringValue = value;
-                    break;
-                case "tag":
-                case "toolTip":
-                case "keyEquivalent":
-                case "rowHeight":
-                case "width":
-                case "minimumInteritemSpacing":
-                case "minimumLineSpacing":
-                case "allowsMultipleSelection":
-                case "autoenablesItems":
-                case "editable":
-                case "selectable":
-                    var property = Registrar.FindKey(obj.GetType(), name, true);
-                    property?.SetValue(obj, Registrar.ToType(value, property.PropertyType));
-                    break;
-                case "state":
-                    Registrar.FindKey(obj.GetType(), "State", true)?.SetValue(obj, value == "on" ? NSCellStateValue.On : value == "mixed" ? NSCellStateValue.Mixed : NSCellStateValue.Off);
-                    break;
-                case "enabled" when !yes:
-                    Registrar.FindKey(obj.GetType(), "Enabled", true)?.SetValue(obj, false);
-                    break;
-                case "hidden" when yes:
-                    Registrar.FindKey(obj.GetType(), "Hidden", true)?.SetValue(obj, true);
-                    break;
-                case "image":
-                    Registrar.FindKey(obj.GetType(), "Image", true)?.SetValue(obj, NSImage.ImageNamed(value));
-                    break;
-                case "isSeparatorItem" when yes && obj is NSMenuItem item:
-                    item.IsSeparatorItem = true;
-                    break;
-                case "vertical" when obj is NSSplitView split:
-                    split.IsVertical = yes;
-                    break;
-                case "visibleAtLaunch" when yes && obj is NSWindow window:
+                case "visibleAtLaunch" when value == "YES" && obj is NSWindow window:
                     shown.Add(window);
-                    break;
+                    return;
                 case "type" when obj is NSButton button:
                     button.SetButtonType(value == "check" ? NSButtonType.Switch : value == "radio" ? NSButtonType.Radio : value == "onOff" ? NSButtonType.OnOff
                         : value == "pushOnPushOff" || value == "toggle" ? NSButtonType.PushOnPushOff : NSButtonType.MomentaryPushIn);
+                    return;
+                case "title" when obj is NSTextField:
+                    name = "stringValue";
                     break;
+                case "state":
+                    converted = value == "on" ? NSCellStateValue.On : value == "mixed" ? NSCellStateValue.Mixed : NSCellStateValue.Off;
+                    break;
+                case "image":
+                    converted = NSImage.ImageNamed(value);
+                    break;
+                case "vertical":
+                    name = "IsVertical";
+                    break;
+                case "isSeparatorItem":
+                    name = "IsSeparatorItem";
+                    break;
+            }
+            var property = Registrar.FindKey(obj.GetType(), name, true);
+            try
+            {
+                property?.SetValue(obj, Registrar.ToType(converted, property.PropertyType));
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException)
+            {
+                NibLoader.Warn($"{Name}.xib: {name}=\"{value}\": {e.Message}");
             }
         }
 
         // A control's cell: a custom cell class is made, and its attributes are the control's.
         void Cell(XElement e, NSObject obj)
         {
-            var control = obj as NSControl;
-            var name = (string)e.Attribute("customClass");
-            var type = name == null ? null : Registrar.FindType(name);
-            if (control != null && type != null)
+            var type = Registrar.FindType((string)e.Attribute("customClass") ?? "");
+            if (obj is NSControl control && type != null)
             {
                 var value = control.StringValue;
                 control.Cell = (NSCell)NibLoader.Instantiate(type, true);
@@ -336,19 +272,17 @@ namespace Xamarin.Mac.Host
             }
             if (obj is NSTextField field)
             {
-                field.Editable = (string)e.Attribute("editable") == "YES";
-                field.Selectable = (string)e.Attribute("selectable") == "YES" || field.Editable;
+                field.Editable = Yes(e, "editable");
+                field.Selectable = Yes(e, "selectable") || field.Editable;
             }
-            foreach (var attribute in e.Attributes().Where(a => a.Name.LocalName != "id" && a.Name.LocalName != "customClass" && a.Name.LocalName != "editable" && a.Name.LocalName != "selectable"))
+            foreach (var attribute in e.Attributes().Where(a => !new[] { "id", "customClass", "editable", "selectable" }.Contains(a.Name.LocalName)))
             {
                 Apply(obj, attribute.Name.LocalName, attribute.Value);
             }
-            var menu = e.Element("menu");
-            if (obj is NSPopUpButton popUp && menu != null)
+            if (obj is NSPopUpButton popUp && e.Element("menu") != null)
             {
-                popUp.Menu = (NSMenu)Build(menu);
-                var selected = (string)e.Attribute("selectedItem");
-                connections.Add(() => popUp.SelectItem(Resolve(selected) as NSMenuItem ?? popUp.Menu.ItemAt(0)));
+                popUp.Menu = (NSMenu)Build(e.Element("menu"));
+                connections.Add(() => popUp.SelectItem(Resolve((string)e.Attribute("selectedItem")) as NSMenuItem ?? popUp.Menu.ItemAt(0)));
             }
         }
 
@@ -357,14 +291,14 @@ namespace Xamarin.Mac.Host
             foreach (var attribute in e.Elements())
             {
                 var keyPath = (string)attribute.Attribute("keyPath");
-                var raw = (string)attribute.Attribute("value") ?? (string)attribute.Elements().FirstOrDefault()?.Attribute("value");
+                var value = (string)attribute.Attribute("value") ?? (string)attribute.Elements().FirstOrDefault()?.Attribute("value");
                 if ((string)attribute.Attribute("type") == "string")
                 {
-                    (obj.RuntimeAttributes ??= new Dictionary<string, string>())[keyPath] = raw;
+                    (obj.RuntimeAttributes ??= new Dictionary<string, string>())[keyPath] = value;
                 }
                 try
                 {
-                    Registrar.SetValue(obj, keyPath, raw);
+                    Registrar.SetValue(obj, keyPath, value);
                 }
                 catch (Exception ex)
                 {
@@ -378,6 +312,7 @@ namespace Xamarin.Mac.Host
             foreach (var c in e.Elements())
             {
                 var destination = Resolve((string)c.Attribute("destination") ?? (string)c.Attribute("target"));
+                var selector = new Selector((string)c.Attribute("selector") ?? "");
                 switch (c.Name.LocalName)
                 {
                     case "outlet":
@@ -389,25 +324,17 @@ namespace Xamarin.Mac.Host
                             break;
                         }
                         property.SetValue(source, destination);
-                        if (destination is NSView view && string.IsNullOrEmpty(view.Identifier))
+                        var identified = Registrar.FindKey(destination?.GetType() ?? typeof(object), "Identifier", true);
+                        if (identified != null && string.IsNullOrEmpty((string)identified.GetValue(destination)))
                         {
-                            view.Identifier = name;
-                        }
-                        else if (destination is NSMenuItem item && string.IsNullOrEmpty(item.Identifier))
-                        {
-                            item.Identifier = name;
+                            identified.SetValue(destination, name);
                         }
                         break;
-                    case "action":
-                        var selector = new Selector((string)c.Attribute("selector"));
-                        if (source is NSControl control)
-                        {
-                            (control.Action, control.Target) = (selector, destination);
-                        }
-                        else if (source is NSMenuItem menuItem)
-                        {
-                            (menuItem.Action, menuItem.Target) = (selector, destination);
-                        }
+                    case "action" when source is NSControl control:
+                        (control.Action, control.Target) = (selector, destination);
+                        break;
+                    case "action" when source is NSMenuItem item:
+                        (item.Action, item.Target) = (selector, destination);
                         break;
                     case "binding":
                         var options = c.Descendants("string").ToDictionary(s => (string)s.Attribute("key") ?? "", s => s.Value);
@@ -417,27 +344,11 @@ namespace Xamarin.Mac.Host
             }
         }
 
-        void Constrain(XElement e, NSView view)
-        {
-            NSLayoutAttribute Attribute(string name) => name == null ? NSLayoutAttribute.NoAttribute : (NSLayoutAttribute)Enum.Parse(typeof(NSLayoutAttribute), name, true);
-            foreach (var c in e.Elements("constraint"))
-            {
-                var multiplier = ((string)c.Attribute("multiplier") ?? "1").Split(':').Select(p => double.Parse(p, CultureInfo.InvariantCulture)).Aggregate((a, b) => a / b);
-                var relation = (string)c.Attribute("relation") == "greaterThanOrEqual" ? NSLayoutRelation.GreaterThanOrEqual
-                    : (string)c.Attribute("relation") == "lessThanOrEqual" ? NSLayoutRelation.LessThanOrEqual : NSLayoutRelation.Equal;
-                view.AddNibConstraint(NSLayoutConstraint.Create(Resolve((string)c.Attribute("firstItem")) ?? view, Attribute((string)c.Attribute("firstAttribute")), relation,
-                    Resolve((string)c.Attribute("secondItem")), Attribute((string)c.Attribute("secondAttribute")), multiplier, Number(c, "constant")));
-            }
-        }
-
         // Connections once every object exists, then AwakeFromNib on what was made and on the owner.
         internal void Finish()
         {
             connections.ForEach(c => c());
-            foreach (var obj in Created.Concat(owner != null && !Created.Contains(owner) ? new[] { owner } : new NSObject[0]).ToList())
-            {
-                obj.AwakeFromNib();
-            }
+            Created.Concat(owner != null && !Created.Contains(owner) ? new[] { owner } : new NSObject[0]).ToList().ForEach(o => o.AwakeFromNib());
             shown.ForEach(w => w.MakeKeyAndOrderFront(null));
         }
     }

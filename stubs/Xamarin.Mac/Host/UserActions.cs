@@ -22,14 +22,11 @@ namespace Xamarin.Mac.Host
             ["left"] = (123, "\uF702"), ["right"] = (124, "\uF703"), ["down"] = (125, "\uF701"), ["up"] = (126, "\uF700"), ["delete"] = (51, "\u007F"),
             ["space"] = (49, " "), ["return"] = (36, "\r"), ["escape"] = (53, "\u001B"), ["tab"] = (48, "\t"), ["f2"] = (120, "\uF705"),
         };
-
         static NSSavePanel panel;
         static bool? panelAnswer;
         static NSMenu popUp;
         static bool? popUpChosen;
-
         static NSApplication App => NSApplication.SharedApplication;
-
         internal static void Start() => MainLoop.Current.ReadInput(Console.In);
 
         internal static void Perform(string line)
@@ -121,7 +118,7 @@ namespace Xamarin.Mac.Host
             var location = view.ConvertPointToView(point, null);
             NSEvent.CurrentMouseLocation = new CGPoint(view.Window.Frame.X + location.X, view.Window.Frame.Y + location.Y);
             NSEvent.CurrentPressedMouseButtons = type == NSEventType.LeftMouseUp ? 0u : 1u;
-            return App.CurrentEvent = new NSEvent(type, modifiers, view.Window) { LocationInWindow = location, ClickCount = 1 };
+            return App.CurrentEvent = new NSEvent(type, modifiers, view.Window) { LocationInWindow = location };
         }
 
         static CGPoint Center(NSView view) => new CGPoint(view.Bounds.GetMidX(), view.Bounds.GetMidY());
@@ -215,7 +212,7 @@ namespace Xamarin.Mac.Host
                 case NSTableView table:
                     return table.UserSelect(index, command, shift);
                 case NSCollectionView collection:
-                    return collection.UserSelect(index, command || shift);
+                    return collection.UserSelect(index);
                 default:
                     return $"nothing to select in {id}";
             }
@@ -357,7 +354,7 @@ namespace Xamarin.Mac.Host
             {
                 return $"{targetId} takes none of {string.Join(", ", types)}";
             }
-            var info = new NSDraggingInfo(source, target.ConvertPointToView(point, null), NSDragOperation.Every);
+            var info = new NSDraggingInfo(source, target.ConvertPointToView(point, null));
             MouseEvent(NSEventType.LeftMouseUp, target, point);
             NSEvent.CurrentPressedMouseButtons = 0;
             if (target is NSOutlineView destination && destination.DataSource != null)
@@ -401,9 +398,7 @@ namespace Xamarin.Mac.Host
         #region Menus
 
         internal static string MenuName(NSMenuItem item) => item.Identifier ?? item.RuntimeAttributes?.Values.FirstOrDefault() ?? item.Title;
-
         static bool Hidden(NSMenuItem item) => item.Hidden || item.Menu?.Parent != null && Hidden(item.Menu.Parent);
-
         static bool Enabled(NSMenuItem item) => item.Validate() && (item.Menu?.Parent == null || Enabled(item.Menu.Parent));
 
         static NSMenuItem FindItem(NSMenu menu, string word)

@@ -52,8 +52,7 @@ namespace Xamarin.Mac.Host
             }
         }
 
-        static bool Truth(object value) => value is bool b ? b : value is NSNumber n ? (bool)n : value is IConvertible c && !(value is string) ? Convert.ToDouble(c) != 0 : value != null;
-
+        static bool Truth(object value) => value is bool b ? b : value is NSNumber n ? n.DoubleValue != 0 : value is IConvertible c && !(value is string) ? Convert.ToDouble(c) != 0 : value != null;
         object Transform(object value) => Transformer == "NSNegateBoolean" ? !Truth(value) : Transformer == "NSIsNil" ? value == null : Transformer == "NSIsNotNil" ? value != null : value;
 
         void Show()

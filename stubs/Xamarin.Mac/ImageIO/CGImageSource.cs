@@ -17,8 +17,6 @@ namespace ImageIO
 
         public static CGImageSource FromData(NSData data) => new CGImageSource(data.ToArray());
 
-        public nint ImageCount => SKBitmap.DecodeBounds(data).IsEmpty ? 0 : 1;
-
         public CGImage CreateImage(nint index)
         {
             var bitmap = index == 0 ? SKBitmap.Decode(data) : null;

@@ -19,13 +19,9 @@ namespace ObjCRuntime
         public string Name { get; }
 
         public override bool Equals(object obj) => obj is Selector other && other.Name == Name;
-
         public override int GetHashCode() => Name.GetHashCode();
-
         public static bool operator ==(Selector a, Selector b) => Equals(a, b);
-
         public static bool operator !=(Selector a, Selector b) => !Equals(a, b);
-
         public override string ToString() => Name;
     }
 
@@ -98,7 +94,6 @@ namespace ObjCRuntime
             }
             return null;
         });
-
         internal static bool Responds(object target, string selector) => target != null && FindMethod(target.GetType(), selector) != null;
 
         // Sends a selector the way the runtime does: the method gets the sender when it takes an argument; a Type target gets a static method.

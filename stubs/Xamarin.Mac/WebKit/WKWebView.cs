@@ -66,7 +66,6 @@ namespace WebKit
     public class WKNavigationDelegate : NSObject
     {
         public virtual void DecidePolicy(WKWebView webView, WKNavigationAction navigationAction, Action<WKNavigationActionPolicy> decisionHandler) => decisionHandler(WKNavigationActionPolicy.Allow);
-
         public virtual void DecidePolicy(WKWebView webView, WKNavigationResponse navigationResponse, Action<WKNavigationResponsePolicy> decisionHandler) => decisionHandler(WKNavigationResponsePolicy.Allow);
 
         public virtual void DidFinishNavigation(WKWebView webView, WKNavigation navigation)
@@ -88,20 +87,12 @@ namespace WebKit
 
     public class WKWebView : NSView
     {
-        public WKWebView(CGRect frame, WKWebViewConfiguration configuration)
-            : base(frame)
+        public WKWebView(CGRect frame, WKWebViewConfiguration configuration) : base(frame)
         {
             Configuration = configuration ?? new WKWebViewConfiguration();
         }
 
-        public WKWebView(IntPtr handle)
-            : base(handle)
-        {
-            Configuration = new WKWebViewConfiguration();
-        }
-
-        public WKWebView(NSCoder coder)
-            : base(coder)
+        public WKWebView(IntPtr handle) : base(handle)
         {
             Configuration = new WKWebViewConfiguration();
         }
@@ -134,7 +125,6 @@ namespace WebKit
         }
 
         public WKNavigation Reload() => Url == null ? null : LoadRequest(new NSUrlRequest(Url));
-
         public void StopLoading() => loading = false;
     }
 }
