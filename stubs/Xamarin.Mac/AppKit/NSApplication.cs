@@ -16,15 +16,10 @@ namespace AppKit
         NSWindow keyWindow;
         NSWindow mainWindow;
         public static NSApplication SharedApplication => shared ??= new NSApplication();
-
         public NSApplicationDelegate Delegate { get; set; }
-
         public NSMenu MainMenu { get; set; }
-
         public NSEvent CurrentEvent { get; internal set; }
-
         public NSWindow ModalWindow { get; private set; }
-
         public NSWindow KeyWindow => keyWindow != null && ordered.Contains(keyWindow) ? keyWindow : null;
         public NSWindow MainWindow => mainWindow != null && ordered.Contains(mainWindow) ? mainWindow : null;
 

@@ -25,11 +25,8 @@ namespace AppKit
         }
 
         public nfloat Top { get; set; }
-
         public nfloat Left { get; set; }
-
         public nfloat Bottom { get; set; }
-
         public nfloat Right { get; set; }
     }
 
@@ -54,11 +51,8 @@ namespace AppKit
         }
 
         public override bool IsFlipped => true;
-
         public NSCollectionViewDataSource DataSource { get; set; }
-
         public NSCollectionViewDelegate Delegate { get; set; }
-
         public bool Selectable { get; set; }
 
         public NSCollectionViewLayout CollectionViewLayout
@@ -219,30 +213,23 @@ namespace AppKit
     public class NSCollectionViewLayoutAttributes : NSObject
     {
         public CGRect Frame { get; set; }
-
         public NSIndexPath IndexPath { get; set; }
-
         public string RepresentedElementKind { get; set; }
     }
 
     public class NSCollectionViewLayout : NSObject
     {
         public NSCollectionView CollectionView { get; internal set; }
-
         public virtual NSCollectionViewLayoutAttributes[] GetLayoutAttributesForElements(CGRect rect) => new NSCollectionViewLayoutAttributes[0];
     }
 
     public class NSCollectionViewFlowLayout : NSCollectionViewLayout
     {
         public CGSize ItemSize { get; set; } = new CGSize(50, 50);
-
         public NSEdgeInsets SectionInset { get; set; }
-
         public nfloat MinimumInteritemSpacing { get; set; } = 10;
         public nfloat MinimumLineSpacing { get; set; } = 10;
-
         public CGSize HeaderReferenceSize { get; set; }
-
         public CGSize FooterReferenceSize { get; set; }
 
         // Rows of items left to right, wrapping at the view's width; the spare width of a full row is shared between its gaps.

@@ -19,16 +19,11 @@ namespace AppKit
         }
 
         public NSEventType Type { get; }
-
         public NSEventModifierMask ModifierFlags { get; }
-
         public NSWindow Window { get; }
-
         public ushort KeyCode { get; internal set; }
-
         public string Characters { get; internal set; } = "";
         public string CharactersIgnoringModifiers { get; internal set; } = "";
-
         public CGPoint LocationInWindow { get; internal set; }
 
         // In screen coordinates.

@@ -16,7 +16,6 @@ namespace AppKit
         }
 
         internal SKTypeface Typeface { get; }
-
         public nfloat PointSize { get; }
         public string FontName => Typeface.FamilyName + (Typeface.IsBold ? (Typeface.IsItalic ? "-BoldItalic" : "-Bold") : Typeface.IsItalic ? "-Italic" : "");
         public static nfloat LabelFontSize => 10;

@@ -21,7 +21,6 @@ namespace AppKit
 
         // The SkiaSharp canvas this context draws on: the hook for drawing code of other stand-ins.
         public SKCanvas Canvas { get; }
-
         internal NSColor Fill { get; set; } = NSColor.Black;
         internal NSColor Stroke { get; set; } = NSColor.Black;
 
@@ -45,13 +44,9 @@ namespace AppKit
         }
 
         public nfloat RedComponent { get; }
-
         public nfloat GreenComponent { get; }
-
         public nfloat BlueComponent { get; }
-
         public nfloat AlphaComponent { get; }
-
         public static NSColor Clear { get; } = new NSColor(0, 0, 0, 0);
         public static NSColor White { get; } = new NSColor(1, 1, 1, 1);
         public static NSColor Black { get; } = new NSColor(0, 0, 0, 1);
@@ -107,9 +102,7 @@ namespace AppKit
         internal SKPath Path { get; } = new SKPath();
         public nfloat LineWidth { get; set; } = 1;
         public nfloat MiterLimit { get; set; } = 10;
-
         public NSLineJoinStyle LineJoinStyle { get; set; }
-
         public NSLineCapStyle LineCapStyle { get; set; }
 
         public CGRect Bounds

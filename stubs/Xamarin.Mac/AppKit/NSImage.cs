@@ -40,9 +40,7 @@ namespace AppKit
         }
 
         public string Name { get; private set; }
-
         public CGSize Size { get; set; }
-
         internal SKBitmap Bitmap => bitmap ??= new SKBitmap(Math.Max(1, (int)Math.Ceiling(Size.Width)), Math.Max(1, (int)Math.Ceiling(Size.Height)));
         public CGImage CGImage => new CGImage(Bitmap);
 
@@ -125,7 +123,6 @@ namespace AppKit
         }
 
         internal SKBitmap Bitmap { get; }
-
         public CGImage CGImage => new CGImage(Bitmap);
 
         public NSData RepresentationUsingTypeProperties(NSBitmapImageFileType storageType, NSDictionary properties = null)

@@ -35,9 +35,7 @@ namespace AppKit
     {
         readonly Dictionary<string, NSObject> values = new Dictionary<string, NSObject>();
         readonly Dictionary<string, INSPasteboardItemDataProvider> providers = new Dictionary<string, INSPasteboardItemDataProvider>();
-
         internal NSPasteboard Pasteboard { get; set; }
-
         public string[] Types => values.Keys.Union(providers.Keys).ToArray();
         public bool SetDataForType(NSData data, string type) => SetValue(data, type);
 
@@ -177,9 +175,7 @@ namespace AppKit
 
         // The session a view began while the user's drag runs.
         internal static NSDraggingSession Current { get; set; }
-
         internal NSView Source { get; }
-
         public NSPasteboard DraggingPasteboard => NSPasteboard.Drag;
 
         internal static NSDraggingSession Begin(NSDraggingItem[] items, NSView source)
@@ -199,7 +195,6 @@ namespace AppKit
         }
 
         public NSPasteboard DraggingPasteboard => NSPasteboard.Drag;
-
         public NSObject DraggingSource { get; }
 
         // In the destination window's coordinates.

@@ -22,7 +22,6 @@ namespace AppKit
 
         // Set when an event went past the end of the chain, as AppKit beeps then.
         internal static bool Unhandled { get; set; }
-
         public virtual bool AcceptsFirstResponder() => false;
         public virtual bool BecomeFirstResponder() => true;
         public virtual bool ResignFirstResponder() => true;

@@ -10,13 +10,9 @@ namespace AppKit
     public class NSSavePanel : NSPanel
     {
         public static NSSavePanel SavePanel => new NSSavePanel();
-
         public string[] AllowedFileTypes { get; set; }
-
         public NSUrl DirectoryUrl { get; set; }
-
         public NSUrl Url { get; protected set; }
-
         public string Filename => Url?.Path;
         internal virtual string Kind => "save";
 
@@ -52,9 +48,7 @@ namespace AppKit
     {
         public static NSOpenPanel OpenPanel => new NSOpenPanel();
         public bool CanChooseFiles { get; set; } = true;
-
         public bool CanChooseDirectories { get; set; }
-
         public NSUrl[] Urls => Url == null ? new NSUrl[0] : new[] { Url };
         internal override string Kind => "open";
 

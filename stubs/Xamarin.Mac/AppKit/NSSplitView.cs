@@ -70,9 +70,7 @@ namespace AppKit
 
         // Vertical dividers, so panes side by side.
         public bool IsVertical { get; set; }
-
         public nfloat DividerThickness { get; set; } = 1;
-
         public NSSplitViewDelegate Delegate { get; set; }
 
         public void InsertArrangedSubview(NSView view, nint index)

@@ -30,9 +30,7 @@ namespace AppKit
         }
 
         public string NibName { get; }
-
         public bool IsViewLoaded => view != null;
-
         public virtual string Title { get; set; }
 
         public virtual NSView View

@@ -37,7 +37,6 @@ namespace AppKit
         }
 
         public CGRect Frame => frame;
-
         public CGSize MinSize { get; set; }
 
         public bool IsVisible
@@ -58,11 +57,8 @@ namespace AppKit
 
         public bool IsKeyWindow => NSApplication.SharedApplication.KeyWindow == this;
         internal virtual bool CanBecomeMainWindow => true;
-
         public NSWindowController WindowController { get; set; }
-
         public NSWindowDelegate Delegate { get; set; }
-
         public override NSResponder NextResponder => WindowController;
         public NSResponder FirstResponder => firstResponder ?? this;
 

@@ -8,11 +8,8 @@ namespace CoreAnimation
     public class CALayer : NSObject
     {
         public nfloat CornerRadius { get; set; }
-
         public nfloat BorderWidth { get; set; }
-
         public CGColor BorderColor { get; set; }
-
         public CGColor BackgroundColor { get; set; }
     }
 }

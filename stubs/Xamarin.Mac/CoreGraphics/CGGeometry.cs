@@ -15,9 +15,7 @@ namespace CoreGraphics
         }
 
         public nfloat X { get; set; }
-
         public nfloat Y { get; set; }
-
         public bool Equals(CGPoint other) => X.Equals(other.X) && Y.Equals(other.Y);
         public override bool Equals(object obj) => obj is CGPoint other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(X, Y);
@@ -37,9 +35,7 @@ namespace CoreGraphics
         }
 
         public nfloat Width { get; set; }
-
         public nfloat Height { get; set; }
-
         public bool Equals(CGSize other) => Width.Equals(other.Width) && Height.Equals(other.Height);
         public override bool Equals(object obj) => obj is CGSize other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(Width, Height);
@@ -65,17 +61,11 @@ namespace CoreGraphics
         }
 
         public CGPoint Location { get; set; }
-
         public CGSize Size { get; set; }
-
         public nfloat X { get => Location.X; set => Location = new CGPoint(value, Y); }
-
         public nfloat Y { get => Location.Y; set => Location = new CGPoint(X, value); }
-
         public nfloat Width { get => Size.Width; set => Size = new CGSize(value, Height); }
-
         public nfloat Height { get => Size.Height; set => Size = new CGSize(Width, value); }
-
         public nfloat GetMinX() => Math.Min(X, X + Width);
         public nfloat GetMaxX() => Math.Max(X, X + Width);
         public nfloat GetMidX() => X + Width / 2;

@@ -36,7 +36,6 @@ namespace CoreText
         }
 
         internal NSFont Font { get; }
-
         public string FullName => Font.FontName;
         public nfloat Size => Font.PointSize;
 

@@ -18,7 +18,6 @@ namespace Foundation
         }
 
         public string Value { get; protected set; }
-
         public nint Length => Value.Length;
         public CGSize Size => TextLayout.Size(this);
         public void DrawString(CGPoint point) => TextLayout.Draw(this, new CGRect(point, Size));

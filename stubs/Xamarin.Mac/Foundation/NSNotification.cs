@@ -14,7 +14,6 @@ namespace Foundation
         }
 
         public string Name { get; }
-
         public NSObject Object { get; }
     }
 

@@ -15,13 +15,9 @@ namespace Foundation
         }
 
         internal double Interval { get; }
-
         internal bool Repeats { get; }
-
         internal Action<NSTimer> Block { get; }
-
         internal DateTime FireDate { get; set; }
-
         public bool IsValid { get; private set; } = true;
         public static NSTimer CreateScheduledTimer(double seconds, Action<NSTimer> block) => CreateScheduledTimer(seconds, false, block);
 

@@ -20,7 +20,6 @@ namespace Xamarin.Mac.Host
         int operations;
         int stuck;
         bool inputEnded;
-
         internal static MainLoop Current { get; private set; }
 
         internal static void Install()

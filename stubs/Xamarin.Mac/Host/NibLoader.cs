@@ -99,7 +99,6 @@ namespace Xamarin.Mac.Host
             typeof(NSOutlineView), typeof(NSTableColumn), typeof(NSTableCellView), typeof(NSTableRowView), typeof(NSTextView), typeof(WKWebView), typeof(NSMenu),
             typeof(NSMenuItem), typeof(NSWindow), typeof(NSPanel), typeof(NSArrayController), typeof(NSViewController), typeof(NSView),
         }.ToDictionary(t => char.ToLowerInvariant(t.Name[2]) + t.Name.Substring(3));
-
         readonly Dictionary<string, NSObject> ids = new Dictionary<string, NSObject>();
         readonly List<Action> connections = new List<Action>();
         readonly List<NSWindow> shown = new List<NSWindow>();

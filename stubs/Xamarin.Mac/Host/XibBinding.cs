@@ -23,15 +23,10 @@ namespace Xamarin.Mac.Host
         }
 
         internal string Name { get; }
-
         NSObject View { get; }
-
         NSObject Target { get; }
-
         string KeyPath { get; }
-
         string Transformer { get; }
-
         string Selector { get; }
 
         // Binds a view's binding name (value, title, enabled, hidden, image, toolTip, selectedIndex, content, target) to a key path of the target.

@@ -17,7 +17,6 @@ namespace ObjCRuntime
         }
 
         public string Name { get; }
-
         public override bool Equals(object obj) => obj is Selector other && other.Name == Name;
         public override int GetHashCode() => Name.GetHashCode();
         public static bool operator ==(Selector a, Selector b) => Equals(a, b);
@@ -34,7 +33,6 @@ namespace ObjCRuntime
         }
 
         public string Name { get; }
-
         internal Type Type { get; }
     }
 

@@ -98,11 +98,8 @@ namespace WebKit
         }
 
         public WKWebViewConfiguration Configuration { get; }
-
         public WKNavigationDelegate NavigationDelegate { get; set; }
-
         bool loading;
-
         public NSUrl Url { get; private set; }
 
         // The delegate decides; an allowed request becomes the URL and its navigation finishes with nothing loaded.
