@@ -158,36 +158,17 @@ namespace ObjCRuntime
             {
                 return value == null && type.IsValueType ? Activator.CreateInstance(type) : value;
             }
-            if (value is NSNumber number)
-            {
-                value = number.DoubleValue;
-            }
-            if (type == typeof(string) || type == typeof(NSString))
-            {
-                var text = Convert.ToString(value, CultureInfo.InvariantCulture);
-                return type == typeof(string) ? text : new NSString(text);
-            }
-            if (type == typeof(bool))
-            {
-                return value is string s ? s == "YES" || s == "true" || s == "1" : Convert.ToDouble(value, CultureInfo.InvariantCulture) != 0;
-            }
-            if (type.IsEnum)
-            {
-                return value is string name && !double.TryParse(name, out _) ? Enum.Parse(type, name, true) : Enum.ToObject(type, Convert.ToInt64(value is bool b ? (b ? 1 : 0) : value, CultureInfo.InvariantCulture));
-            }
-            if (type == typeof(nfloat))
-            {
-                return new nfloat(Convert.ToDouble(value, CultureInfo.InvariantCulture));
-            }
-            if (type == typeof(NSNumber))
-            {
-                return new NSNumber(Convert.ToDouble(value is bool flag ? (flag ? 1 : 0) : value, CultureInfo.InvariantCulture));
-            }
-            if (!(value is IConvertible) || !typeof(IConvertible).IsAssignableFrom(type) && type != typeof(nint))
-            {
-                return value is NSObject || type.IsClass ? null : value;
-            }
-            return type == typeof(nint) ? (nint)Convert.ToInt64(value, CultureInfo.InvariantCulture) : Convert.ChangeType(value is bool v ? (v ? 1 : 0) : value, type, CultureInfo.InvariantCulture);
+            value = value is NSNumber number ? number.DoubleValue : value;
+            var invariant = CultureInfo.InvariantCulture;
+            return type == typeof(string) ? Convert.ToString(value, invariant)
+                : type == typeof(NSString) ? new NSString(Convert.ToString(value, invariant))
+                : type == typeof(bool) && value is string yes ? yes == "YES" || yes == "true" || yes == "1"
+                : type.IsEnum && value is string name && !double.TryParse(name, out _) ? Enum.Parse(type, name, true)
+                : type.IsEnum ? Enum.ToObject(type, Convert.ToInt64(value, invariant))
+                : type == typeof(nfloat) ? new nfloat(Convert.ToDouble(value, invariant))
+                : type == typeof(NSNumber) ? new NSNumber(Convert.ToDouble(value, invariant))
+                : type == typeof(nint) ? (nint)Convert.ToInt64(value, invariant)
+                : value is IConvertible && typeof(IConvertible).IsAssignableFrom(type) ? Convert.ChangeType(value, type, invariant) : (object)null;
         }
     }
 }
