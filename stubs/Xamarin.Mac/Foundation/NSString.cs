@@ -1,0 +1,50 @@
+// Stand-in for Foundation's NSString, NSMutableString and NSNumber (macOS host): boxed text and numbers compared by value.
+using System;
+using System.Globalization;
+
+namespace Foundation
+{
+    public class NSString : NSObject
+    {
+        public NSString(string str)
+        {
+            Value = str ?? throw new ArgumentNullException(nameof(str));
+        }
+
+        internal string Value { get; set; }
+        public static implicit operator string(NSString str) => str?.Value;
+        public static explicit operator NSString(string str) => str == null ? null : new NSString(str);
+        public static bool operator ==(NSString a, NSString b) => a?.Value == b?.Value;
+        public static bool operator !=(NSString a, NSString b) => a?.Value != b?.Value;
+        public override bool Equals(object obj) => obj is NSString other && other.Value == Value;
+        public override int GetHashCode() => Value.GetHashCode();
+        public override string ToString() => Value;
+    }
+
+    public class NSMutableString : NSString
+    {
+        public NSMutableString() : base("")
+        {
+        }
+
+        public void Append(NSString aString) => Value += aString.Value;
+    }
+
+    public class NSNumber : NSObject
+    {
+        internal NSNumber(double value)
+        {
+            DoubleValue = value;
+        }
+
+        internal double DoubleValue { get; }
+        public static implicit operator NSNumber(long value) => new NSNumber(value);
+        public static implicit operator NSNumber(ulong value) => new NSNumber(value);
+        public static implicit operator NSNumber(double value) => new NSNumber(value);
+        public static explicit operator int(NSNumber number) => (int)number.DoubleValue;
+        public static explicit operator ulong(NSNumber number) => (ulong)number.DoubleValue;
+        public override bool Equals(object obj) => obj is NSNumber other && other.DoubleValue.Equals(DoubleValue);
+        public override int GetHashCode() => DoubleValue.GetHashCode();
+        public override string ToString() => DoubleValue.ToString(CultureInfo.InvariantCulture);
+    }
+}
