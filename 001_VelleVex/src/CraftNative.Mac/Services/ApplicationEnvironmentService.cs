@@ -1,14 +1,15 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using AppKit;
 using CraftNative.Core.Services;
+using Foundation;
 
 namespace CraftNative.Mac.Services
 {
     // The application's folders in the user's home (~/.craftnative, or the folder CRAFTNATIVE_HOME names),
-    // its command line and culture, and what it opens with the system.
+    // its command line and culture; web pages and the installer open with the system.
     public class ApplicationEnvironmentService : IApplicationEnvironmentService
     {
         const string HomeVariable = "CRAFTNATIVE_HOME";
@@ -46,9 +47,9 @@ namespace CraftNative.Mac.Services
             CultureInfo.CurrentUICulture = culture;
         }
 
-        public void ShowURL(string url) => Open(url);
+        public void ShowURL(string url) => NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(url));
 
-        public void LaunchInstaller(string path) => Open(path);
+        public void LaunchInstaller(string path) => NSWorkspace.SharedWorkspace.OpenUrl(NSUrl.FromFilename(path));
 
         public void RemoveFileIfExists(string path)
         {
@@ -56,12 +57,6 @@ namespace CraftNative.Mac.Services
             {
                 File.Delete(path);
             }
-        }
-
-        // Opens a web page or a file with the application the system has for it.
-        static void Open(string target)
-        {
-            Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
         }
     }
 }
