@@ -136,6 +136,12 @@ namespace AppKit
         SourceList = 1,
     }
 
+    public enum NSWindingRule : ulong
+    {
+        NonZero = 0,
+        EvenOdd = 1,
+    }
+
     public enum NSLineJoinStyle : ulong
     {
         Miter = 0,

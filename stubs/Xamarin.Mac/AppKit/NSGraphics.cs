@@ -53,7 +53,8 @@ namespace AppKit
         public static NSColor ControlText { get; } = new NSColor(0, 0, 0, 0.85);
         public static NSColor DisabledControlText { get; } = new NSColor(0, 0, 0, 0.25);
         public static NSColor SelectedContentBackground { get; } = new NSColor(0, 0.39, 0.88, 1);
-        public static NSColor FromRgb(int red, int green, int blue) => new NSColor(red / 255.0, green / 255.0, blue / 255.0, 1);
+        public static NSColor FromRgb(int red, int green, int blue) => FromRgba(red, green, blue, 255);
+        public static NSColor FromRgba(int red, int green, int blue, int alpha) => new NSColor(red / 255.0, green / 255.0, blue / 255.0, alpha / 255.0);
         public CGColor CGColor => new CGColor(ToSKColor());
         internal SKColor ToSKColor() => new SKColor(Byte(RedComponent), Byte(GreenComponent), Byte(BlueComponent), Byte(AlphaComponent));
         static byte Byte(double component) => (byte)Math.Round(Math.Clamp(component, 0, 1) * 255);
@@ -104,6 +105,12 @@ namespace AppKit
         public nfloat MiterLimit { get; set; } = 10;
         public NSLineJoinStyle LineJoinStyle { get; set; }
         public NSLineCapStyle LineCapStyle { get; set; }
+
+        public NSWindingRule WindingRule
+        {
+            get => Path.FillType == SKPathFillType.EvenOdd ? NSWindingRule.EvenOdd : NSWindingRule.NonZero;
+            set => Path.FillType = value == NSWindingRule.EvenOdd ? SKPathFillType.EvenOdd : SKPathFillType.Winding;
+        }
 
         public CGRect Bounds
         {

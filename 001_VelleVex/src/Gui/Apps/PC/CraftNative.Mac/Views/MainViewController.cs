@@ -10,7 +10,7 @@ using CraftNative.Resources.Strings;
 using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Messages;
-using ScanCanvas.Global;
+using ScanCanvas.InputDevices;
 using CraftNative.Core.Services;
 using CraftNative.Mac.Views.Cell;
 using CraftNative.Core.DisplayObjects;
