@@ -92,7 +92,7 @@ namespace AppKit
             window.MakeKeyAndOrderFront(this);
             try
             {
-                MainLoop.Current?.Run(done, atEnd);
+                MainLoop.Current?.RunModal(done, atEnd);
             }
             finally
             {

@@ -167,6 +167,21 @@ namespace Xamarin.Mac.Host
             }
         }
 
+        // A modal session: async work already running waits on it, so the user's actions are taken at once.
+        internal void RunModal(Func<bool> done, Action atEnd)
+        {
+            var outer = 0;
+            Locked(() => (outer, stuck) = (stuck, operations));
+            try
+            {
+                Run(done, atEnd);
+            }
+            finally
+            {
+                Locked(() => stuck = Math.Min(outer, operations));
+            }
+        }
+
         static void Fire(NSTimer timer)
         {
             if (timer.Repeats)

@@ -1,16 +1,11 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Runtime.Serialization;
-using System.Threading;
-using System.Threading.Tasks;
-using BXL;
-using CraftNative.Core.Services;
 using ScanCanvas.Geometry.UnitConverter;
 
 namespace CraftNative.Core.Models
 {
-    // The user's application settings, kept in the settings folder as DeviceUUIDSettingManager keeps its own.
-    public class ApplicationSettingManager
+    // The user's application settings.
+    public class ApplicationSettingManager : SettingManager<ApplicationSettingManager.ApplicationSetting>
     {
         [DataContract]
         public class ApplicationSetting
@@ -42,55 +37,12 @@ namespace CraftNative.Core.Models
             public string ServerURL { get; set; } = "http://localhost:8650/";
         }
 
-        const string SettingFileName = "ApplicationSetting.xml";
-
         static ApplicationSettingManager instance;
-
-        // Saves run one at a time: several callers save without waiting.
-        readonly SemaphoreSlim saving = new SemaphoreSlim(1, 1);
 
         public static ApplicationSettingManager Instance => instance ?? (instance = new ApplicationSettingManager());
 
-        public ApplicationSetting Setting { get; private set; }
-
-        string SettingFolderPath => CDI.Resolve<IApplicationEnvironmentService>().GetSettingFilePath();
-
-        string SettingFilePath => Path.Combine(SettingFolderPath, SettingFileName);
-
-        ApplicationSettingManager()
+        ApplicationSettingManager() : base("ApplicationSetting.xml")
         {
-            try
-            {
-                Setting = FileIO.FileExistsAsync(SettingFilePath).Result
-                    ? CDI.Resolve<IXmlSerializeService>().DeserializeAsync<ApplicationSetting>(SettingFilePath).Result
-                    : new ApplicationSetting();
-            }
-            catch
-            {
-                Setting = new ApplicationSetting();
-            }
-        }
-
-        public async Task<bool> SaveSettingAsync()
-        {
-            await saving.WaitAsync();
-            try
-            {
-                if (!await FileIO.FolderExistsAsync(SettingFolderPath))
-                {
-                    await FileIO.CreateFolderAsync(SettingFolderPath);
-                }
-                await CDI.Resolve<IXmlSerializeService>().SerializeAsync(SettingFilePath, Setting);
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
-            finally
-            {
-                saving.Release();
-            }
         }
     }
 }

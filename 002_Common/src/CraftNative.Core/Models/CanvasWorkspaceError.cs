@@ -17,6 +17,8 @@ namespace CraftNative.Core.Models
         NO_INTERNET,
         TIMEOUT,
         ERR_APP_DOUBLED,
+        E00001,
+        E00002,
         E00009,
         E10003,
         E10004,

@@ -74,11 +74,25 @@ namespace CraftNative.Core.Services
         bool ShowColorPicker(out uint valueARGB, uint intialARGB);
     }
 
+    // What the user gives on the splash's sign-in form.
+    public class LoginInfo
+    {
+        public string UserName { get; set; }
+
+        public string Password { get; set; }
+
+        // Keep signed in: the details are saved for the next start.
+        public bool SaveAuthInfo { get; set; }
+    }
+
     public interface ILoginService
     {
         void ShowSplash();
 
         void CloseSplash();
+
+        // Shows the sign-in form on the splash with the message (none when null) and waits: the user's details, or null when the user quits.
+        LoginInfo ShowLoginForm(string message);
 
         // Item1: the user chose to update; Item2: the user's "always check for updates" choice.
         Tuple<bool, bool> ShowUpdateDialog(bool isMandatoryUpdate, bool isLatest);

@@ -46,9 +46,15 @@ namespace CraftNative.Core.Services
         void DeleteFile(string path);
     }
 
-    // Keeps data only this user can read back; its members come with the sign-in that stores its details.
+    // Keeps data under a name, protected at rest: only this user can read it back on this device.
     public interface IProtectedDataService
     {
+        Task SaveAsync(string name, string data);
+
+        // The data kept under the name, or null.
+        Task<string> LoadAsync(string name);
+
+        void Remove(string name);
     }
 
     public interface ISupportFunctionService

@@ -51,4 +51,15 @@ namespace CraftNative.Core.Utils
         NotConnected,
         Failed,
     }
+
+    // How requests reach the server.
+    public enum ProxyMode
+    {
+        // The system's proxy settings.
+        PM_AUTO,
+        // The proxy of the setting ProxyServer.
+        PM_MANUAL,
+        // No proxy: requests go straight to the server.
+        Unauthenticated,
+    }
 }

@@ -5,7 +5,7 @@ namespace CraftNative.Core.Utils
 {
     public static class VersionUtil
     {
-        static Version CurrentVersion => (Assembly.GetEntryAssembly() ?? typeof(VersionUtil).Assembly).GetName().Version;
+        public static Version CurrentVersion => (Assembly.GetEntryAssembly() ?? typeof(VersionUtil).Assembly).GetName().Version;
 
         // Whether the given version (the server's latest) is newer than the one running.
         public static bool IsNewerUpdaterAvailable(string version)
