@@ -29,7 +29,7 @@ namespace CraftNative.Core.Models
         // None when the server cannot be reached.
         public async Task UpdateNewsData()
         {
-            var (kind, list) = await Task.Run(() => CanvasAccessUtil.Send<List<News>>(HttpMethod.Get, "news"));
+            var (_, list) = await Task.Run(() => CanvasAccessUtil.Send<List<News>>(HttpMethod.Get, "news"));
             news = list ?? new List<News>();
         }
 

@@ -51,20 +51,24 @@ namespace CraftNative.Core.Utils
                 {
                     return false;
                 }
-                var (kind, answer) = string.IsNullOrEmpty(login.UserName) || string.IsNullOrEmpty(login.Password)
-                    ? (HttpErrorKind.None, (Answer)null)
-                    : await Task.Run(() => Send<Answer>(HttpMethod.Post, "signin", new { user = login.UserName, password = login.Password }));
+                if (string.IsNullOrEmpty(login.UserName) || string.IsNullOrEmpty(login.Password))
+                {
+                    message = CanvasWorkspaceError.GetMessage(ErrorCode.E00001);
+                    login = null;
+                    continue;
+                }
+                var (kind, answer) = await Task.Run(() => Send<Answer>(HttpMethod.Post, "signin", new { user = login.UserName, password = login.Password }));
                 if (kind != HttpErrorKind.None)
                 {
                     IsOfflineLaunch = true;
                     return true;
                 }
-                if (answer?.Result == CanvasResult.OK)
+                if (answer.Result == CanvasResult.OK)
                 {
                     AccessCode = answer.accessCode;
                     break;
                 }
-                message = CanvasWorkspaceError.GetMessage(answer == null ? ErrorCode.E00001 : ErrorCode.E00002);
+                message = CanvasWorkspaceError.GetMessage(ErrorCode.E00002);
                 login = null;
             }
             await KeepAuthInfo(protectedData, login);
