@@ -219,6 +219,36 @@ namespace ScanCanvas
             if (items.Count > 0) manager.Commit();
         }
 
+        // Splits each selected path of several figures into a path per figure.
+        public void Detach()
+        {
+            var released = new List<IScanCanvasObject>();
+            foreach (var form in Selected.OfType<FreeForm>().Where(IsCompound))
+            {
+                var parent = manager.ParentOf(form).Items;
+                var parts = new PathSegmentCollections(form.Figure.Path).Figures.Select(f => form.WithPath(new SKPath(f.Path))).ToList();
+                parent.InsertRange(parent.IndexOf(form), parts);
+                parent.Remove(form);
+                released.AddRange(parts);
+            }
+            if (released.Count == 0) return;
+            manager.SelectionImpl.Set(released);
+            manager.Commit();
+        }
+
+        public static bool IsCompound(IFreeForm form) => !form.IsImage && new PathSegmentCollections(form.Figure.Path).Figures.Count > 1;
+
+        // Moves the object beside the target, in front of it or behind it, or to the front of the target group.
+        public void MoveObject(IScanCanvasObject obj, IScanCanvasObject target, bool inside, bool inFront)
+        {
+            if (obj == target) return;
+            Remove(new[] { obj });
+            var list = inside ? target.AsGroup().Items.Items : manager.ParentOf(target).Items;
+            list.Insert(inside ? list.Count : list.IndexOf(target) + (inFront ? 1 : 0), obj);
+            manager.SelectionImpl.Retain();
+            manager.Commit();
+        }
+
         public void Delete()
         {
             var items = Selected;

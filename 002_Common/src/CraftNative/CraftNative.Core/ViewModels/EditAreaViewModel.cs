@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using BCL.Core.DisplayObject;
 using BCL.Core.Utils;
