@@ -37,6 +37,7 @@ namespace CraftNative.Core.Models
         E10105,
         E11008,
         E11009,
+        E11010,
         E95001,
         E99901,
         E99902,

@@ -67,6 +67,10 @@ namespace CraftNative.Core.Services
     {
         // The folder chosen, or null when the user cancels.
         string ShowFolderBrowserDialog(string initialFolder, string title);
+
+        // An open or save panel for the file's types (the first one is the default when saving):
+        // the path chosen, or null when the user cancels.
+        string ShowFileDialog(SelectableFile file, string defaultFileName = null);
     }
 
     public interface IColorPickerService

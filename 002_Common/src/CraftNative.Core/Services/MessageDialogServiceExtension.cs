@@ -31,6 +31,11 @@ namespace CraftNative.Core.Services
             Show(service, MessageDialogType.Warning, Resources.MESSAGE_TITLE_WARNING, CanvasWorkspaceError.GetMessage(code), code.ToString());
         }
 
+        public static void ShowWarning(this IMessageDialogService service, string message)
+        {
+            Show(service, MessageDialogType.Warning, Resources.MESSAGE_TITLE_WARNING, message);
+        }
+
         // True when the user answers OK.
         public static bool ShowQuestion(this IMessageDialogService service, string title, string message)
         {

@@ -6,11 +6,17 @@ using MvvmCross.Commands;
 namespace CraftNative.Core.Services
 {
     // A command whose CanExecute is raised again when the named properties of a view model change.
-    public class PropertyBindableCommand<T> : MvxCommand<T>
+    public class PropertyBindableCommand<T> : MvxCommand<T>, INotifyPropertyChanged
     {
         public PropertyBindableCommand(Action<T> execute, Func<T, bool> canExecute = null) : base(execute, canExecute)
         {
+            CanExecuteChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Executable)));
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        // CanExecute without a parameter, for the views that bind a control's Enabled to it.
+        public bool Executable => CanExecute(null);
 
         // With no names, any property change raises it.
         public PropertyBindableCommand<T> ObservesProperties(INotifyPropertyChanged source, params string[] propertyNames)

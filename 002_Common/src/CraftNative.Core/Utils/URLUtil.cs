@@ -24,6 +24,10 @@ namespace CraftNative.Core.Utils
 
         public static string GetReleaseNoteURL() => GetPageURL("release-notes");
 
+        public static string GetAccountURL() => GetPageURL("account");
+
+        public static string GetContentsCatalogURL() => GetPageURL("contents");
+
         static string GetPageURL(string page)
         {
             var server = ApplicationSettingManager.Instance.Setting.ServerURL.TrimEnd('/');

@@ -1,23 +1,23 @@
-// Stand-in for the maker's drawing engine ScanCanvas: tracing the dark parts of an image into a path.
+// Stand-in for the maker's drawing engine ScanCanvas: tracing areas of an image's pixels into a path.
+using System;
 using SkiaSharp;
 
 namespace ScanCanvas.Algorithm
 {
     public static class ImageTracer
     {
-        // The outline of the pixels darker than `threshold` (0-255, by luminance; transparent counts as light),
-        // built as the union of each row's dark runs, in pixel units.
-        public static SKPath Trace(SKBitmap bitmap, byte threshold)
+        // The outline of the pixels `inside` picks, built as the union of each row's runs, in pixel units.
+        public static SKPath Trace(int width, int height, Func<int, int, bool> inside)
         {
             var runs = new SKPath { FillType = SKPathFillType.Winding };
-            for (var y = 0; y < bitmap.Height; y++)
+            for (var y = 0; y < height; y++)
             {
                 var start = -1;
-                for (var x = 0; x <= bitmap.Width; x++)
+                for (var x = 0; x <= width; x++)
                 {
-                    var dark = x < bitmap.Width && IsDark(bitmap.GetPixel(x, y), threshold);
-                    if (dark && start < 0) start = x;
-                    if (!dark && start >= 0)
+                    var isInside = x < width && inside(x, y);
+                    if (isInside && start < 0) start = x;
+                    if (!isInside && start >= 0)
                     {
                         runs.AddRect(new SKRect(start, y, x, y + 1));
                         start = -1;
@@ -28,11 +28,6 @@ namespace ScanCanvas.Algorithm
             {
                 return runs.Simplify() ?? new SKPath();
             }
-        }
-
-        static bool IsDark(SKColor c, byte threshold)
-        {
-            return c.Alpha >= 128 && 0.3 * c.Red + 0.59 * c.Green + 0.11 * c.Blue < threshold;
         }
     }
 }

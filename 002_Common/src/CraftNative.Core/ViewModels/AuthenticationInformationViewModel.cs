@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CraftNative.Core.Models;
+using CraftNative.Core.Services;
+using MvvmCross.Platform;
+
+namespace CraftNative.Core.ViewModels
+{
+    using Resources = CraftNative.Resources.Strings.Resources;
+
+    // Signing out: the saved sign-in details are forgotten and the program closes; the next start asks again.
+    public class AuthenticationInformationViewModel : BaseDialogViewModel
+    {
+        readonly List<BaseDialogButton> buttons;
+
+        public AuthenticationInformationViewModel(IBaseDialogService service)
+        {
+            buttons = new List<BaseDialogButton>
+            {
+                new BaseDialogButton(Resources.TITLE_LOGOUT, () =>
+                {
+                    var setting = ApplicationSettingManager.Instance.Setting;
+                    setting.SaveAuthInfo = false;
+                    setting.CanvasUser = "";
+                    Task.Run(async () => await ApplicationSettingManager.Instance.SaveSettingAsync()).Wait();
+                    service.Dismiss();
+                    Mvx.Resolve<IMainWindowService>().Close();
+                }, BaseDialogButton.BaseDialogButtonStyleKind.Positive),
+                new BaseDialogButton(Resources.BUTTON_TITLE_CANCEL, service.Dismiss),
+            };
+        }
+
+        public string CanvasUserName => ApplicationSettingManager.Instance.Setting.CanvasUser;
+
+        public override List<BaseDialogButton> CommonButtonList => buttons;
+    }
+}
