@@ -1,4 +1,4 @@
-// Stand-in for the maker's drawing engine ScanCanvas: boolean path operations and offset lines through SkiaSharp.
+// Stand-in for the maker's drawing engine ScanCanvas: boolean path operations, offset lines, weeding boxes and text along paths through SkiaSharp.
 using System.Collections.Generic;
 using System.Linq;
 using ScanCanvas.Common;
@@ -6,6 +6,7 @@ using ScanCanvas.Figure;
 using ScanCanvas.Figure.LineProperty;
 using ScanCanvas.Geometry;
 using ScanCanvas.Geometry.UnitConverter;
+using ScanCanvas.Structures;
 using SkiaSharp;
 
 namespace ScanCanvas
@@ -46,18 +47,21 @@ namespace ScanCanvas
             Replace(forms, results.Where(r => !r.Figure.Path.IsEmpty).ToList());
         }
 
-        // Adds a line `distance` (in the unit) outside, or inside, each selected path.
-        public List<IFreeForm> Offset(double distance, Unit unit, bool inward, OffsetSelectedOriginalLine originalLine)
+        // Adds a line `distance` (in the unit) outside, or inside, each selected path, with round or sharp corners;
+        // outerEdgeOnly leaves the holes of the paths out.
+        public List<IFreeForm> Offset(double distance, Unit unit, bool inward, OffsetSelectedOriginalLine originalLine, bool roundCorner, bool outerEdgeOnly)
         {
             var forms = SelectedFreeForms().Where(f => !f.IsImage).ToList();
             var d = (float)UnitConversion.ToSC(distance, unit);
             var created = new List<IFreeForm>();
             foreach (var form in forms)
             {
-                using (var paint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = d * 2, StrokeJoin = SKStrokeJoin.Round, StrokeCap = SKStrokeCap.Round })
-                using (var band = paint.GetFillPath(form.Figure.Path))
+                var source = outerEdgeOnly ? Combine(new PathSegmentCollections(form.Figure.Path).Figures.Select(f => f.Path), SKPathOp.Union) : form.Figure.Path;
+                var join = roundCorner ? SKStrokeJoin.Round : SKStrokeJoin.Miter;
+                using (var paint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = d * 2, StrokeJoin = join, StrokeCap = roundCorner ? SKStrokeCap.Round : SKStrokeCap.Square })
+                using (var band = paint.GetFillPath(source))
                 {
-                    var path = inward ? Op(form.Figure.Path, band, SKPathOp.Difference) : Op(form.Figure.Path, band, SKPathOp.Union);
+                    var path = inward ? Op(source, band, SKPathOp.Difference) : Op(source, band, SKPathOp.Union);
                     if (!path.IsEmpty) created.Add(form.WithPath(path));
                 }
                 if (originalLine == OffsetSelectedOriginalLine.SETTING_AS_DRAW_LINE) form.LineProp.CutDraw = CutDrawType.DRAW;
@@ -67,6 +71,63 @@ namespace ScanCanvas
             manager.SelectionImpl.Set(created);
             manager.Commit();
             return created;
+        }
+
+        // Adds weeding lines round the selection: a box of the given size about its centre, or a box `spacing` away from it;
+        // the recursive box also boxes each selected object, or each member of a selected group unless groupsAsOne.
+        public void AddWeedingBox(WeedBoxType type, double spacing, double width, double height, bool groupsAsOne)
+        {
+            if (!manager.SelectionImpl.HasSelection) return;
+            var bounds = manager.SelectionImpl.Bounds;
+            var path = new SKPath();
+            path.AddRect((type == WeedBoxType.FIXED_SIZE_BOX ? new Rect(bounds.Center.X - width / 2, bounds.Center.Y - height / 2, width, height) : bounds.Inflate(spacing)).ToSK());
+            if (type == WeedBoxType.RECURIVE_BOX)
+            {
+                var objects = groupsAsOne ? Selected : Selected.SelectMany(o => o.IsGroup() ? o.AsGroup().Items.Items : new List<IScanCanvasObject> { o });
+                foreach (var obj in objects) path.AddRect(obj.Bounds.Inflate(spacing / 2).ToSK());
+            }
+            AddFreeFormToCanvas(new IFreeForm[] { FreeFormBuilder.Create(path, CutDrawType.CUT) }, null, false);
+        }
+
+        // The selected texts become shapes of their letters.
+        public void ConvertToShape()
+        {
+            var texts = SelectedFreeForms().Where(f => f.Figure.IsText).ToList();
+            if (texts.Count == 0) return;
+            foreach (var text in texts) text.Figure.Text = null;
+            manager.Commit();
+        }
+
+        // Lays the letters of the selected text along the selected path, from its start; the text becomes their shape.
+        public void FitTextToPath()
+        {
+            var forms = SelectedFreeForms();
+            var text = forms.FirstOrDefault(f => f.Figure.IsText);
+            var line = forms.FirstOrDefault(f => !f.Figure.IsText && !f.IsImage);
+            if (text == null || line == null) return;
+            var figure = text.Figure;
+            var path = new SKPath();
+            using (var paint = Text.TextPath.CreatePaint(figure.FontName, figure.FontSize))
+            using (var measure = new SKPathMeasure(line.Figure.Path))
+            {
+                var distance = 0f;
+                foreach (var letter in figure.Text.Replace('\n', ' ').Select(c => c.ToString()))
+                {
+                    var advance = paint.MeasureText(letter);
+                    if (measure.GetPositionAndTangent(distance + advance / 2, out var position, out var tangent))
+                    {
+                        using (var glyph = paint.GetTextPath(letter, -advance / 2, 0))
+                        {
+                            glyph.Transform(SKMatrix.CreateRotation((float)System.Math.Atan2(tangent.Y, tangent.X)).PostConcat(SKMatrix.CreateTranslation(position.X, position.Y)));
+                            path.AddPath(glyph);
+                        }
+                    }
+                    distance += advance;
+                }
+            }
+            figure.Text = null;
+            figure.Path = path;
+            manager.Commit();
         }
 
         void Replace(List<FreeForm> originals, List<FreeForm> results)

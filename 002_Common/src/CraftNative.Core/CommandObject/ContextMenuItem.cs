@@ -21,7 +21,7 @@ namespace CraftNative.Core.CommandObject
             Children = new ObservableCollection<IContextMenuItemContext>(children);
         }
 
-        public static ContextMenuItem Separator => new ContextMenuItem(null, null) { IsSeparator = true };
+        public static ContextMenuItem Separator => new ContextMenuItem(null, (ICommand)null) { IsSeparator = true };
 
         public string DisplayName { get; }
 

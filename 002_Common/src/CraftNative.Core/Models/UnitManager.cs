@@ -64,6 +64,10 @@ namespace CraftNative.Core.Models
 
         public double GridSizeMaxValue => Limit(5080);
 
+        public double OffsetSpacingMinValue => Limit(10);
+
+        public double OffsetSpacingMaxValue => Limit(2540);
+
         public double TilingOverlapMinValue => Limit(0);
 
         public double TilingOverlapMaxValue => Limit(2540);

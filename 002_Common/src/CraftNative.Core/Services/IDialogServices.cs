@@ -1,5 +1,6 @@
 using System;
 using CraftNative.Core.Models;
+using CraftNative.Core.ViewModels;
 using MvvmCross.Core.ViewModels;
 
 namespace CraftNative.Core.Services
@@ -34,6 +35,13 @@ namespace CraftNative.Core.Services
 
         // The file is the cutting data made for the machine.
         void ShowExportDialog(string fcmFilePath);
+
+        // The dialogs that change the selected objects of the canvas.
+        void ShowOffsetDialog(CanvasViewModel canvasViewModel);
+
+        void ShowShapeStretchDialog(CanvasViewModel canvasViewModel);
+
+        void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel);
     }
 
     public interface IIndicatorDialogService : IWindowService

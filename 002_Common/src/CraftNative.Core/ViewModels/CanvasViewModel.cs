@@ -22,8 +22,8 @@ namespace CraftNative.Core.ViewModels
         {
             LayerTreeCollection = new LayerTreeCollection(this);
             LayerTreeViewModel = new LayerTreeViewModel(this);
-            UndoCommand = new PropertyBindableCommand(() => Step(Manager.HistoryManager.Undo), () => Manager?.HistoryManager.CanUndo == true);
-            RedoCommand = new PropertyBindableCommand(() => Step(Manager.HistoryManager.Redo), () => Manager?.HistoryManager.CanRedo == true);
+            UndoCommand = CreateCommand(() => Step(Manager.HistoryManager.Undo), () => Manager.HistoryManager.CanUndo);
+            RedoCommand = CreateCommand(() => Step(Manager.HistoryManager.Redo), () => Manager.HistoryManager.CanRedo);
             ApplicationManager.Instance.CanCloseFunction += CanCloseFile;
         }
 
@@ -63,11 +63,35 @@ namespace CraftNative.Core.ViewModels
             Manager.TextObjectCanvasManager.BeginTextEdit(text);
         }
 
-        // Asked before the document is closed: a changed document may be dropped only when the user agrees.
+        // Asked before the document is closed: a changed document is saved or dropped as the user answers, or stays on cancel.
         public bool CanCloseFile()
         {
             if (!FileStateManager.Instance.IsModified) return true;
-            return CDI.Resolve<IMessageDialogService>().ShowQuestion(Resources.MESSAGE_TITLE_SAVE_CONFIRM, Resources.MESSAGE_BODY_SAVE_CONFIRM);
+            bool? save = null;
+            CDI.Resolve<IMessageDialogService>().Show(new MessageData(MessageDialogType.Question, Resources.MESSAGE_TITLE_SAVE_CONFIRM, Resources.MESSAGE_BODY_SAVE_CONFIRM, null, new List<MessageDialogButton>
+            {
+                new MessageDialogButton(Resources.BUTTON_TITLE_SAVE, () => save = true, BaseDialogButton.BaseDialogButtonStyleKind.Positive),
+                new MessageDialogButton(Resources.BUTTON_TITLE_DONT_SAVE, () => save = false),
+                new MessageDialogButton(Resources.BUTTON_TITLE_CANCEL, () => save = null),
+            }));
+            if (save != true) return save == false;
+            var files = FcmxManager.Instance;
+            return FileStateManager.Instance.IsNewCreate ? files.SelectAndSaveFile(Manager) : files.SaveFile(Manager, FileStateManager.Instance.CurrentFilePath);
+        }
+
+        // A command on the canvas: it can run once the canvas is there and its condition holds; the canvas's changes re-evaluate it.
+        internal PropertyBindableCommand CreateCommand(Action execute, Func<bool> canExecute = null)
+        {
+            var command = new PropertyBindableCommand(execute, () => Manager != null && (canExecute == null || canExecute()));
+            command.ObservesProperties(this);
+            return command;
+        }
+
+        internal PropertyBindableCommand<T> CreateCommand<T>(Action<T> execute, Func<T, bool> canExecute)
+        {
+            var command = new PropertyBindableCommand<T>(execute, parameter => Manager != null && canExecute(parameter));
+            command.ObservesProperties(this);
+            return command;
         }
 
         void Step(Action undoOrRedo)

@@ -39,22 +39,21 @@ namespace CraftNative.Core.ViewModels
         {
             this.canvasViewModel = canvasViewModel;
 
-            CopyCommand = Command(() => Objects.Copy(), () => Selection.HasSelection);
-            CutCommand = Command(() => Objects.Cut(), () => Selection.HasSelection);
-            PasteCommand = Command(() => Objects.Paste(), () => Objects.CanPaste);
-            SelectAllCommand = Command(() => Selection.SelectAll(), () => Manager.GetAllObjects<IScanCanvasObject>().Any());
-            SelectionClearCommand = Command(() => Selection.ClearSelection(), () => Selection.HasSelection);
-            DuplicateCommand = Command(() => Objects.Duplicate(), () => Selection.HasSelection);
-            DeleteCommand = Command(() => Objects.Delete(), () => Selection.HasSelection);
-            ShowSelectedLayerCommand = Command(() => Objects.SetVisible(true), () => Selected.Any(o => !o.Visible));
-            HideSelectedLayerCommand = Command(() => Objects.SetVisible(false), () => Selected.Any(o => o.Visible));
-            LockSelectedLayerCommand = Command(() => Objects.SetLocked(true), () => Selected.Any(o => !o.Locked));
-            UnlockAllLayerCommand = Command(() => Objects.UnlockAll(), () => Manager.GetAllObjects<IScanCanvasObject>().Any(o => o.Locked));
-            GroupCommand = Command(() => Objects.Group(), () => Selected.Count() > 1);
-            UngroupCommand = Command(Ungroup, () => Selected.Any(o => o.IsGroup()) || canvasViewModel.HasCompoundSelected);
+            CopyCommand = canvasViewModel.CreateCommand(() => Objects.Copy(), () => Selection.HasSelection);
+            CutCommand = canvasViewModel.CreateCommand(() => Objects.Cut(), () => Selection.HasSelection);
+            PasteCommand = canvasViewModel.CreateCommand(() => Objects.Paste(), () => Objects.CanPaste);
+            SelectAllCommand = canvasViewModel.CreateCommand(() => Selection.SelectAll(), () => Manager.GetAllObjects<IScanCanvasObject>().Any());
+            SelectionClearCommand = canvasViewModel.CreateCommand(() => Selection.ClearSelection(), () => Selection.HasSelection);
+            DuplicateCommand = canvasViewModel.CreateCommand(() => Objects.Duplicate(), () => Selection.HasSelection);
+            DeleteCommand = canvasViewModel.CreateCommand(() => Objects.Delete(), () => Selection.HasSelection);
+            ShowSelectedLayerCommand = canvasViewModel.CreateCommand(() => Objects.SetVisible(true), () => Selected.Any(o => !o.Visible));
+            HideSelectedLayerCommand = canvasViewModel.CreateCommand(() => Objects.SetVisible(false), () => Selected.Any(o => o.Visible));
+            LockSelectedLayerCommand = canvasViewModel.CreateCommand(() => Objects.SetLocked(true), () => Selected.Any(o => !o.Locked));
+            UnlockAllLayerCommand = canvasViewModel.CreateCommand(() => Objects.UnlockAll(), () => Manager.GetAllObjects<IScanCanvasObject>().Any(o => o.Locked));
+            GroupCommand = canvasViewModel.CreateCommand(() => Objects.Group(), () => Selected.Count() > 1);
+            UngroupCommand = canvasViewModel.CreateCommand(Ungroup, () => Selected.Any(o => o.IsGroup()) || canvasViewModel.HasCompoundSelected);
 
-            ArrangeCommand = new PropertyBindableCommand<ArrangeKind>(kind => Objects.Arrange((ArrangeType)(int)kind), kind => Manager != null && Selection.HasSelection);
-            ArrangeCommand.ObservesProperties(canvasViewModel);
+            ArrangeCommand = canvasViewModel.CreateCommand<ArrangeKind>(kind => Objects.Arrange((ArrangeType)(int)kind), kind => Selection.HasSelection);
             ArrangeBringToFrontCommand = ArrangeKindCommand(ArrangeKind.BringToFront);
             ArrangeBringForwardCommand = ArrangeKindCommand(ArrangeKind.BringForward);
             ArrangeSendBackwardCommand = ArrangeKindCommand(ArrangeKind.SendBackward);
@@ -91,17 +90,9 @@ namespace CraftNative.Core.ViewModels
         public PropertyBindableCommand ArrangeSendBackwardCommand { get; }
         public PropertyBindableCommand ArrangeSendToBackCommand { get; }
 
-        // A command on the canvas: it can run once the canvas is there and its condition holds, which the canvas's changes re-evaluate.
-        PropertyBindableCommand Command(Action execute, Func<bool> canExecute)
-        {
-            var command = new PropertyBindableCommand(execute, () => Manager != null && canExecute());
-            command.ObservesProperties(canvasViewModel);
-            return command;
-        }
-
         PropertyBindableCommand ArrangeKindCommand(ArrangeKind kind)
         {
-            return Command(() => ArrangeCommand.Execute(kind), () => ArrangeCommand.CanExecute(kind));
+            return canvasViewModel.CreateCommand(() => ArrangeCommand.Execute(kind), () => ArrangeCommand.CanExecute(kind));
         }
 
         void Ungroup()

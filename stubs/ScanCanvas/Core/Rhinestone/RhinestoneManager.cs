@@ -36,7 +36,7 @@ namespace ScanCanvas.Rhinestone
         }
 
         // Stone diameter and the gap between stones, in the engine's unit.
-        public double StoneSize { get; set; } = 300;
+        public double StoneSize { get; set; } = 280;
         public double Spacing { get; set; } = 50;
 
         public IFreeForm PlaceStone(Point center)

@@ -55,12 +55,17 @@ namespace ScanCanvas.Text
 
         public static OsType OS { get; set; } = OsType.macOS;
 
+        // A paint of the font at `fontSize` points, in the engine's unit.
+        internal static SKPaint CreatePaint(string fontName, double fontSize)
+        {
+            var name = Global.FontCompatibilityConverter?.Convert(fontName) ?? fontName;
+            return new SKPaint { Typeface = SKTypeface.FromFamilyName(name) ?? SKTypeface.Default, TextSize = (float)(fontSize * SCPerPoint) };
+        }
+
         // The outline of `text` in `fontName` at `fontSize` points, its first baseline starting at (x, y + ascent).
         public static SKPath Create(string text, string fontName, double fontSize, float x, float y)
         {
-            var name = Global.FontCompatibilityConverter?.Convert(fontName) ?? fontName;
-            using (var typeface = SKTypeface.FromFamilyName(name) ?? SKTypeface.Default)
-            using (var paint = new SKPaint { Typeface = typeface, TextSize = (float)(fontSize * SCPerPoint) })
+            using (var paint = CreatePaint(fontName, fontSize))
             {
                 var path = new SKPath();
                 var top = y - paint.FontMetrics.Ascent;
