@@ -45,13 +45,13 @@ namespace CraftNative.Core.ViewModels
 
         public ObservableCollection<ControlModeDisplayObject> ControlModeCollection { get; }
 
-        // Choosing another panel while floating floats that one instead.
+        // Choosing another panel while floating floats that one instead; a panel needing a licence stays closed without it.
         public int SelectedControlModeIndex
         {
             get { return selectedControlModeIndex; }
             set
             {
-                if (value == selectedControlModeIndex || value < 0 || value >= panels.Length) return;
+                if (value == selectedControlModeIndex || value < 0 || value >= panels.Length || !ControlModeCollection[value].IsActivated) return;
                 var floating = IsFloating;
                 DockWindow();
                 selectedControlModeIndex = value;

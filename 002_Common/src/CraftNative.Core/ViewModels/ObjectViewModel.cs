@@ -26,10 +26,14 @@ namespace CraftNative.Core.ViewModels
                 // The categories' icons are in the order of MajorShapeTypes from ShapeBasic on.
                 category.Icon = images.GetImagePath(ImageResourceTypes.ShapeBasic + (int)category.Type);
                 category.IsItemEnabled = true;
+                // A category's contents need its licence.
                 foreach (var data in category.SubCategories.SelectMany(subCategory => subCategory.ObjectDatas))
                 {
                     var svg = data.CreateSVGTag(category.Type);
-                    data.PressedAction = () => Place(svg);
+                    data.PressedAction = () =>
+                    {
+                        if (category.IsActivated) Place(svg);
+                    };
                 }
             }
             selectedCategory = ObjectCategoryCollection.First();
@@ -42,7 +46,7 @@ namespace CraftNative.Core.ViewModels
             get { return selectedCategory; }
             set
             {
-                if (value == null || value == selectedCategory) return;
+                if (value == null || !value.IsActivated || value == selectedCategory) return;
                 selectedCategory = value;
                 RaisePropertyChanged(() => SelectedCategory);
             }
