@@ -3,11 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using System.Xml.Serialization;
 using CraftNative.Core.Services;
 using CraftNative.Core.Utils;
-using Newtonsoft.Json;
 using ScanCanvas;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Geometry.UnitConverter;
@@ -20,8 +18,6 @@ namespace CraftNative.Core.Models
         const double PointsPerInch = 72;
 
         static FcmManager instance;
-
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         public static FcmManager Instance => instance ?? (instance = new FcmManager());
 
@@ -72,7 +68,7 @@ namespace CraftNative.Core.Models
         // Sends the cutting data file to the machine through the server.
         public HttpErrorKind TransferFCM(string fcmFilePath)
         {
-            return Request(HttpMethod.Post, "machine/transfer/" + Uri.EscapeDataString(Path.GetFileName(fcmFilePath)), File.ReadAllBytes(fcmFilePath)).Item1;
+            return CanvasAccessUtil.Send(HttpMethod.Post, "machine/transfer/" + Uri.EscapeDataString(Path.GetFileName(fcmFilePath)), File.ReadAllBytes(fcmFilePath)).Item1;
         }
 
         // Adds the cutting data the machine sent last to the canvas.
@@ -124,42 +120,19 @@ namespace CraftNative.Core.Models
         // The newest item of the kind the machine sent, or null after showing why there is none.
         byte[] DownloadNewest(string kind)
         {
-            var list = Request(HttpMethod.Get, "machine/" + kind);
-            var names = list.Item1 == HttpErrorKind.None ? JsonConvert.DeserializeObject<string[]>(Encoding.UTF8.GetString(list.Item2)) : null;
+            var (listed, names) = CanvasAccessUtil.Send<string[]>(HttpMethod.Get, "machine/" + kind);
             if (names?.Length == 0)
             {
                 MessageDialog.ShowError(ErrorCode.E11010);
                 return null;
             }
-            var item = names == null ? list : Request(HttpMethod.Get, $"machine/{kind}/{Uri.EscapeDataString(names[0])}");
+            var item = listed != HttpErrorKind.None ? (listed, null) : CanvasAccessUtil.Send(HttpMethod.Get, $"machine/{kind}/{Uri.EscapeDataString(names[0])}");
             if (item.Item1 != HttpErrorKind.None)
             {
                 MessageDialog.ShowError(item.Item1.GetAppErrorCode());
                 return null;
             }
             return item.Item2;
-        }
-
-        static Tuple<HttpErrorKind, byte[]> Request(HttpMethod method, string path, byte[] body = null)
-        {
-            var url = ApplicationSettingManager.Instance.Setting.ServerURL.TrimEnd('/') + "/" + path;
-            try
-            {
-                using (var request = new HttpRequestMessage(method, url) { Content = body == null ? null : new ByteArrayContent(body) })
-                using (var response = client.SendAsync(request).GetAwaiter().GetResult())
-                {
-                    var kind = response.IsSuccessStatusCode ? HttpErrorKind.None : HttpErrorKind.Unknown;
-                    return Tuple.Create(kind, response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
-                }
-            }
-            catch (TaskCanceledException)
-            {
-                return Tuple.Create(HttpErrorKind.Timeout, (byte[])null);
-            }
-            catch (HttpRequestException)
-            {
-                return Tuple.Create(HttpErrorKind.NoInternet, (byte[])null);
-            }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace CraftNative.Core.Models
         readonly int width;
         readonly int height;
         readonly float scale;
-        // Per traced pixel: its gray level among ColorCountMaxValue, or -1 when transparent.
+        // Per traced pixel: its gray level (0 to 15), or -1 when transparent.
         readonly int[] grays;
 
         public ImageTraceManager(SKBitmap image)
@@ -52,14 +52,15 @@ namespace CraftNative.Core.Models
         // Width of the area pen's strokes, in the image's pixels.
         public float PenWidth => Math.Max(Image.Width, Image.Height) / 20f;
 
-        // One path per color of the image reduced to `colorCount` grays; the background's (the top-left pixel's) only when asked.
+        // One path per color of the image reduced to its `colorCount` most common grays of 1% of the image or more
+        // (each pixel taking the nearest of them); the background's (the top-left pixel's) only when asked.
         public List<SKPath> TraceByColor(int colorCount, bool includeBackground)
         {
-            var levels = grays.Select(g => g < 0 ? -1 : g * colorCount / ColorCountMaxValue).ToArray();
-            return Enumerable.Range(0, colorCount)
-                .Where(level => includeBackground || level != levels[0])
-                .Select(level => Trace(levels.Select(l => l == level).ToArray()))
-                .Where(path => !path.IsEmpty)
+            var colors = grays.Where(g => g >= 0).GroupBy(g => g).OrderByDescending(g => g.Count()).Where((g, i) => i == 0 || g.Count() * 100 >= grays.Length).Take(colorCount).Select(g => g.Key).ToList();
+            var levels = grays.Select(g => g < 0 ? -1 : colors.OrderBy(c => Math.Abs(c - g)).First()).ToArray();
+            return colors
+                .Where(color => includeBackground || color != levels[0])
+                .Select(color => Trace(levels.Select(l => l == color).ToArray()))
                 .ToList();
         }
 
@@ -93,7 +94,7 @@ namespace CraftNative.Core.Models
 
         static int Gray(SKColor c)
         {
-            return c.Alpha < 128 ? -1 : (int)(0.3 * c.Red + 0.59 * c.Green + 0.11 * c.Blue) * ColorCountMaxValue / 256;
+            return c.Alpha < 128 ? -1 : (int)(0.3 * c.Red + 0.59 * c.Green + 0.11 * c.Blue) / 16;
         }
 
         bool[] Content()

@@ -36,16 +36,18 @@ namespace CraftNative.Core.Models
         }
 
         // `save` writes the PDF to the path the user chooses; a waiting indicator shown before closes first.
-        public void SelectAndSaveFile(string fileName, Func<string, ReturnValue> save)
+        // True once it is written.
+        public bool SelectAndSaveFile(string fileName, Func<string, ReturnValue> save)
         {
             CDI.Resolve<IIndicatorDialogService>().Dismiss();
             var path = Mvx.Resolve<IFileDialogService>().ShowSaveDialog(FileType.Pdf, Path.GetFileNameWithoutExtension(fileName));
-            if (path == null) return;
+            if (path == null) return false;
             var result = save(path);
             if (!result)
             {
                 CDI.Resolve<IMessageDialogService>().ShowError(result?.ErrorCode ?? ErrorCode.E10034);
             }
+            return result;
         }
 
         public ReturnValue Write(Manager manager, PDFExportMode mode, string path)

@@ -1,5 +1,6 @@
 using System;
 using CraftNative.Core.Models;
+using CraftNative.Core.ViewModels;
 using MvvmCross.Core.ViewModels;
 
 namespace CraftNative.Core.Services
@@ -26,14 +27,23 @@ namespace CraftNative.Core.Services
 
         void ShowLicenseDialog();
 
+        // LanguageSettingDialogViewModel.
         void ShowLanguageSettingDialog();
 
+        // AuthenticationInformationViewModel (sign out).
         void ShowAuthentificationInformationDialog();
 
+        // StickerDialogViewModel.
         void ShowStickerDialog();
 
-        // The file is the cutting data made for the machine.
+        // The file is the cutting data made for the machine (ExportDialogViewModel).
         void ShowExportDialog(string fcmFilePath);
+
+        // TilingSettingDialogViewModel over the canvas.
+        void ShowTilingSettingDialog(CanvasViewModel canvasViewModel);
+
+        // ImageTraceDialogViewModel: an image file is chosen in it and traced onto the canvas.
+        void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel);
     }
 
     public interface IIndicatorDialogService : IWindowService
@@ -46,6 +56,12 @@ namespace CraftNative.Core.Services
 
     public interface IWebViewDialogService
     {
+        // True once the user closes the page (the account may have changed).
+        bool ShowAccountManageDialog(AccountManagementDialogViewModel viewModel);
+
+        // Shown beside the main window until closed by the user (CloseCommand) or by CloseContentsCatalogDialog.
+        void ShowContentsCatalogDialog(ContentsCatalogDialogViewModel viewModel);
+
         void CloseContentsCatalogDialog();
     }
 

@@ -20,6 +20,7 @@ namespace CraftNative.Core.ViewModels
                 new BaseDialogButton(Resources.TITLE_LOGOUT, () =>
                 {
                     var setting = ApplicationSettingManager.Instance.Setting;
+                    CDI.Resolve<IProtectedDataService>().Remove(setting.CanvasUser);
                     setting.SaveAuthInfo = false;
                     setting.CanvasUser = "";
                     Task.Run(async () => await ApplicationSettingManager.Instance.SaveSettingAsync()).Wait();

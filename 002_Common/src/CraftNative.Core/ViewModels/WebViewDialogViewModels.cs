@@ -6,14 +6,23 @@ using MvvmCross.Core.ViewModels;
 
 namespace CraftNative.Core.ViewModels
 {
-    // The user's account page of the server, shown in a web view.
-    public class AccountManagementDialogViewModel : MvxViewModel
+    // A page of the server shown in a web view, signed in with the access code.
+    public abstract class WebViewDialogViewModel : MvxViewModel
     {
-        public string Url => URLUtil.GetAccountURL();
+        public abstract string Url { get; }
+
+        // "Name: value" of the request header that signs the page in (WebViewNavigationDelegate).
+        public string AuthHeader => "Authorization: Bearer " + CanvasAccessUtil.AccessCode;
+    }
+
+    // The user's account page.
+    public class AccountManagementDialogViewModel : WebViewDialogViewModel
+    {
+        public override string Url => URLUtil.GetAccountURL();
     }
 
     // The server's contents catalog, shown beside the canvas: a content the user picks there goes onto the canvas.
-    public class ContentsCatalogDialogViewModel : MvxViewModel
+    public class ContentsCatalogDialogViewModel : WebViewDialogViewModel
     {
         readonly CanvasViewModel canvasViewModel;
 
@@ -25,7 +34,7 @@ namespace CraftNative.Core.ViewModels
         // Raised when the user closes the catalog.
         public event Action OnClose;
 
-        public string Url => URLUtil.GetContentsCatalogURL();
+        public override string Url => URLUtil.GetContentsCatalogURL();
 
         PropertyBindableCommand closeCommand;
         public PropertyBindableCommand CloseCommand

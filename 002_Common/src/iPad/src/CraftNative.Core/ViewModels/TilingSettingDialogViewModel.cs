@@ -107,7 +107,7 @@ namespace CraftNative.Core.ViewModels
 
 		public PropertyDisplayObject<CanvasAreaType> SelectedTilingSize
 		{
-			get { return this.TilingSizeCollection.GetDisplayObject(this.tilingSettingManager.TilingSize); }
+			get { return this.TilingSizeCollection.GetDisplayObject(this.tilingSettingManager.TilingSize.Value); }
 			set 
 			{
 				this.tilingSettingManager.TilingSize = value.ModelValue;
