@@ -27,21 +27,30 @@ namespace CraftNative.Core.Services
 
         void ShowLicenseDialog();
 
+        // LanguageSettingDialogViewModel.
         void ShowLanguageSettingDialog();
 
+        // AuthenticationInformationViewModel (sign out).
         void ShowAuthentificationInformationDialog();
 
+        // StickerDialogViewModel.
         void ShowStickerDialog();
 
-        // The file is the cutting data made for the machine.
+        // The file is the cutting data made for the machine (ExportDialogViewModel).
         void ShowExportDialog(string fcmFilePath);
 
-        // The dialogs that change the selected objects of the canvas.
+        // OffsetDialogViewModel, ShapeStretchDialogViewModel and WeedingBoxDialogViewModel: they change the canvas's selected objects.
         void ShowOffsetDialog(CanvasViewModel canvasViewModel);
 
         void ShowShapeStretchDialog(CanvasViewModel canvasViewModel);
 
         void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel);
+
+        // TilingSettingDialogViewModel over the canvas.
+        void ShowTilingSettingDialog(CanvasViewModel canvasViewModel);
+
+        // ImageTraceDialogViewModel: an image file is chosen in it and traced onto the canvas.
+        void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel);
     }
 
     public interface IIndicatorDialogService : IWindowService
@@ -54,6 +63,12 @@ namespace CraftNative.Core.Services
 
     public interface IWebViewDialogService
     {
+        // True once the user closes the page (the account may have changed).
+        bool ShowAccountManageDialog(AccountManagementDialogViewModel viewModel);
+
+        // Shown beside the main window until closed by the user (CloseCommand) or by CloseContentsCatalogDialog.
+        void ShowContentsCatalogDialog(ContentsCatalogDialogViewModel viewModel);
+
         void CloseContentsCatalogDialog();
     }
 
