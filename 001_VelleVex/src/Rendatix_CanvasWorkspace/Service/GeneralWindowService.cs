@@ -4,10 +4,11 @@ using System;
 using System.Collections.Generic;
 using AppKit;
 using CraftNative.Mac.Views.Windows;
+using CoreGraphics;
 
 namespace CraftNative.Mac.Services
 {
-    public class GeneralWindowService : IGeneralWindowService
+    public class GeneralWindowService : DialogServiceBase, IGeneralWindowService
     {
         Dictionary<Guid, NSWindow> WindowDictionary;
 
@@ -18,17 +19,25 @@ namespace CraftNative.Mac.Services
 
         public void Dismiss()
         {
-            
+            foreach (var window in WindowDictionary.Values)
+            {
+                window.Close();
+            }
+            WindowDictionary.Clear();
         }
 
         public void Show(MvvmCross.Core.ViewModels.MvxViewModel viewmodel, float w, float h, string title = "")
         {
-            
+            Show(viewmodel, WindowTypes.Modeless, w, h, title);
         }
 
         public void Show(MvvmCross.Core.ViewModels.MvxViewModel viewmodel, WindowTypes type, float w, float h, string title = "")
         {
-            
+            var window = DialogWindow(viewmodel);
+            window.SetFrame(new CGRect(window.Frame.Location, new CGSize(w, h)), true);
+            window.Title = string.IsNullOrEmpty(title) ? window.Title : title;
+            WindowDictionary[Guid.NewGuid()] = window;
+            ShowWindow(window, type == WindowTypes.Modal);
         }
     }
 }

@@ -1,5 +1,6 @@
 using CraftNative.Core.Models;
 using CraftNative.Core.Services;
+using CraftNative.Core.ViewModels;
 using CraftNative.Mac.Views.Windows;
 
 namespace CraftNative.Mac.Services
@@ -21,6 +22,8 @@ namespace CraftNative.Mac.Services
 
         public void ShowMultiLine(MessageData messageData)
         {
+            controller = new MessageDialogController(new MessageMultiLineDialogViewModel(this, messageData));
+            ShowWindow(controller.Window);
         }
     }
 }

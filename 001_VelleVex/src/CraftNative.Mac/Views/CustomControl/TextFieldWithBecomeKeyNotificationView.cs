@@ -1,0 +1,32 @@
+using System;
+using AppKit;
+using Foundation;
+
+namespace CraftNative.Mac.Views.CustomControl
+{
+    // A text field that tells OnFocused when it becomes the first responder (its editing starts).
+    [Register("TextFieldWithBecomeKeyNotificationView")]
+    public class TextFieldWithBecomeKeyNotificationView : NSTextField
+    {
+        public TextFieldWithBecomeKeyNotificationView(IntPtr handle) : base(handle)
+        {
+        }
+
+        [Export("initWithCoder:")]
+        public TextFieldWithBecomeKeyNotificationView(NSCoder coder) : base(coder)
+        {
+        }
+
+        public Action OnFocused { get; set; }
+
+        public override bool BecomeFirstResponder()
+        {
+            var became = base.BecomeFirstResponder();
+            if (became)
+            {
+                OnFocused?.Invoke();
+            }
+            return became;
+        }
+    }
+}
