@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using AppKit;
+using CraftNative.Core.Models;
 using CraftNative.Core.Services;
 using Foundation;
 
@@ -15,6 +17,14 @@ namespace CraftNative.Mac.Services
             panel.CanChooseDirectories = true;
             panel.Title = title ?? "";
             return Run(panel, initialFolder);
+        }
+
+        public string ShowFileDialog(SelectableFile file, string defaultFileName = null)
+        {
+            var panel = file.Mode == SelectableFileSetMode.Open ? NSOpenPanel.OpenPanel : NSSavePanel.SavePanel;
+            panel.AllowedFileTypes = file.FileTypeList?.SelectMany(type => type.GetExtensions()).Select(extension => extension.TrimStart('.')).ToArray();
+            panel.NameFieldStringValue = defaultFileName;
+            return Run(panel, null);
         }
 
         static string Run(NSSavePanel panel, string folder)
