@@ -12,6 +12,7 @@ namespace AppKit
         public static NSSavePanel SavePanel => new NSSavePanel();
         public string[] AllowedFileTypes { get; set; }
         public NSUrl DirectoryUrl { get; set; }
+        public string NameFieldStringValue { get; set; }
         public NSUrl Url { get; protected set; }
         public string Filename => Url?.Path;
         internal virtual string Kind => "save";
@@ -23,7 +24,8 @@ namespace AppKit
             var directory = DirectoryUrl?.Path ?? Directory.GetCurrentDirectory();
             var types = AllowedFileTypes == null ? "" : $" [{string.Join(", ", AllowedFileTypes)}]";
             Title = string.IsNullOrEmpty(Title) ? Kind + " panel" : Title;
-            Console.WriteLine($"{Kind} panel: {Title}{types} in {directory}: choose <path> or cancel");
+            var name = string.IsNullOrEmpty(NameFieldStringValue) ? "" : $" as {NameFieldStringValue}";
+            Console.WriteLine($"{Kind} panel: {Title}{types} in {directory}{name}: choose <path> or cancel");
             return UserActions.RunPanel(this) ? (nint)(long)NSModalResponse.OK : (nint)(long)NSModalResponse.Cancel;
         }
 
