@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Linq;
 using BCL.Core.DisplayObject;
 using CraftNative.Core.Models;
 using CraftNative.Core.Services;
@@ -25,7 +26,8 @@ namespace CraftNative.Core.ViewModels
         {
             this.service = service;
             LanguageSettingCollection = new LanguageDisplayObjectCreator().CreatePropertyObservableCollection(LanguageManager.LanguageList);
-            selectedLanguage = LanguageSettingCollection.GetDisplayObject(LanguageManager.GetCurrentLanguage()) ?? LanguageSettingCollection[0];
+            var current = ApplicationSettingManager.Instance.Setting.Language;
+            selectedLanguage = LanguageSettingCollection.FirstOrDefault(l => current.StartsWith(l.ModelValue)) ?? LanguageSettingCollection[0];
             buttons = new List<BaseDialogButton>
             {
                 new BaseDialogButton(Resources.BUTTON_TITLE_OK, Apply, BaseDialogButton.BaseDialogButtonStyleKind.Positive),
