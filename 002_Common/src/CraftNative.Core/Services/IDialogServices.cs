@@ -39,18 +39,18 @@ namespace CraftNative.Core.Services
         // The file is the cutting data made for the machine (ExportDialogViewModel).
         void ShowExportDialog(string fcmFilePath);
 
-        // OffsetDialogViewModel, ShapeStretchDialogViewModel and WeedingBoxDialogViewModel: they change the canvas's selected objects.
-        void ShowOffsetDialog(CanvasViewModel canvasViewModel);
-
-        void ShowShapeStretchDialog(CanvasViewModel canvasViewModel);
-
-        void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel);
-
         // TilingSettingDialogViewModel over the canvas.
         void ShowTilingSettingDialog(CanvasViewModel canvasViewModel);
 
         // ImageTraceDialogViewModel: an image file is chosen in it and traced onto the canvas.
         void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel);
+
+        // The dialogs that change the selected objects of the canvas.
+        void ShowOffsetDialog(CanvasViewModel canvasViewModel);
+
+        void ShowShapeStretchDialog(CanvasViewModel canvasViewModel);
+
+        void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel);
     }
 
     public interface IIndicatorDialogService : IWindowService
