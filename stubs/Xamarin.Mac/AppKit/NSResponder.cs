@@ -32,6 +32,8 @@ namespace AppKit
         public virtual void MouseUp(NSEvent theEvent) => Pass(r => r.MouseUp(theEvent));
         public virtual void RightMouseDown(NSEvent theEvent) => Pass(r => r.RightMouseDown(theEvent));
         public virtual void RightMouseUp(NSEvent theEvent) => Pass(r => r.RightMouseUp(theEvent));
+        public virtual void MouseEntered(NSEvent theEvent) => Pass(r => r.MouseEntered(theEvent));
+        public virtual void MouseExited(NSEvent theEvent) => Pass(r => r.MouseExited(theEvent));
 
         void Pass(Action<NSResponder> send)
         {

@@ -149,6 +149,15 @@ namespace AppKit
         public void MakeKeyAndOrderFront(NSObject sender) => NSApplication.SharedApplication.Order(this, true);
         public void OrderOut(NSObject sender) => NSApplication.SharedApplication.Unorder(this);
 
+        // As the user's click on the close button: the delegate may refuse.
+        public void PerformClose(NSObject sender)
+        {
+            if (Delegate?.WindowShouldClose(this) != false)
+            {
+                Close();
+            }
+        }
+
         public void Close()
         {
             var notification = new NSNotification(willClose, this);
@@ -172,6 +181,8 @@ namespace AppKit
 
     public class NSWindowDelegate : NSObject
     {
+        public virtual bool WindowShouldClose(NSObject sender) => true;
+
         public virtual void WillClose(NSNotification notification)
         {
         }

@@ -22,7 +22,7 @@ namespace Foundation
     {
         readonly List<NSObject> items;
 
-        NSArray(IEnumerable<NSObject> items)
+        protected NSArray(IEnumerable<NSObject> items)
         {
             this.items = items.ToList();
         }

@@ -103,7 +103,8 @@ namespace CraftNative.Core.ViewModels
 
         public bool ShouldEnableForCommon => Manager?.SelectionImpl.HasSelection == true;
 
-        public bool ShouldUpdateValueOnLostFocusStretch => true;
+        // A size typed is taken when the field is left, if it is within the sizes a sticker may have.
+        public System.Func<double, bool> ShouldUpdateValueOnLostFocusStretch => value => DispSizeMinValue <= value && value <= DispSizeMaxValue;
 
         public bool KeepAspectRatio
         {

@@ -15,7 +15,6 @@ using BCL.Core.Model;
 using SkiaSharp;
 using BCL.Core.Interface;
 using CraftNative.Core.DisplayObjects;
-using CraftNative.Core.Constant;
 
 namespace CraftNative.Mac.Views
 {
