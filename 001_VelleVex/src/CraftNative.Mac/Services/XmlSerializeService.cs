@@ -5,7 +5,8 @@ using CraftNative.Core.Services;
 
 namespace CraftNative.Mac.Services
 {
-    // Settings files: objects written to and read from XML by their data contracts.
+    // Settings files: objects written to and read from XML by their data contracts. The file work does not come back
+    // to the caller's thread, so a caller on the main thread may wait for it.
     public class XmlSerializeService : IXmlSerializeService
     {
         public async Task SerializeAsync<T>(string path, T value)
@@ -13,13 +14,13 @@ namespace CraftNative.Mac.Services
             using (var stream = new MemoryStream())
             {
                 new DataContractSerializer(typeof(T)).WriteObject(stream, value);
-                await File.WriteAllBytesAsync(path, stream.ToArray());
+                await File.WriteAllBytesAsync(path, stream.ToArray()).ConfigureAwait(false);
             }
         }
 
         public async Task<T> DeserializeAsync<T>(string path)
         {
-            using (var stream = new MemoryStream(await File.ReadAllBytesAsync(path)))
+            using (var stream = new MemoryStream(await File.ReadAllBytesAsync(path).ConfigureAwait(false)))
             {
                 return (T)new DataContractSerializer(typeof(T)).ReadObject(stream);
             }

@@ -1,6 +1,5 @@
 using System.Linq;
 using AppKit;
-using CoreGraphics;
 using CraftNative.Core.Models;
 using CraftNative.Core.Services;
 using CraftNative.Core.ViewModels;
@@ -13,7 +12,6 @@ namespace CraftNative.Mac.Views.Windows
     [Register("MessageDialogController")]
     public class MessageDialogController : NSWindowController
     {
-        const int ButtonWidth = 90, ButtonGap = 10;
         readonly MessageDialogViewModel viewModel;
 
         public MessageDialogController(MessageData messageData) : this(new MessageDialogViewModel(CDI.Resolve<IMessageDialogService>(), messageData))
@@ -45,16 +43,7 @@ namespace CraftNative.Mac.Views.Windows
             var messages = (viewModel as MessageMultiLineDialogViewModel)?.Messages;
             message.StringValue = messages == null ? viewModel.Message ?? "" : string.Join("\n", messages.Select(m => m.Key + "\n" + m.Value));
             detail.StringValue = viewModel.DetailMessage ?? "";
-            var x = buttons.Bounds.Width;
-            for (var i = 0; i < viewModel.ButtonList.Count; i++)
-            {
-                var item = viewModel.ButtonList[i];
-                x -= ButtonWidth;
-                var button = new NSButton { Frame = new CGRect(x, 0, ButtonWidth, buttons.Bounds.Height), Title = item.BaseDialogButtonTitle, Identifier = "button" + i };
-                button.Activated += (sender, e) => viewModel.ButtonSelectedCommand.Execute(item);
-                buttons.AddSubview(button);
-                x -= ButtonGap;
-            }
+            DialogButtons.Add(buttons, viewModel.ButtonList, button => viewModel.ButtonSelectedCommand.Execute((MessageDialogButton)button));
         }
     }
 }

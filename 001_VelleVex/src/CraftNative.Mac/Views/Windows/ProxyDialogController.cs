@@ -41,7 +41,7 @@ namespace CraftNative.Mac.Views.Windows
         }
 
         [Action("ok:")]
-        void Ok(NSObject sender)
+        async void Ok(NSObject sender)
         {
             var type = (ProxyMode)(int)proxyType.IndexOfSelectedItem;
             var server = proxyServer.StringValue.Trim();
@@ -53,7 +53,7 @@ namespace CraftNative.Mac.Views.Windows
             }
             ProxySettingManager.Instance.Setting.ProxyType = type;
             ProxySettingManager.Instance.Setting.ProxyServer = server;
-            _ = ProxySettingManager.Instance.SaveSettingAsync();
+            await ProxySettingManager.Instance.SaveSettingAsync();
             Close();
         }
 
