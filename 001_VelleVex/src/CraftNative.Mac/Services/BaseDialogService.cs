@@ -39,6 +39,12 @@ namespace CraftNative.Mac.Services
 
         public void ShowTilingSettingDialog(CanvasViewModel canvasViewModel) => ShowWindow(DialogWindow(new TilingSettingDialogViewModel(this, canvasViewModel)));
 
+        public void ShowOffsetDialog(CanvasViewModel canvasViewModel) => ShowWindow(DialogWindow(new OffsetDialogViewModel(this, canvasViewModel)));
+
+        public void ShowShapeStretchDialog(CanvasViewModel canvasViewModel) => ShowWindow(DialogWindow(new ShapeStretchDialogViewModel(this, canvasViewModel)));
+
+        public void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel) => ShowWindow(DialogWindow(new WeedingBoxDialogViewModel(this, canvasViewModel)));
+
         public void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel) => ShowWindow(DialogWindow(new ImageTraceDialogViewModel(this, canvasViewModel)));
     }
 }

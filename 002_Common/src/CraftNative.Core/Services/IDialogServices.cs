@@ -44,6 +44,13 @@ namespace CraftNative.Core.Services
 
         // ImageTraceDialogViewModel: an image file is chosen in it and traced onto the canvas.
         void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel);
+
+        // The dialogs that change the selected objects of the canvas.
+        void ShowOffsetDialog(CanvasViewModel canvasViewModel);
+
+        void ShowShapeStretchDialog(CanvasViewModel canvasViewModel);
+
+        void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel);
     }
 
     public interface IIndicatorDialogService : IWindowService
