@@ -31,7 +31,7 @@ namespace CraftNative.Mac.Services
                 subValue,
                 callerFilePath,
                 callerMethod,
-                callerLineNumber);
+                callerLineNumber).ConfigureAwait(false);
         }
     }
 

@@ -11,7 +11,7 @@ namespace CraftNative.Mac.Utils
 	static class ColorUtil
 	{
 		#region Funtion
-		public static NSColor ConvertNSColorFromString(string colorString)
+		public static NSColor ConvertNSColorFromString(this string colorString)
 		{
 			try
 			{
