@@ -36,6 +36,7 @@ namespace AppKit
         readonly Dictionary<NSIndexPath, NSCollectionViewItem> items = new Dictionary<NSIndexPath, NSCollectionViewItem>();
         readonly List<NSView> placed = new List<NSView>();
         NSCollectionViewLayout layout;
+        NSCollectionViewDataSource dataSource;
         List<NSIndexPath> selection = new List<NSIndexPath>();
 
         public NSCollectionView()
@@ -51,7 +52,16 @@ namespace AppKit
         }
 
         public override bool IsFlipped => true;
-        public NSCollectionViewDataSource DataSource { get; set; }
+        // Its items load from a new data source, as AppKit loads them to display them.
+        public NSCollectionViewDataSource DataSource
+        {
+            get => dataSource;
+            set
+            {
+                dataSource = value;
+                ReloadData();
+            }
+        }
         public NSCollectionViewDelegate Delegate { get; set; }
         public bool Selectable { get; set; }
 

@@ -13,6 +13,7 @@ namespace AppKit
         static readonly NSString selectionDidChange = new NSString("NSTableViewSelectionDidChangeNotification");
         readonly List<NSTableColumn> columns = new List<NSTableColumn>();
         readonly List<NSTableRowView> rowViews = new List<NSTableRowView>();
+        readonly List<NSView> reusable = new List<NSView>();
         SortedSet<nint> selected = new SortedSet<nint>();
 
         public NSTableView()
@@ -86,6 +87,7 @@ namespace AppKit
 
         public virtual void ReloadData()
         {
+            reusable.AddRange(rowViews.SelectMany(r => r.Subviews));
             rowViews.ForEach(r => r.RemoveFromSuperview());
             rowViews.Clear();
             var count = CountRows();
@@ -119,8 +121,16 @@ namespace AppKit
             }
         }
 
+        // A cell view let go by the last reload is used again, as AppKit does; else the prototype makes one.
         public NSView MakeView(string identifier, NSObject owner)
         {
+            var used = reusable.FirstOrDefault(v => v.Identifier == identifier);
+            if (used != null)
+            {
+                reusable.Remove(used);
+                used.RemoveFromSuperview();
+                return used;
+            }
             var prototype = columns.Select(c => c.Prototypes.TryGetValue(identifier ?? "", out var p) ? p : null).FirstOrDefault(p => p != null);
             var view = prototype?.Instantiate(owner) as NSView;
             if (view != null && string.IsNullOrEmpty(view.Identifier))

@@ -15,7 +15,7 @@ namespace CraftNative.Mac.Services
         // As the user closes it: its delegate decides what closing the main window does (the program ends).
         public void Close()
         {
-            DialogServiceBase.MainWindow?.Close();
+            DialogServiceBase.MainWindow?.PerformClose(null);
         }
     }
 }

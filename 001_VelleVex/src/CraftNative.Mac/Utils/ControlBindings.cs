@@ -35,8 +35,9 @@ namespace CraftNative.Mac.Utils
             popup.RemoveAllItems();
             popup.AddItems(items.Select(item => item.DisplayName).ToArray());
             popup.Activated += (sender, e) => select(items[(int)popup.IndexOfSelectedItem]);
-            source.PropertyChanged += (sender, e) => popup.SelectItem(items.IndexOf(selected()));
-            popup.SelectItem(items.IndexOf(selected()));
+            Action show = () => popup.SelectItem(items.Select(item => (object)item.ModelValue).ToList().IndexOf(selected() is { } value ? value.ModelValue : null));
+            source.PropertyChanged += (sender, e) => show();
+            show();
         }
     }
 }

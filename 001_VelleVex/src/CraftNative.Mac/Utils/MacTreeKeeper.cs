@@ -112,7 +112,7 @@ namespace CraftNative.Mac.Utils
         public NSImage ThumbnailImage => new NSImage(NSData.FromStream(new System.IO.MemoryStream(OriginalObject.Thumbnail)));
 
         // The icon of the line attribute the row's lines share; none when they differ.
-        public NSImage CutDrawImage => OriginalObject.CutDraw.HasValue ? NSImage.ImageNamed("ic_s_" + OriginalObject.CutDraw.Value.ToString().ToLowerInvariant()) : null;
+        public NSImage CutDrawImage => OriginalObject.CutDraw.HasValue ? NSImage.ImageNamed(LineAttributeDisplayObjects.GetImagePath(OriginalObject.CutDraw.Value)) : null;
 
         public NSImage VisibilityImage => NSImage.ImageNamed(OriginalObject.ScanCanvasObject.Visible ? "ic_visible" : "ic_invisible");
 

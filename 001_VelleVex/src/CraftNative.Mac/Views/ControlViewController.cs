@@ -30,7 +30,7 @@ namespace CraftNative.Mac.Views
         NSView conView { get; set; }
 
         [Outlet]
-        NSButton buttonFloat { get; set; }
+        NSButton buttonFloatPanel { get; set; }
 
         protected override void InitializeViews()
         {
@@ -61,7 +61,7 @@ namespace CraftNative.Mac.Views
         protected override void SetBindings()
         {
             var set = this.CreateBindingSet<ControlViewController, ControlViewModel>();
-            set.BindCommand(buttonFloat, nameof(ViewModel.FloatWindowCommand));
+            set.BindCommand(buttonFloatPanel, nameof(ViewModel.FloatWindowCommand));
             set.Apply();
         }
     }

@@ -22,6 +22,8 @@ namespace CraftNative.Mac.Views
             set => base.ViewModel = value;
         }
 
+        public override string Title => CraftNative.Resources.Strings.Resources.TITLE_EDIT;
+
         [Outlet]
         NSButton buttonFlipHorizontal { get; set; }
 

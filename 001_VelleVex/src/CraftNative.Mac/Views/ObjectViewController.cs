@@ -25,6 +25,8 @@ namespace CraftNative.Mac.Views
         // Shown in a floating window of its own, which has no button to float it.
         public bool IsFloatedView { get; set; }
 
+        public override string Title => CraftNative.Resources.Strings.Resources.TOOLTIP_SHAPES;
+
         [Outlet]
         NSCollectionView categoryCollection { get; set; }
 
@@ -32,37 +34,36 @@ namespace CraftNative.Mac.Views
         NSCollectionView shapeCollection { get; set; }
 
         [Outlet]
-        NSButton buttonFloat { get; set; }
+        NSButton buttonFloatObject { get; set; }
 
         protected override void InitializeViews()
         {
-            buttonFloat.Hidden = IsFloatedView;
-            categoryCollection.DataSource = new SubCategoryDataSource(ViewModel);
+            buttonFloatObject.Hidden = IsFloatedView;
             categoryCollection.Delegate = new ObjectCategoryDelegate(ViewModel, categoryCollection);
-            ShowCategory();
+            categoryCollection.DataSource = new SubCategoryDataSource(ViewModel);
+            ShowShapes();
             ViewModel.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(ViewModel.SelectedCategory))
                 {
-                    ShowCategory();
+                    categoryCollection.ReloadData();
+                    ShowShapes();
                 }
             };
         }
 
-        void ShowCategory()
+        void ShowShapes()
         {
             var type = ViewModel.SelectedCategory.Type;
             shapeCollection.CollectionViewLayout = new SelectedShapeDataFlowLayout(type);
-            shapeCollection.DataSource = new SelectedShapeDataSource(ViewModel, type);
             shapeCollection.Delegate = new AutoSizeCollectionViewDelegateFLowLayout(ViewModel, type);
-            categoryCollection.ReloadData();
-            shapeCollection.ReloadData();
+            shapeCollection.DataSource = new SelectedShapeDataSource(ViewModel, type);
         }
 
         protected override void SetBindings()
         {
             var set = this.CreateBindingSet<ObjectViewController, ObjectViewModel>();
-            set.Bind(buttonFloat).For("Activated").To(vm => vm.FloatWindowCommand);
+            set.Bind(buttonFloatObject).For("Activated").To(vm => vm.FloatWindowCommand);
             set.Apply();
         }
     }

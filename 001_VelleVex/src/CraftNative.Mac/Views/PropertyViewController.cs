@@ -23,6 +23,8 @@ namespace CraftNative.Mac.Views
 
         PropertyViewModelBase Properties => ViewModel.PropertyViewModelInstance;
 
+        public override string Title => CraftNative.Resources.Strings.Resources.TITLE_PROPERTY;
+
         [Outlet]
         NSPopUpButton popupLineAttribute { get; set; }
 

@@ -22,6 +22,8 @@ namespace CraftNative.Core.DisplayObjects
             }
         }
 
+        public static string GetImagePath(CutDrawType type) => "ic_s_" + type.ToString().ToLowerInvariant();
+
         // The attributes the user may give: perforating lines need their licence.
         public static List<CutDrawType> ActivatedTypes
         {
@@ -39,7 +41,7 @@ namespace CraftNative.Core.DisplayObjects
         public static ObservableCollection<PropertyDisplayObject<CutDrawType>> CreateActivatedCollection()
         {
             return new ObservableCollection<PropertyDisplayObject<CutDrawType>>(ActivatedTypes.Select(type =>
-                new PropertyDisplayObject<CutDrawType> { ModelValue = type, DisplayName = GetDisplayName(type) }));
+                new PropertyDisplayObject<CutDrawType> { ModelValue = type, DisplayName = GetDisplayName(type), ImagePath = GetImagePath(type) }));
         }
     }
 }

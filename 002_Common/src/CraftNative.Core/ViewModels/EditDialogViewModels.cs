@@ -62,7 +62,7 @@ namespace CraftNative.Core.ViewModels
 
         protected static PropertyDisplayObject<T> Item<T>(T value, string displayName)
         {
-            return new PropertyDisplayObject<T> { ModelValue = value, DisplayName = displayName };
+            return new PropertyDisplayObject<T> { ModelValue = value, DisplayName = displayName, ImagePath = ("ic_offset_" + value).ToLowerInvariant() };
         }
     }
 
