@@ -1,5 +1,6 @@
 // Stand-in for AppKit's NSApplication, NSApplicationDelegate, NSRunningApplication and NSWorkspace (macOS host): the app delegate's life cycle, the window list, modal loops, action sending and termination.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -30,6 +31,11 @@ namespace AppKit
         // Makes this thread the one main thread, with its synchronization context.
         public static void Init()
         {
+            // A Mac always has a user locale; a machine without one (LANG=C) gets macOS's default.
+            if (CultureInfo.CurrentCulture.Name == "")
+            {
+                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            }
             MainLoop.Install();
             _ = SharedApplication;
         }

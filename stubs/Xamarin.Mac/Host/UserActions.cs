@@ -46,8 +46,8 @@ namespace Xamarin.Mac.Host
             {
                 case "menu" when args.Length > 0:
                     return Menu(rest);
-                case "click" when args.Length == 1:
-                    return Click(args[0]);
+                case "click" when args.Length == 1 || args.Length == 2 && int.TryParse(args[1], out _):
+                    return Click(args[0], args.Length == 2 ? int.Parse(args[1]) : 0);
                 case "type" when args.Length >= 1:
                     return Type(args[0], rest.Substring(args[0].Length).TrimStart());
                 case "select" when args.Length >= 2 && int.TryParse(args[1], out var index):
@@ -123,9 +123,10 @@ namespace Xamarin.Mac.Host
 
         static CGPoint Center(NSView view) => new CGPoint(view.Bounds.GetMidX(), view.Bounds.GetMidY());
 
-        static string Click(string id)
+        // The nth of the views with that identifier (the shapes of a collection share one).
+        static string Click(string id, int nth)
         {
-            var view = Find(id);
+            var view = Find(id, nth);
             var blocked = Blocked(view, id);
             if (blocked != null)
             {
