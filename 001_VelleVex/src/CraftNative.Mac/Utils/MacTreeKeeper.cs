@@ -86,6 +86,8 @@ namespace CraftNative.Mac.Utils
     {
         public static readonly string[] LayerDisplayObjectTypes = { "com.craftnative.layer" };
 
+        static bool selecting;
+
         public LayerDisplayObject_Mac(LayerDisplayObject original)
         {
             OriginalObject = original;
@@ -103,10 +105,16 @@ namespace CraftNative.Mac.Utils
 
         public bool HasChildren => Children.Count > 0;
 
+        // The outline view's own selection, as the user just chose it: the canvas's echo of it to the other rows is not sent back meanwhile.
         public bool IsSelected
         {
             get => OriginalObject.IsSelected;
-            set => OriginalObject.IsSelected = value;
+            set
+            {
+                selecting = true;
+                OriginalObject.IsSelected = value;
+                selecting = false;
+            }
         }
 
         public NSImage ThumbnailImage => new NSImage(NSData.FromStream(new System.IO.MemoryStream(OriginalObject.Thumbnail)));
@@ -118,7 +126,13 @@ namespace CraftNative.Mac.Utils
 
         public NSImage LockImage => NSImage.ImageNamed(OriginalObject.ScanCanvasObject.Locked ? "ic_lock" : "ic_unlock");
 
-        void Changed(object sender, PropertyChangedEventArgs e) => OnPropertyChanged?.Invoke(this);
+        void Changed(object sender, PropertyChangedEventArgs e)
+        {
+            if (!selecting)
+            {
+                OnPropertyChanged?.Invoke(this);
+            }
+        }
 
         public string[] GetWritableTypesForPasteboard(NSPasteboard pasteboard) => LayerDisplayObjectTypes;
 
