@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using CraftNative.Core.Models;
 using CraftNative.Core.Services;
 using CraftNative.Core.Utils;
 using CraftNative.Mac.Services;
+using CraftNative.Tests.Program;
 using Xunit;
 
 namespace CraftNative.Tests.Core
@@ -44,36 +40,6 @@ namespace CraftNative.Tests.Core
             }
         }
 
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        // The server stand-in on a port of its own, until the tests end.
-        static string StartServer()
-        {
-            var port = FreePort().ToString();
-            var main = Assembly.Load("CanvasServer").EntryPoint;
-            new Thread(() => main.Invoke(null, new object[] { new[] { port, Path.GetTempPath() } })) { IsBackground = true }.Start();
-            for (var tries = 0; tries < 100; tries++)
-            {
-                try
-                {
-                    new TcpClient("localhost", int.Parse(port)).Dispose();
-                    break;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(50);
-                }
-            }
-            return $"http://localhost:{port}/";
-        }
-
         [Fact]
         public async Task TheStartSignsInRefusesAnEmptyPasswordKeepsTheDetailsAndStartsOfflineWithoutTheServer()
         {
@@ -81,7 +47,7 @@ namespace CraftNative.Tests.Core
             var splash = new Splash();
             CDI.RegisterInstance<ILoginService>(splash);
             CDI.RegisterInstance<IProtectedDataService>(new ProtectedDataService());
-            setting.ServerURL = StartServer();
+            setting.ServerURL = ProgramRun.Server;
             setting.SaveAuthInfo = false;
 
             // An empty password is refused with its message; the user tries again and stays signed in.
@@ -109,7 +75,7 @@ namespace CraftNative.Tests.Core
             Assert.False(await CanvasAccessUtil.Authenticate());
 
             // Without the server the program starts offline.
-            setting.ServerURL = $"http://localhost:{FreePort()}/";
+            setting.ServerURL = $"http://localhost:{ProgramRun.FreePort()}/";
             splash.Answers.Enqueue(new LoginInfo { UserName = "anna", Password = "secret" });
             Assert.True(await CanvasAccessUtil.Authenticate());
             Assert.True(CanvasAccessUtil.IsOfflineLaunch);
