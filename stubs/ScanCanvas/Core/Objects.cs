@@ -23,7 +23,8 @@ namespace ScanCanvas
         SCFigure Figure { get; }
         LineProp LineProp { get; }
         bool IsRhinestone { get; set; }
-        bool IsPierce { get; set; }
+        // Its line is a perforation line.
+        bool IsPierce { get; }
         bool IsGuideLine { get; set; }
         bool IsImage { get; }
         uint FillColor { get; }

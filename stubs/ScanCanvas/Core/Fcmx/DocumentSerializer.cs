@@ -33,7 +33,6 @@ namespace ScanCanvas.Fcmx
         public bool Locked { get; set; }
         public string CutDraw { get; set; }
         public bool Rhinestone { get; set; }
-        public bool Pierce { get; set; }
         public bool GuideLine { get; set; }
         public uint Fill { get; set; }
         public uint Stroke { get; set; }
@@ -119,7 +118,6 @@ namespace ScanCanvas.Fcmx
             data.Kind = figure.IsImage ? "image" : figure.IsText ? "text" : "path";
             data.CutDraw = freeForm.LineProp.CutDraw.ToString();
             data.Rhinestone = freeForm.IsRhinestone;
-            data.Pierce = freeForm.IsPierce;
             data.GuideLine = freeForm.IsGuideLine;
             data.Fill = freeForm.FillColor;
             data.Stroke = freeForm.StrokeColor;
@@ -158,7 +156,6 @@ namespace ScanCanvas.Fcmx
                 var freeForm = new FreeForm(figure)
                 {
                     IsRhinestone = data.Rhinestone,
-                    IsPierce = data.Pierce,
                     IsGuideLine = data.GuideLine,
                     FillColor = data.Fill,
                     StrokeColor = data.Stroke,

@@ -70,7 +70,7 @@ namespace ScanCanvas.Figure
         public SCFigure Figure { get; }
         public LineProp LineProp { get; } = new LineProp();
         public bool IsRhinestone { get; set; }
-        public bool IsPierce { get; set; }
+        public bool IsPierce => LineProp.CutDraw == CutDrawType.PERFORATION;
         public bool IsGuideLine { get; set; }
         public bool IsImage => Figure.IsImage;
         public uint FillColor { get; set; }
@@ -97,7 +97,6 @@ namespace ScanCanvas.Figure
             {
                 Name = Name,
                 IsRhinestone = IsRhinestone,
-                IsPierce = IsPierce,
                 FillColor = FillColor,
                 StrokeColor = StrokeColor,
             };
