@@ -9,9 +9,9 @@ namespace CraftNative.Tests.Core
 {
     // The core's settings and managers are process-wide: their tests run one at a time, on a settings folder of their own.
     [CollectionDefinition("Core singletons")]
-    public class CoreSingletons : ICollectionFixture<CoreSingletons.Environment>
+    public partial class CoreSingletons : ICollectionFixture<CoreSingletons.Environment>
     {
-        public class Environment : IDisposable
+        public partial class Environment : IDisposable
         {
             public Environment()
             {

@@ -1,13 +1,19 @@
+using System.Linq;
 using CraftNative.Core.Models;
+using ScanCanvas;
 using Xunit;
 
 namespace CraftNative.Tests.Core
 {
     [Collection("Core singletons")]
-    public class FileStateTests
+    public class FileStateTests : ProgramTest
     {
+        public FileStateTests(CoreSingletons.Environment environment) : base(environment)
+        {
+        }
+
         [Fact]
-        public void TheFileNameAndModifiedFlagFollowNewOpenAndEdit()
+        public void TheFileNameAndModifiedFlagFollowNewEditSaveAndRecentFiles()
         {
             var files = FileStateManager.Instance;
             var updates = 0;
@@ -15,20 +21,27 @@ namespace CraftNative.Tests.Core
             files.FileStateUpdated += Updated;
             try
             {
-                files.NewFileName = "Untitled";
-                files.SetFileState(true);
                 Assert.True(files.IsNewCreate);
-                Assert.Equal("Untitled", files.CurrentFileNameWithoutExtension);
+                Assert.Equal(CraftNative.Resources.Strings.Resources.TITLE_NEW_FILE, files.CurrentFileNameWithoutExtension);
+                Shape(0);
+                Shape(1);
+                Assert.True(files.IsModified);
 
-                files.IsModified = true;
-                files.IsModified = true;
-                files.SetFileState(false, "/designs/Star.fcmx");
-                Assert.False(files.IsNewCreate);
-                Assert.False(files.IsModified);
-                Assert.Equal("/designs/Star.fcmx", files.CurrentFilePath);
+                // Asked whether to save the changes first, the user cancels: the document stays.
+                User.Press = 2;
+                Main.NewCommand.Execute();
+                User.Paths.Enqueue(FileIn("Star"));
+                Main.SaveCommand.Execute();
+                Assert.False(files.IsNewCreate || files.IsModified);
+                Assert.Equal(FileIn("Star.fcmx"), files.CurrentFilePath);
                 Assert.Equal("Star", files.CurrentFileNameWithoutExtension);
-                Assert.Equal("/designs/Star.fcmx", ApplicationSettingManager.Instance.Setting.RecentFiles[^1]);
-                Assert.Equal(3, updates);
+                Assert.Equal(2, updates);
+
+                Main.NewCommand.Execute();
+                Assert.Empty(Manager.GetAllObjects<IScanCanvasObject>());
+                Main.RecentFilesCollection[0].Command.Execute(null);
+                Assert.Equal(FileIn("Star.fcmx"), files.CurrentFilePath);
+                Assert.Equal(2, Manager.GetAllObjects<IScanCanvasObject>().Count());
             }
             finally
             {

@@ -1,39 +1,47 @@
-using System.Collections.Generic;
+using System.Linq;
 using CraftNative.Core.Models;
-using CraftNative.Core.Services;
+using ScanCanvas;
 using ScanCanvas.Structures;
+using ScanCanvas.Tool;
 using Xunit;
 
 namespace CraftNative.Tests.Core
 {
-    public class KeyBehaviorTests
+    [Collection("Core singletons")]
+    public class KeyBehaviorTests : ProgramTest
     {
+        public KeyBehaviorTests(CoreSingletons.Environment environment) : base(environment)
+        {
+        }
+
         [Fact]
         public void AKeyWithItsModifiersPicksTheMostSpecificAction()
         {
-            var run = new List<string>();
-            var keys = new KeyBehaviorManager();
-            // As MainViewModel's table: commands and actions, the shifted Save As before Save.
-            keys.AddBehavior(SCKey.S, isControl: true, isShift: true, action: new PropertyBindableCommand(() => run.Add("save as")));
-            keys.AddBehavior(SCKey.S, isControl: true, action: new PropertyBindableCommand(() => run.Add("save")));
-            keys.AddBehavior(SCKey.V, isControl: true, action: new PropertyBindableCommand(() => run.Add("paste")));
-            keys.AddBehavior(SCKey.V, false, action: new PropertyBindableCommand(() => run.Add("pointer")));
-            keys.AddBehavior(SCKey.Arrow_Left, false, true, () => run.Add("left 10"));
-            keys.AddBehavior(SCKey.Delete, false, false, new PropertyBindableCommand(() => run.Add("delete"), () => false));
+            Shape(1);
+            var left = Manager.SelectionImpl.Bounds.Left;
+            Press(SCKey.Arrow_Left);
+            var step = left - Manager.SelectionImpl.Bounds.Left;
+            Press(SCKey.Arrow_Left, shift: true);
+            Assert.True(step > 0);
+            Assert.Equal(11 * step, left - Manager.SelectionImpl.Bounds.Left, 3);
 
-            void Press(SCKey key, bool control = false, bool shift = false) =>
-                keys.GetKeyBehaivior(new SCKeyEventArgs(key, true, false, shift, control, false))?.Action?.Invoke();
+            // The command key copies and pastes; V alone takes the pointer.
+            Press(SCKey.H);
+            Press(SCKey.C, control: true);
+            Press(SCKey.V, control: true);
+            Assert.IsType<ToolMove>(Manager.ToolManager.Current);
+            Press(SCKey.V);
+            Assert.IsType<ToolSelect>(Manager.ToolManager.Current);
+            Assert.Equal(2, Manager.GetAllObjects<IScanCanvasObject>().Count());
 
+            // Save asks where the first time only, Save As each time.
+            User.Paths.Enqueue(FileIn("Keys.fcmx"));
+            User.Paths.Enqueue(FileIn("Keys2.fcmx"));
+            Press(SCKey.S, control: true);
             Press(SCKey.S, control: true);
             Press(SCKey.S, control: true, shift: true);
-            Press(SCKey.V);
-            Press(SCKey.V, control: true);
-            Press(SCKey.Arrow_Left, shift: true);
-            Press(SCKey.Arrow_Left);
-            Press(SCKey.Delete);
-            Press(SCKey.Q, control: true);
-
-            Assert.Equal(new[] { "save", "save as", "pointer", "paste", "left 10" }, run);
+            Assert.Empty(User.Paths);
+            Assert.Equal(FileIn("Keys2.fcmx"), FileStateManager.Instance.CurrentFilePath);
         }
     }
 }
