@@ -39,6 +39,7 @@ namespace Xamarin.Mac.Host
             }
             var value = view is NSPopUpButton popUp ? $"\"{popUp.TitleOfSelectedItem}\" ({popUp.IndexOfSelectedItem} of {popUp.ItemCount})"
                 : view is NSButton button ? $"\"{button.Title}\"" + (button.Toggles || button.State != NSCellStateValue.Off ? $" state={button.State.ToString().ToLowerInvariant()}" : "")
+                : view is NSSecureTextField secure ? $"\"{new string('•', secure.StringValue.Length)}\""
                 : view is NSTextField field ? $"\"{field.StringValue}\""
                 : view is NSImageView image ? $"image={image.Image?.Name ?? (image.Image == null ? "none" : "drawn")}"
                 : view is WKWebView web ? $"url={web.Url}"
