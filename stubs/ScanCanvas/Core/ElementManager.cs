@@ -173,6 +173,7 @@ namespace ScanCanvas
             manager.LayerManager.Selected.Items.Items.Add(freeForm);
             manager.SelectionImpl.Select(freeForm);
             EditingObject = freeForm;
+            manager.Invalidate();
             return freeForm;
         }
 
@@ -180,9 +181,8 @@ namespace ScanCanvas
         {
             EndTextEdit();
             if (text?.Figure.IsText == true) EditingObject = text;
+            manager.Invalidate();
         }
-
-        public void InsertText(string text) => SetText(EditingObject?.Figure.Text + text);
 
         public void DeleteBackward()
         {
@@ -190,7 +190,7 @@ namespace ScanCanvas
             if (!string.IsNullOrEmpty(text)) SetText(text.Substring(0, text.Length - 1));
         }
 
-        void SetText(string text)
+        public void SetText(string text)
         {
             if (EditingObject == null) return;
             var figure = EditingObject.Figure;

@@ -303,5 +303,19 @@ namespace AppKit
 
     public class NSTextView : NSView
     {
+        public string Value { get; set; } = "";
+
+        public event EventHandler TextDidChange;
+
+        public event EventHandler TextDidEndEditing;
+
+        public override bool AcceptsFirstResponder() => true;
+
+        internal void TypeText(string text)
+        {
+            Value = text;
+            TextDidChange?.Invoke(this, EventArgs.Empty);
+            TextDidEndEditing?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

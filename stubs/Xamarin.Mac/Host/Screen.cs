@@ -41,6 +41,7 @@ namespace Xamarin.Mac.Host
                 : view is NSButton button ? $"\"{button.Title}\"" + (button.Toggles || button.State != NSCellStateValue.Off ? $" state={button.State.ToString().ToLowerInvariant()}" : "")
                 : view is NSSecureTextField secure ? $"\"{new string('•', secure.StringValue.Length)}\""
                 : view is NSTextField field ? $"\"{field.StringValue}\""
+                : view is NSTextView textView ? $"\"{textView.Value}\""
                 : view is NSImageView image ? $"image={image.Image?.Name ?? (image.Image == null ? "none" : "drawn")}"
                 : view is WKWebView web ? $"url={web.Url}"
                 : view is NSTableView table ? $"rows={table.RowCount} selected=[{string.Join(",", table.SelectedRows)}]"

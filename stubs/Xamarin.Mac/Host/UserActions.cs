@@ -157,6 +157,12 @@ namespace Xamarin.Mac.Host
         {
             var view = Find(id);
             var blocked = Blocked(view, id);
+            if (blocked == null && view is NSTextView textView)
+            {
+                view.Window.MakeFirstResponder(textView);
+                textView.TypeText(text);
+                return "ok";
+            }
             if (blocked != null || !(view is NSTextField field) || !field.Editable)
             {
                 return blocked ?? $"not an editable text field: {id}";

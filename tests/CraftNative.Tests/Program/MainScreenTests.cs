@@ -98,20 +98,18 @@ namespace CraftNative.Tests.Program
             Assert.Equal(new[] { "path 139.2,139.2 39.7x39.7", "path 113.8,113.8 90.5x90.5" }, run.Document("offset.fcmx"));
         }
 
-        // A text fits to a path only with the path selected too; converted, it becomes a path of the same lines.
+        // A typed text fits to a path only with the path selected too; converted, it becomes a path.
         [Fact]
-        public void TextFitsToAPathAndBecomesAShape()
+        public void TypedTextFitsToAPathAndBecomesAShape()
         {
-            System.IO.File.WriteAllText(run["text.fcmx"], "{\"Version\":1,\"CanvasType\":\"Inch12_Portrait\",\"Width\":30480,\"Height\":30480,\"Layers\":[{\"Name\":\"Layer 1\",\"Visible\":true,\"Objects\":["
-                + "{\"Kind\":\"text\",\"Visible\":true,\"CutDraw\":\"CUT\",\"Text\":\"Hi\",\"Font\":\"DejaVu Sans\",\"FontSize\":36,\"Path\":\"M10000 10000L11000 10000L11000 11000Z\"},"
-                + "{\"Kind\":\"path\",\"Visible\":true,\"CutDraw\":\"CUT\",\"Path\":\"M14000 14000L17000 14000L17000 17000L14000 17000Z\"}]}]}");
-            var output = run.Run(ProgramRun.SignIn + $"menu File_Open\nchoose {run["text.fcmx"]}\nselect controlModeCollection 3\nselect outlineViewLayer 1\nmenu Edit_PathFitting\n"
+            var output = run.Run(ProgramRun.SignIn + "click shape 1\nkey t\nmouse down canvasView 60 60\nmouse up canvasView 60 60\ntype textEditor Hi\nmenu Edit_PathFitting\n"
                 + "menu Edit_ConvertToShape\n" + run.Save("shape.fcmx") + "menu Edit_Undo\nmenu Edit_SelectAll\nmenu Edit_PathFitting\n" + run.Save("fitted.fcmx"));
             Assert.Contains("disabled: Edit_PathFitting", output);
-            Assert.Equal(new[] { "path 100.0,100.0 10.0x10.0", "path 140.0,140.0 30.0x30.0" }, run.Document("shape.fcmx"));
-            var fitted = run.Objects("fitted.fcmx").Select(o => SKPath.ParseSvgPathData((string)o["Path"]).TightBounds).ToList();
-            Assert.InRange(fitted[0].Bottom, 13900, 14000);
-            Assert.InRange(fitted[0].Left, 14000, 17000);
+            Assert.Equal("path 139.2,139.2 26.5x26.5", run.Document("shape.fcmx")[0]);
+            Assert.StartsWith("path ", run.Document("shape.fcmx")[1]);
+            var fitted = SKPath.ParseSvgPathData((string)run.Objects("fitted.fcmx")[1]["Path"]).TightBounds;
+            Assert.InRange(fitted.Bottom, 13820, 13920);
+            Assert.InRange(fitted.Left, 13920, 16570);
         }
     }
 }

@@ -30,7 +30,14 @@ namespace CraftNative.Mac.Views
 
         public void Invalidate()
         {
-            view.NeedsDisplay = true;
+            if (view is SCLFlippedView canvasView)
+            {
+                canvasView.Invalidate();
+            }
+            else
+            {
+                view.NeedsDisplay = true;
+            }
         }
     }
 }

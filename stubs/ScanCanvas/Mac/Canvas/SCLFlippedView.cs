@@ -21,9 +21,35 @@ namespace ScanCanvas.Canvas
         // Set by the canvas creator when it attaches the Manager.
         public Manager Manager { get; set; }
 
+        NSTextView textEditor;
+
         public override bool IsFlipped => true;
         public override bool AcceptsFirstResponder() => true;
-        public void Invalidate() => NeedsDisplay = true;
+
+        public void Invalidate()
+        {
+            NeedsDisplay = true;
+            ShowTextEditor(Manager?.TextObjectCanvasManager.EditingObject);
+        }
+
+        // While a text object is typed into, its text is edited in a text view over the canvas.
+        void ShowTextEditor(IFreeForm text)
+        {
+            if (text == null && textEditor != null)
+            {
+                textEditor.RemoveFromSuperview();
+                textEditor = null;
+            }
+            else if (text != null && textEditor == null)
+            {
+                var bounds = Manager.CanvasManager.CanvasToView(new Point(text.Bounds.Left, text.Bounds.Top));
+                textEditor = new NSTextView { Identifier = "textEditor", Value = text.Figure.Text, Frame = new CGRect(bounds.X, bounds.Y, 200, 40) };
+                textEditor.TextDidChange += (sender, e) => Manager.TextObjectCanvasManager.SetText(textEditor.Value);
+                textEditor.TextDidEndEditing += (sender, e) => Manager.TextObjectCanvasManager.EndTextEdit();
+                AddSubview(textEditor);
+                Window?.MakeFirstResponder(textEditor);
+            }
+        }
         public override void DrawRect(CGRect dirtyRect) => Manager?.Draw(NSGraphicsContext.CurrentContext.Canvas);
         public override void MouseDown(NSEvent theEvent) => Mouse(theEvent, (tools, p, keys) => tools.MouseDown(MouseButton.Left, p.X, p.Y, keys));
         public override void MouseDragged(NSEvent theEvent) => Mouse(theEvent, (tools, p, keys) => tools.MouseDrag(p.X, p.Y, keys));
