@@ -25,6 +25,16 @@ namespace CraftNative.Tests.Program
             Assert.Equal(run.Document("grouped.fcmx"), run.Document("redone.fcmx"));
         }
 
+        // A shape dragged from the object panel lands where it is dropped.
+        [Fact]
+        public void ShapesDroppedOnTheCanvasLandWhereDropped()
+        {
+            run.Run(ProgramRun.SignIn + "drag shape 0 canvasView 100 100\ndrag shape 0 canvasView 300 100\n" + run.Save("dropped.fcmx"));
+            var at = run.Document("dropped.fcmx").Select(o => o.Split(' ')[1].Split(',').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();
+            Assert.Equal(at[0][1], at[1][1]);
+            Assert.True(at[1][0] > at[0][0] + 10);
+        }
+
         // Weld joins the shapes, subtract cuts the front one out of the back one, divide makes the three parts.
         [Fact]
         public void PathfinderWeldsSubtractsAndDivides()

@@ -16,7 +16,7 @@ using CraftNative.Mac.Utils;
 namespace CraftNative.Mac.Views
 {
     [Register("CanvasBaseView")]
-    public class CanvasBaseView : SCLFlippedView
+    public partial class CanvasBaseView : SCLFlippedView
     {
         bool receivingDrag = false;
         public CanvasBaseView (IntPtr handle) : base (handle)

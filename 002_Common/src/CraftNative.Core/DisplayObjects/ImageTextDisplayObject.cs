@@ -30,5 +30,8 @@ namespace CraftNative.Core.DisplayObjects
     public class DraggableImageTextDisplayObject : ImageTextDisplayObject
     {
         public Action PressedAction { get; set; }
+
+        // Dropped on the canvas's view at the point (view coordinates).
+        public Action<double, double> DroppedAction { get; set; }
     }
 }

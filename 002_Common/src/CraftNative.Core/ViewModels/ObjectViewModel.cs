@@ -32,7 +32,11 @@ namespace CraftNative.Core.ViewModels
                     var svg = data.CreateSVGTag(category.Type);
                     data.PressedAction = () =>
                     {
-                        if (category.IsActivated) Place(svg);
+                        if (category.IsActivated) Place(svg, null, null);
+                    };
+                    data.DroppedAction = (x, y) =>
+                    {
+                        if (category.IsActivated) Place(svg, x, y);
                     };
                 }
             }
@@ -54,8 +58,8 @@ namespace CraftNative.Core.ViewModels
 
         protected override MvxViewModel FloatedViewModel => this;
 
-        // Puts the content's shapes, grouped when several, in the middle of the canvas's view as one undo step.
-        void Place(string svg)
+        // Puts the content's shapes, grouped when several, at the view's point (else in the middle of the canvas's view) as one undo step.
+        void Place(string svg, double? x, double? y)
         {
             var manager = canvasViewModel.CanvasManager;
             var freeForms = SvgParser.ParseXml(svg).CreateFreeForms();
@@ -66,7 +70,7 @@ namespace CraftNative.Core.ViewModels
                 manager.SCObjectImpl.AddFreeFormToCanvas(freeForms.ToArray(), null, true);
                 manager.SCObjectImpl.Group();
                 var view = manager.CanvasManager.ViewSize;
-                var center = manager.CanvasManager.ViewToCanvas(view.Width / 2, view.Height / 2);
+                var center = manager.CanvasManager.ViewToCanvas(x ?? view.Width / 2, y ?? view.Height / 2);
                 var bounds = manager.SelectionImpl.Bounds.Center;
                 manager.SCObjectImpl.MoveBy(center.X - bounds.X, center.Y - bounds.Y, Unit.PX);
             }
