@@ -97,9 +97,11 @@ namespace ScanCanvas.Tiling
             foreach (var l in hidden) l.Visible = false;
             layer = layers.Create("_Tiling_");
             layers.Selected = layer;
+            // The area's middle goes onto the mat's (the caller widens a tile to catch lines on its edge); what lies past the mat is cut off.
+            var mat = manager.CanvasManager.Area;
             var clip = new SKPath();
-            clip.AddRect(area.ToSK());
-            var toMat = SKMatrix.CreateTranslation(-(float)area.Left, -(float)area.Top);
+            clip.AddRect(mat.ToSK());
+            var toMat = SKMatrix.CreateTranslation((float)(mat.Center.X - area.Center.X), (float)(mat.Center.Y - area.Center.Y));
             foreach (var form in freeForms.OfType<FreeForm>())
             {
                 if (!form.Bounds.IntersectsWith(area)) continue;
@@ -110,9 +112,10 @@ namespace ScanCanvas.Tiling
                     ErrorFreeForms.Add(form);
                     continue;
                 }
-                var piece = SCObjectImpl.Op(form.Figure.Path, clip, SKPathOp.Intersect);
+                var moved = new SKPath();
+                form.Figure.Path.Transform(toMat, moved);
+                var piece = SCObjectImpl.Op(moved, clip, SKPathOp.Intersect);
                 if (piece.IsEmpty) continue;
-                piece.Transform(toMat);
                 layer.Items.Items.Add(form.WithPath(piece));
             }
             if (weedingSpacing.HasValue && layer.Items.Items.Count > 0)
