@@ -1,4 +1,5 @@
 using AppKit;
+using CraftNative.Core.Models;
 using CraftNative.Mac.Bridge;
 using ScanCanvas;
 using ScanCanvas.Canvas;
@@ -15,6 +16,7 @@ namespace CraftNative.Mac.Views
         public CanvasCreator(NSView view)
         {
             this.view = view;
+            ViewUpdateTimingManager.Instance.UpdateAllowed += Invalidate;
         }
 
         public SKSize ViewSize => new SKSize((float)view.Bounds.Width, (float)view.Bounds.Height);
@@ -28,8 +30,13 @@ namespace CraftNative.Mac.Views
             manager.CanvasManager.ScrollView = new ScrollViewerWrapper(view);
         }
 
+        // Held while the views' updates are forbidden; UpdateAllowed catches up.
         public void Invalidate()
         {
+            if (ViewUpdateTimingManager.Instance.IsUpdateForbidden)
+            {
+                return;
+            }
             if (view is SCLFlippedView canvasView)
             {
                 canvasView.Invalidate();
