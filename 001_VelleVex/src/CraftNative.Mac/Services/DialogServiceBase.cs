@@ -15,8 +15,8 @@ namespace CraftNative.Mac.Services
     {
         static readonly Dictionary<Type, List<NSWindow>> shown = new Dictionary<Type, List<NSWindow>>();
 
-        // The front window that is neither a panel nor a window of these services.
-        internal static NSWindow MainWindow => NSApplication.SharedApplication.Windows.FirstOrDefault(w => !(w is NSPanel) && !shown.Values.Any(list => list.Contains(w)));
+        // The program's main window, as WindowManager keeps it.
+        protected static NSWindow MainWindow => WindowManager.MainWindow;
 
         List<NSWindow> Shown => shown.TryGetValue(GetType(), out var list) ? list : shown[GetType()] = new List<NSWindow>();
 

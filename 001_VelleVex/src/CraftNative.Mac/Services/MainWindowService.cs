@@ -1,4 +1,5 @@
 using CraftNative.Core.Services;
+using CraftNative.Mac.Utils;
 
 namespace CraftNative.Mac.Services
 {
@@ -6,16 +7,16 @@ namespace CraftNative.Mac.Services
     {
         public void SetMainWindowTitle(string title)
         {
-            if (DialogServiceBase.MainWindow != null)
+            if (WindowManager.MainWindow != null)
             {
-                DialogServiceBase.MainWindow.Title = title;
+                WindowManager.MainWindow.Title = title;
             }
         }
 
         // As the user closes it: its delegate decides what closing the main window does (the program ends).
         public void Close()
         {
-            DialogServiceBase.MainWindow?.PerformClose(null);
+            WindowManager.MainWindow?.PerformClose(null);
         }
     }
 }
