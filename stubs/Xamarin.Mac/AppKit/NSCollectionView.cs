@@ -173,7 +173,11 @@ namespace AppKit
                 {
                     Delegate?.ItemsDeselected(this, new NSSet(gone));
                 }
-                Delegate?.ItemsSelected(this, new NSSet(selection.Where(p => !old.Contains(p)).ToArray()));
+                var added = selection.Where(p => !old.Contains(p)).ToArray();
+                if (added.Length > 0)
+                {
+                    Delegate?.ItemsSelected(this, new NSSet(added));
+                }
             }
         }
 
@@ -188,6 +192,10 @@ namespace AppKit
             if (!Selectable)
             {
                 return "not selectable";
+            }
+            if (FrameForItemAtIndex(index) is var frame && (frame.Width == 0 || frame.Height == 0))
+            {
+                return $"item {index} is not shown (laid out with an empty size)";
             }
             var chosen = Delegate?.ShouldSelectItems(this, new NSSet(path)) ?? new NSSet(path);
             if (chosen.Count == 0)

@@ -52,6 +52,11 @@ namespace Foundation
     {
         readonly SortedSet<nuint> indexes;
 
+        public NSIndexSet()
+            : this(new nint[0])
+        {
+        }
+
         public NSIndexSet(nint index)
             : this(new[] { index })
         {

@@ -291,10 +291,10 @@ namespace Xamarin.Mac.Host
                 && (!char.IsLetter(i.KeyEquivalent[0]) || (char.IsUpper(i.KeyEquivalent[0]) || i.KeyEquivalentModifierMask.HasFlag(NSEventModifierMask.ShiftKeyMask)) == e.ModifierFlags.HasFlag(NSEventModifierMask.ShiftKeyMask)));
         }
 
-        static string Mouse(string kind, string id, CGPoint point)
+        static string Mouse(string kind, string id, CGPoint point, NSView view = null)
         {
             var type = kind == "down" ? NSEventType.LeftMouseDown : kind == "drag" ? NSEventType.LeftMouseDragged : kind == "up" ? NSEventType.LeftMouseUp : (NSEventType?)null;
-            var view = Find(id);
+            view ??= Find(id);
             var blocked = type == null ? $"mouse down, drag or up, not {kind}" : Blocked(view, id);
             if (blocked != null)
             {
@@ -349,8 +349,8 @@ namespace Xamarin.Mac.Host
             }
             else
             {
-                Mouse("down", sourceId, Center(source));
-                Mouse("drag", sourceId, new CGPoint(Center(source).X + 5, Center(source).Y + 5));
+                Mouse("down", sourceId, Center(source), source);
+                Mouse("drag", sourceId, new CGPoint(Center(source).X + 5, Center(source).Y + 5), source);
                 if (NSDraggingSession.Current == null)
                 {
                     return $"{sourceId} began no drag";

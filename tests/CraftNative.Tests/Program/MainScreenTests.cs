@@ -35,6 +35,17 @@ namespace CraftNative.Tests.Program
             Assert.True(at[1][0] > at[0][0] + 10);
         }
 
+        // The text mode chosen again places a second text; the rhinestone mode, without its licence, is not there to be chosen.
+        [Fact]
+        public void TextModeChosenAgainAndRhinestoneModeRefused()
+        {
+            const string text = "select objectModeCollection 0\nmouse down canvasView 560 {0}\nmouse up canvasView 560 {0}\ntype textEditor Hi\nclick buttonPointer\n";
+            var output = run.Run(ProgramRun.SignIn + string.Format(text, 300) + string.Format(text, 500)
+                + "select objectModeCollection 5\nmouse down canvasView 300 300\nmouse up canvasView 300 300\n" + run.Save("texts.fcmx"));
+            Assert.Equal(new[] { "text", "text" }, run.Document("texts.fcmx").Select(o => o.Split(' ')[0]));
+            Assert.Contains("item 5 is not shown", output);
+        }
+
         // Weld joins the shapes, subtract cuts the front one out of the back one, divide makes the three parts.
         [Fact]
         public void PathfinderWeldsSubtractsAndDivides()

@@ -324,6 +324,10 @@ namespace CraftNative.Mac.Views
 		    {
 			    buttonShape.ToggledState = ViewModel.SelectedObjectMode.Type == ObjectTypes.Shape;
 		    }
+		    else
+		    {
+			    objectModeCollection.SelectionIndexes = new NSIndexSet();
+		    }
 		    objectModeCollection.ReloadData();
 	    }
 
