@@ -196,7 +196,7 @@ namespace ScanCanvas
             var figure = EditingObject.Figure;
             var start = figure.Path.PointCount > 0 ? figure.Path.Bounds.Location : SKPoint.Empty;
             figure.Text = text;
-            figure.Path = ScanCanvas.Text.TextPath.Create(text, figure.FontName, figure.FontSize, start.X, start.Y);
+            figure.Path = ScanCanvas.Text.TextPath.Create(text, figure.FontName, figure.FontSize, start.X, start.Y, figure.FontStyle);
             if (figure.Path.PointCount == 0) figure.Path.MoveTo(start);
             manager.NotifyChanged();
         }

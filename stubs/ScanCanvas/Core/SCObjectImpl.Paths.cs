@@ -98,6 +98,20 @@ namespace ScanCanvas
             manager.Commit();
         }
 
+        // The selected texts take the font in that style, their letters made again from the same top left corner.
+        public void SetFont(string fontName, string fontStyle)
+        {
+            foreach (var figure in SelectedFreeForms().Where(f => f.Figure.IsText).Select(f => f.Figure))
+            {
+                var start = figure.Path.Bounds.Location;
+                figure.FontName = fontName;
+                figure.FontStyle = fontStyle;
+                figure.Path = Text.TextPath.Create(figure.Text, fontName, figure.FontSize, start.X, start.Y, fontStyle);
+                figure.Path.Offset(start - figure.Path.Bounds.Location);
+            }
+            manager.Commit();
+        }
+
         // Lays the letters of the selected text along the selected path, from its start; the text becomes their shape.
         public void FitTextToPath()
         {
@@ -107,7 +121,7 @@ namespace ScanCanvas
             if (text == null || line == null) return;
             var figure = text.Figure;
             var path = new SKPath();
-            using (var paint = Text.TextPath.CreatePaint(figure.FontName, figure.FontSize))
+            using (var paint = Text.TextPath.CreatePaint(figure.FontName, figure.FontSize, figure.FontStyle))
             using (var measure = new SKPathMeasure(line.Figure.Path))
             {
                 var distance = 0f;

@@ -197,6 +197,7 @@ namespace AppKit
         public NSMenuItem ItemAtIndex(nint index) => menu.ItemAt(index);
         public void SelectItem(nint index) => selected = menu.ItemAt(index);
         public void SelectItem(NSMenuItem item) => selected = item;
+        public void SelectItem(string title) => selected = menu.Items.FirstOrDefault(i => i.Title == title);
         public void AddItems(string[] itemTitles) => Array.ForEach(itemTitles, AddItem);
 
         // A new menu starts with its first item chosen.

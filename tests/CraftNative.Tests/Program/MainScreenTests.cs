@@ -1,4 +1,5 @@
 using System.Linq;
+using CraftNative.Core.Models;
 using SkiaSharp;
 using Xunit;
 
@@ -44,6 +45,20 @@ namespace CraftNative.Tests.Program
                 + "select objectModeCollection 5\nmouse down canvasView 300 300\nmouse up canvasView 300 300\n" + run.Save("texts.fcmx"));
             Assert.Equal(new[] { "text", "text" }, run.Document("texts.fcmx").Select(o => o.Split(' ')[0]));
             Assert.Contains("item 5 is not shown", output);
+        }
+
+        // A text takes the font and then the style chosen in the property panel, in one undo step each.
+        [Fact]
+        public void TextTakesTheFontAndStyleChosen()
+        {
+            FontManager.Initialize();
+            var serif = FontManager.Fonts.FindIndex(f => f.DisplayName == "DejaVu Serif");
+            run.Run(ProgramRun.SignIn + "select objectModeCollection 0\nmouse down canvasView 560 300\nmouse up canvasView 560 300\ntype textEditor Hi\nclick buttonPointer\n"
+                + $"select popupFont {serif}\nselect popupFontStyle 1\n" + run.Save("font.fcmx") + "menu Edit_Undo\nmenu Edit_Undo\n" + run.Save("undone.fcmx"));
+            var text = run.Objects("font.fcmx")[0];
+            Assert.Equal("DejaVu Serif", (string)text["Font"]);
+            Assert.NotNull((string)text["FontStyle"]);
+            Assert.NotEqual("DejaVu Serif", (string)run.Objects("undone.fcmx")[0]["Font"]);
         }
 
         // Weld joins the shapes, subtract cuts the front one out of the back one, divide makes the three parts.

@@ -45,6 +45,8 @@ namespace CraftNative.Mac.Views
                     Properties.SelectedLineAttribute = types[(int)popupLineAttribute.IndexOfSelectedItem];
                 }
             };
+            popupFont.Activated += (sender, e) => Properties.TextObjectFunc.SelectedTextFont = Properties.TextObjectFunc.FontCollection[(int)popupFont.IndexOfSelectedItem];
+            popupFontStyle.Activated += (sender, e) => Properties.TextObjectFunc.SelectedTextFontStyle = Properties.TextObjectFunc.TextFontStyleCollection[(int)popupFontStyle.IndexOfSelectedItem];
             Properties.PropertyChanged += (sender, e) => Update();
             Update();
         }
@@ -58,6 +60,7 @@ namespace CraftNative.Mac.Views
             popupLineAttribute.SelectItem(selected == null ? types.Count : types.IndexOf(selected));
             popupFont.SelectItem(Properties.TextObjectFunc.FontCollection.IndexOf(Properties.TextObjectFunc.SelectedTextFont));
             PropertyViewUtil.MakeStyleList(popupFontStyle, Properties);
+            popupFontStyle.SelectItem(Properties.TextObjectFunc.SelectedTextFontStyle?.DisplayName);
         }
 
         protected override void SetBindings()

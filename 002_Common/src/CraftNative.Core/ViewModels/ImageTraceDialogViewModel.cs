@@ -88,7 +88,7 @@ namespace CraftNative.Core.ViewModels
         {
             if (path == null) return;
             var data = File.Exists(path) ? File.ReadAllBytes(path) : null;
-            var bitmap = data == null ? null : SKBitmap.Decode(data);
+            var bitmap = data == null ? null : SKBitmap.Decode(path);
             if (bitmap == null)
             {
                 CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E11008);

@@ -89,16 +89,34 @@ namespace CraftNative.Core.ViewModels
 
         public List<FontDisplayInfo> FontCollection => FontManager.Fonts;
 
-        // The font of the selected text, else the one new text takes.
+        ScanCanvas.Figure.SCFigure SelectedText => canvasViewModel.CanvasManager?.SelectionImpl.SelectedItems.Select(o => o.AsFreeForm()?.Figure).FirstOrDefault(f => f != null && f.IsText);
+
+        // The font of the selected text, else the one new text takes; a font chosen is both.
         public FontDisplayInfo SelectedTextFont
         {
             get
             {
-                var manager = canvasViewModel.CanvasManager;
-                var text = manager?.SelectionImpl.SelectedItems.Select(o => o.AsFreeForm()?.Figure).FirstOrDefault(f => f != null && f.IsText);
-                var name = text?.FontName ?? manager?.TextObjectCanvasManager.FontName ?? Global.MacDefaultFontName;
+                var name = SelectedText?.FontName ?? canvasViewModel.CanvasManager?.TextObjectCanvasManager.FontName ?? Global.MacDefaultFontName;
                 return FontCollection.FirstOrDefault(f => f.DisplayName == name);
             }
+            set
+            {
+                SetFont(value.DisplayName, null, GoogleAnalyticsConsts.GAAction_Font);
+            }
+        }
+
+        // The style of the selected text in its font.
+        public FontDisplayInfo SelectedTextFontStyle
+        {
+            get { return TextFontStyleCollection.FirstOrDefault(s => s.DisplayName == SelectedText?.FontStyle); }
+            set { SetFont(SelectedTextFont.DisplayName, value.DisplayName, GoogleAnalyticsConsts.GAAction_Style); }
+        }
+
+        void SetFont(string fontName, string fontStyle, string action)
+        {
+            canvasViewModel.CanvasManager.TextObjectCanvasManager.FontName = fontName;
+            canvasViewModel.CanvasManager.SCObjectImpl.SetFont(fontName, fontStyle);
+            CDI.Resolve<IGoogleAnalyticsService>().TrackEvent(GoogleAnalyticsConsts.GACategory_PC_ControlPanel_Properties, action);
         }
 
         // The styles the selected font comes in.

@@ -40,6 +40,7 @@ namespace ScanCanvas.Fcmx
         public string FillType { get; set; }
         public string Text { get; set; }
         public string Font { get; set; }
+        public string FontStyle { get; set; }
         public double FontSize { get; set; }
         public string Image { get; set; }
         public float[] ImageMatrix { get; set; }
@@ -125,6 +126,7 @@ namespace ScanCanvas.Fcmx
             data.FillType = figure.Path.FillType.ToString();
             data.Text = figure.Text;
             data.Font = figure.FontName;
+            data.FontStyle = figure.FontStyle;
             data.FontSize = figure.FontSize;
             if (figure.IsImage)
             {
@@ -147,7 +149,7 @@ namespace ScanCanvas.Fcmx
             {
                 var path = SKPath.ParseSvgPathData(data.Path ?? "") ?? new SKPath();
                 if (Enum.TryParse<SKPathFillType>(data.FillType, out var fillType)) path.FillType = fillType;
-                var figure = new SCFigure { Path = path, Text = data.Text, FontName = data.Font, FontSize = data.FontSize };
+                var figure = new SCFigure { Path = path, Text = data.Text, FontName = data.Font, FontStyle = data.FontStyle, FontSize = data.FontSize };
                 if (data.Image != null)
                 {
                     figure.ImageData = Convert.FromBase64String(data.Image);

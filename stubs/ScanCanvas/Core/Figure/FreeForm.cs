@@ -33,6 +33,7 @@ namespace ScanCanvas.Figure
 
         public string Text { get; set; }
         public string FontName { get; set; }
+        public string FontStyle { get; set; }
         public double FontSize { get; set; }
         public bool IsText => Text != null;
 

@@ -1,5 +1,6 @@
 // Stand-in for the maker's drawing engine ScanCanvas: text settings and text turned into paths.
 using System.Collections.Generic;
+using System.Linq;
 using SkiaSharp;
 
 namespace ScanCanvas.Text
@@ -55,17 +56,22 @@ namespace ScanCanvas.Text
 
         public static OsType OS { get; set; } = OsType.macOS;
 
-        // A paint of the font at `fontSize` points, in the engine's unit.
-        internal static SKPaint CreatePaint(string fontName, double fontSize)
+        // A paint of the font, in the style of that name when it has one, at `fontSize` points, in the engine's unit.
+        internal static SKPaint CreatePaint(string fontName, double fontSize, string fontStyle = null)
         {
             var name = Global.FontCompatibilityConverter?.Convert(fontName) ?? fontName;
-            return new SKPaint { Typeface = SKTypeface.FromFamilyName(name) ?? SKTypeface.Default, TextSize = (float)(fontSize * SCPerPoint) };
+            using (var styles = SKFontManager.Default.GetFontStyles(name))
+            {
+                var style = Enumerable.Range(0, styles.Count).FirstOrDefault(i => styles.GetStyleName(i) == fontStyle, -1);
+                var typeface = (style < 0 ? null : styles.CreateTypeface(style)) ?? SKTypeface.FromFamilyName(name) ?? SKTypeface.Default;
+                return new SKPaint { Typeface = typeface, TextSize = (float)(fontSize * SCPerPoint) };
+            }
         }
 
         // The outline of `text` in `fontName` at `fontSize` points, its first baseline starting at (x, y + ascent).
-        public static SKPath Create(string text, string fontName, double fontSize, float x, float y)
+        public static SKPath Create(string text, string fontName, double fontSize, float x, float y, string fontStyle = null)
         {
-            using (var paint = CreatePaint(fontName, fontSize))
+            using (var paint = CreatePaint(fontName, fontSize, fontStyle))
             {
                 var path = new SKPath();
                 var top = y - paint.FontMetrics.Ascent;
