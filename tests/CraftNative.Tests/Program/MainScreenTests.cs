@@ -83,7 +83,7 @@ namespace CraftNative.Tests.Program
         [Fact]
         public void ZoomAndToolKeys()
         {
-            var output = run.Run(ProgramRun.SignIn + "click shape 1\nmenu Display_HideGrid\nmenu Display_HideMat\nmenu Edit_DelsectAll\nmenu Display_ZoomTo_100\n"
+            var output = run.Run(ProgramRun.SignIn + "click shape 1\nmenu Display_ShowRuler\nmenu Display_HideGrid\nmenu Display_HideMat\nmenu Edit_DelsectAll\nmenu Display_ZoomTo_100\n"
                 + run.Snapshot("100.png") + "menu Display_ZoomIn\n" + run.Snapshot("in.png") + "menu Display_ZoomOut\n" + run.Snapshot("out.png")
                 + "menu Edit_SelectAll\nmenu Display_ZoomSelected\nmenu Edit_DelsectAll\n" + run.Snapshot("selection.png") + "menu Display_ZoomMat\n" + run.Snapshot("mat.png")
                 + "menu File_New\nclick button1\nmenu Display_ZoomTo_100\nkey p\n" + string.Concat(new[] { "300 300", "400 300", "400 400", "300 300" }.Select(at => $"mouse down canvasView {at}\nmouse up canvasView {at}\n"))
@@ -97,6 +97,15 @@ namespace CraftNative.Tests.Program
             Assert.Equal(new[] { "26.5x26.5", "26.5x5.3" }, run.Document("drawn.fcmx").Select(o => o.Split(' ')[2]));
             Assert.Contains("ItemView image=ic_text_clicked", output);
             Assert.Empty(run.Document("deleted.fcmx"));
+        }
+
+        // Return ends a path of three points open, and the menu can save it.
+        [Fact]
+        public void ReturnEndsAPathOpen()
+        {
+            run.Run(ProgramRun.SignIn + "key p\n" + string.Concat(new[] { "300 300", "400 300", "400 400" }.Select(at => $"mouse down canvasView {at}\nmouse up canvasView {at}\n"))
+                + "key return\n" + run.Save("open.fcmx"));
+            Assert.Equal("MLL", string.Concat(((string)run.Objects("open.fcmx").Single()["Path"]).Where(char.IsLetter)));
         }
 
         // Resize by a percentage, then an offset line 50 mm away, brought down to its 25.4 mm limit.

@@ -350,7 +350,11 @@ namespace CraftNative.Core.ViewModels
         {
             bool wasFirst = isFirstKeyDownEvent;
             isFirstKeyDownEvent = false;
-            if (!CanKeyBehaviorAction()) return;
+            if (!CanKeyBehaviorAction())
+            {
+                Manager.ToolManager.KeyDown(e);
+                return;
+            }
 
             // スペースキーが何回も押されていたら、先頭の1回だけを判定する
             if (e.Key == SCKey.Space)
@@ -359,7 +363,7 @@ namespace CraftNative.Core.ViewModels
                 else return;
             }
 
-            var action = keyBehaviorManager.GetKeyBehaivior(e)?.Action;
+            var action = keyBehaviorManager.GetKeyBehaivior(e)?.Action ?? (() => Manager.ToolManager.KeyDown(e));
 
             action?.Invoke();
         }

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using ScanCanvas.Figure.LineProperty;
+using ScanCanvas.Geometry;
 using SkiaSharp;
 
 namespace ScanCanvas.Canvas
@@ -32,6 +33,38 @@ namespace ScanCanvas.Canvas
             manager.ElementManager.DrawPoints(canvas, px);
             manager.ToolManager.CurrentTool.DrawPreview(canvas, px);
             canvas.Restore();
+            if (cm.RulerVisible) DrawRuler(canvas, cm);
+        }
+
+        // Bands along the top and left edges, the left one turned: a tick each step of the ruler unit, its value at every tenth.
+        static void DrawRuler(SKCanvas canvas, CanvasManager cm)
+        {
+            const float band = 16;
+            var unit = UnitConversion.ToSC(1, cm.RulerUnit);
+            var step = unit / 10;
+            while (step * cm.Scale < 5) step *= 10;
+            using (var paint = new SKPaint { IsAntialias = true, TextSize = 9 })
+            {
+                foreach (var left in new[] { false, true })
+                {
+                    var origin = left ? cm.Origin.Y : cm.Origin.X;
+                    var length = left ? cm.ViewSize.Height : cm.ViewSize.Width;
+                    var turn = new SKMatrix(0, -1, band, 1, 0, 0, 0, 0, 1);
+                    canvas.Save();
+                    if (left) canvas.Concat(ref turn);
+                    paint.Color = new SKColor(0xFFF4F4F4);
+                    canvas.DrawRect(0, 0, length, band, paint);
+                    paint.Color = new SKColor(0xFF606060);
+                    for (var n = Math.Ceiling(origin / step); (n * step - origin) * cm.Scale < length; n++)
+                    {
+                        var x = (float)((n * step - origin) * cm.Scale);
+                        var tick = n % 10 == 0 ? band : n % 5 == 0 ? band / 2 : band / 4;
+                        canvas.DrawLine(x, left ? 0 : band - tick, x, left ? tick : band, paint);
+                        if (n % 10 == 0) canvas.DrawText((n * step / unit).ToString("0.##;-0.##;0"), x + 2, 9, paint);
+                    }
+                    canvas.Restore();
+                }
+            }
         }
 
         public static void DrawMat(SKCanvas canvas, CanvasManager cm, float px)
