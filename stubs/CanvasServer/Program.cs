@@ -1,6 +1,7 @@
 // Stand-in for the CanvasWorkspace web server, on loopback: sign-in (any non-empty login ID and password), the accessory
-// licence (always refused), the latest app version (the version the app runs), news (none) and the data sent from the
-// machine, served from a folder the user fills (<folder>/<kind>/<file>: fcm, scan, firmware), and data sent to the machine
+// licence (always refused), the latest app version (the newest installer <folder>/installer/CraftNative-<version>.pkg newer
+// than the version asked, served at its href; else the version asked), news (none) and the data sent from the machine,
+// served from a folder the user fills (<folder>/<kind>/<file>: fcm, scan, firmware), and data sent to the machine
 // (written to <folder>/transfer).
 // Start: dotnet run --project stubs/CanvasServer [port] [folder]; or CANVAS_SERVER_PORT, CANVAS_SERVER_DATA.
 using System;
@@ -43,6 +44,7 @@ static class Program
     {
         var path = request.Url.AbsolutePath.Trim('/').Split('/').Select(part => Path.GetFileName(Uri.UnescapeDataString(part))).ToArray();
         var data = Path.Combine(new[] { folder }.Concat(path.Skip(1)).ToArray());
+        var installers = Path.Combine(folder, "installer");
         switch (path[0])
         {
             case "signin" when request.HttpMethod == "POST":
@@ -54,9 +56,14 @@ static class Program
                 // No accessory is activated, whatever is asked.
                 Json(response, new { result = "NG" });
                 break;
-            case "app-version" when request.QueryString["version"] != null:
-                var version = request.QueryString["version"];
-                Json(response, new { version, href = $"installer/CraftNative-{version}.pkg" });
+            case "app-version" when Version.TryParse(request.QueryString["version"], out var asked):
+                var newest = Directory.Exists(installers) ? Directory.GetFiles(installers, "CraftNative-*.pkg")
+                    .Select(file => Version.TryParse(Path.GetFileNameWithoutExtension(file).Substring(12), out var offered) ? offered : null).Max() : null;
+                var version = (newest > asked ? newest : asked).ToString();
+                Json(response, new { version, href = new Uri(request.Url, $"/installer/CraftNative-{version}.pkg").ToString() });
+                break;
+            case "installer" when path.Length == 2 && File.Exists(Path.Combine(installers, path[1])):
+                response.OutputStream.Write(File.ReadAllBytes(Path.Combine(installers, path[1])));
                 break;
             case "news":
                 Json(response, new object[0]);

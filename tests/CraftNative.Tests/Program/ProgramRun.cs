@@ -30,10 +30,11 @@ namespace CraftNative.Tests.Program
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(root, true);
         }
 
-        public ProgramRun(bool online = true)
+        // The start checks for updates only when asked, as the tests share the server's installers.
+        public ProgramRun(bool online = true, bool checkUpdate = false)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
-            var setting = new ApplicationSettingManager.ApplicationSetting { ServerURL = online ? Server : $"http://localhost:{FreePort()}/" };
+            var setting = new ApplicationSettingManager.ApplicationSetting { ServerURL = online ? Server : $"http://localhost:{FreePort()}/", AlwaysCheckUpdate = checkUpdate };
             new XmlSerializeService().SerializeAsync(SettingsFile, setting).Wait();
         }
 

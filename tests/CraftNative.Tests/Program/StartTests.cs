@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace CraftNative.Tests.Program
@@ -29,6 +30,22 @@ namespace CraftNative.Tests.Program
             output = new ProgramRun(online: false).Run(ProgramRun.SignIn + "screen\n");
             Assert.Contains("MainWindow 1280x800 [key] [main]", output);
             Assert.DoesNotContain("Contents catalog", output);
+        }
+
+        // With a newer installer on the server, a start that always checks for updates offers it (one that doesn't, not): Update downloads it, the host opens it and the program ends.
+        [Fact]
+        public void TheStartOffersANewerVersion()
+        {
+            var installer = Path.Combine(Directory.CreateDirectory(Path.Combine(ProgramRun.ServerData, "installer")).FullName, "CraftNative-9.9.9.pkg");
+            File.WriteAllText(installer, "pkg");
+            var run = new ProgramRun(checkUpdate: true);
+            var output = run.Run(ProgramRun.SignIn + "screen\nclick update\nscreen\n");
+            var offStart = new ProgramRun().Run(ProgramRun.SignIn + "screen\n");
+            File.Delete(installer);
+            ProgramRun.InOrder(output, "window \"Check for Updates\"", "#message \"A new version of CraftNative is available. Update now?\"", "#update \"Update\"");
+            Assert.EndsWith($"open url: file://{run["CraftNative-9.9.9.pkg"]}\n", output);
+            Assert.Equal("pkg", File.ReadAllText(run["CraftNative-9.9.9.pkg"]));
+            Assert.DoesNotContain("modal window: Check for Updates", offStart);
         }
     }
 }

@@ -19,16 +19,24 @@ namespace CraftNative.Core.ViewModels
             {
                 new BaseDialogButton(Resources.TITLE_LOGOUT, () =>
                 {
-                    var setting = ApplicationSettingManager.Instance.Setting;
-                    CDI.Resolve<IProtectedDataService>().Remove(setting.CanvasUser);
-                    setting.SaveAuthInfo = false;
-                    setting.CanvasUser = "";
-                    Task.Run(async () => await ApplicationSettingManager.Instance.SaveSettingAsync()).Wait();
                     service.Dismiss();
+                    ApplicationManager.Instance.CanCloseFunction += forget;
                     Mvx.Resolve<IMainWindowService>().Close();
+                    ApplicationManager.Instance.CanCloseFunction -= forget;
                 }, BaseDialogButton.BaseDialogButtonStyleKind.Positive),
                 new BaseDialogButton(Resources.BUTTON_TITLE_CANCEL, service.Dismiss),
             };
+        }
+
+        // Asked last on closing, so only once the rest let the close go through.
+        static bool forget()
+        {
+            var setting = ApplicationSettingManager.Instance.Setting;
+            CDI.Resolve<IProtectedDataService>().Remove(setting.CanvasUser);
+            setting.SaveAuthInfo = false;
+            setting.CanvasUser = "";
+            Task.Run(async () => await ApplicationSettingManager.Instance.SaveSettingAsync()).Wait();
+            return true;
         }
 
         public string CanvasUserName => ApplicationSettingManager.Instance.Setting.CanvasUser;

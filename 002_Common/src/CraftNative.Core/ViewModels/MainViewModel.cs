@@ -1026,18 +1026,20 @@ namespace CraftNative.Core.ViewModels
 
         #region "AppUpdateCommand"
 
-        PropertyBindableCommand appUpdateCommand;
-        public PropertyBindableCommand AppUpdateCommand
+        PropertyBindableCommand<bool> appUpdateCommand;
+        // With true, the start's check: only a newer version is shown, and no error.
+        public PropertyBindableCommand<bool> AppUpdateCommand
         {
             get
             {
-                appUpdateCommand = appUpdateCommand ?? new PropertyBindableCommand(() =>
+                appUpdateCommand = appUpdateCommand ?? new PropertyBindableCommand<bool>(atStart =>
                 {
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_CheckVersion);
                     var result = CanvasAccessUtil.CheckServerAppVersion();
                     if (result.Item2 != null)
                     {
                         var forceUpdate = !VersionUtil.IsNewerUpdaterAvailable(result.Item2.version);
+                        if (atStart && forceUpdate) return;
                         // ダイアログを表示する
                         var updateResult = CDI.Resolve<ILoginService>().ShowUpdateDialog(false, forceUpdate);
                         var executeUpdate = updateResult.Item1;
@@ -1055,7 +1057,7 @@ namespace CraftNative.Core.ViewModels
                             launchInstaller(installerPath);
                         }
                     }
-                    else
+                    else if (!atStart)
                     {
                         var errorCode = result.Item1.GetAppErrorCode();
                         if (errorCode == ErrorCode.Unknown)
@@ -1204,6 +1206,10 @@ namespace CraftNative.Core.ViewModels
             // Loading 表示が消えるのを待って、次の表示処理ができるようにBeginInvoke
             Manager.UIContext.BeginInvoke(() =>
             {
+                if (!CanvasAccessUtil.IsOfflineLaunch && ApplicationSettingManager.Instance.Setting.AlwaysCheckUpdate)
+                {
+                    AppUpdateCommand.Execute(true);
+                }
                 NewsDataManager.Instance.TryShowNewsDialog();
             });
         }
