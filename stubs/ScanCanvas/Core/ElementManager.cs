@@ -195,9 +195,12 @@ namespace ScanCanvas
             if (EditingObject == null) return;
             var figure = EditingObject.Figure;
             var start = figure.Path.PointCount > 0 ? figure.Path.Bounds.Location : SKPoint.Empty;
+            // A text placed already keeps its top left corner; a new one starts from the point clicked.
+            var placed = !string.IsNullOrEmpty(figure.Text);
             figure.Text = text;
             figure.Path = ScanCanvas.Text.TextPath.Create(text, figure.FontName, figure.FontSize, start.X, start.Y, figure.FontStyle);
             if (figure.Path.PointCount == 0) figure.Path.MoveTo(start);
+            else if (placed) figure.Path.Offset(start - figure.Path.Bounds.Location);
             manager.NotifyChanged();
         }
 

@@ -61,8 +61,12 @@ namespace Xamarin.Mac.Host
             }
         }
 
-        internal static string MenuLine(NSMenuItem item) =>
-            $"{UserActions.MenuName(item)} \"{item.Title}\"{(item.Validate() ? "" : " [disabled]")}{(item.State == NSCellStateValue.On ? " [on]" : "")}{(item.HasSubmenu ? " >" : "")}";
+        // Validated first, as AppKit does before a menu is shown, since validation may set the title and state.
+        internal static string MenuLine(NSMenuItem item)
+        {
+            var enabled = item.Validate();
+            return $"{UserActions.MenuName(item)} \"{item.Title}\"{(enabled ? "" : " [disabled]")}{(item.State == NSCellStateValue.On ? " [on]" : "")}{(item.HasSubmenu ? " >" : "")}";
+        }
 
         static void Menu(StringBuilder text, NSMenuItem item, int depth)
         {

@@ -36,14 +36,18 @@ namespace CraftNative.Tests.Program
             Assert.True(at[1][0] > at[0][0] + 10);
         }
 
-        // The text mode chosen again places a second text; the rhinestone mode, without its licence, is not there to be chosen.
+        // The text mode chosen again places a second text, and edits the first one twice where it stands; the rhinestone mode,
+        // without its licence, is not there to be chosen.
         [Fact]
         public void TextModeChosenAgainAndRhinestoneModeRefused()
         {
-            const string text = "select objectModeCollection 0\nmouse down canvasView 560 {0}\nmouse up canvasView 560 {0}\ntype textEditor Hi\nclick buttonPointer\n";
-            var output = run.Run(ProgramRun.SignIn + string.Format(text, 300) + string.Format(text, 500)
+            const string text = "select objectModeCollection 0\nmouse down canvasView {0} {1}\nmouse up canvasView {0} {1}\ntype textEditor Hi{2}\nclick buttonPointer\n";
+            var output = run.Run(ProgramRun.SignIn + string.Format(text, 560, 300, "") + string.Format(text, 560, 500, "") + run.Save("placed.fcmx")
+                + string.Format(text, 570, 310, 2) + string.Format(text, 570, 310, 3)
                 + "select objectModeCollection 5\nmouse down canvasView 300 300\nmouse up canvasView 300 300\n" + run.Save("texts.fcmx"));
             Assert.Equal(new[] { "text", "text" }, run.Document("texts.fcmx").Select(o => o.Split(' ')[0]));
+            Assert.Equal("Hi3", (string)run.Objects("texts.fcmx")[0]["Text"]);
+            Assert.Equal(run.Document("placed.fcmx")[0].Split(' ')[1], run.Document("texts.fcmx")[0].Split(' ')[1]);
             Assert.Contains("item 5 is not shown", output);
         }
 
