@@ -127,11 +127,8 @@ namespace AppKit
             items.Clear();
             foreach (var path in AllPaths())
             {
-                var item = DataSource.GetItem(this, path);
-                if (item != null)
-                {
-                    items[path] = item;
-                }
+                // AppKit takes no null for an item, even one laid out with an empty size.
+                items[path] = DataSource.GetItem(this, path) ?? throw new InvalidOperationException($"the data source gave no item for {path.Item}");
             }
             nfloat bottom = 0;
             foreach (var attributes in CollectionViewLayout.GetLayoutAttributesForElements(new CGRect(0, 0, double.MaxValue, double.MaxValue)))

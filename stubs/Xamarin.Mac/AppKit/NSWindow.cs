@@ -193,6 +193,10 @@ namespace AppKit
         NSWindow window;
         NSViewController contentViewController;
 
+        public NSWindowController()
+        {
+        }
+
         public NSWindowController(IntPtr handle) : base(handle)
         {
         }

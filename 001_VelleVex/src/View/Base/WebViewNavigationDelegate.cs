@@ -70,11 +70,12 @@ namespace CraftNative.Mac.Views
                 // Save and show pdf
                 var indicator = CDI.Resolve<IIndicatorDialogService> ();
                 NSData pdfData = null;
-                Task.Run (() => {
+                var download = Task.Run (() => {
                     pdfData = httpResponse.BodyData;
                 });
                 indicator.Show (Resources.LABEL_DOWNLOADING);
                 PDFManager.Instance.SelectAndSaveFile (fileName, (filePath) => {
+                    download.Wait ();
                     return (ReturnValue)(pdfData?.Save (filePath, true) ?? false);
                 });
             } else {
@@ -124,7 +125,6 @@ namespace CraftNative.Mac.Views
         // https://forums.developer.apple.com/thread/24004
         public override void ContentProcessDidTerminate (WKWebView webView)
         {
-            base.ContentProcessDidTerminate (webView);
             webView.Reload ();
         }
     }

@@ -55,8 +55,8 @@ namespace CraftNative.Core.Models
 
         public bool IsFixedSize(IManager manager) => !IsFreeSize(manager) && !IsRollFeeder(manager);
 
-        // The canvas is a sheet of the size the user set, with no mat under it.
-        public bool HasCanvasMat(IManager manager) => !IsFixedSize(manager);
+        // A fixed size lies on its mat; a roll feeder or a free size has none.
+        public bool HasCanvasMat(IManager manager) => IsFixedSize(manager);
 
         public bool IsDirectionAvailable(IManager manager) => CanvasAreaSizeManager.Instance.IsDirectionAvailable(manager.CanvasManager.Type);
 

@@ -11,7 +11,7 @@ namespace CraftNative.Mac.Views.CustomTooltip
         readonly NSTextField title = new NSTextField { Frame = new CGRect(10, LineHeight + 10, Width - 20, LineHeight), Editable = false, Identifier = "tooltipTitle" };
         readonly NSTextField comment = new NSTextField { Frame = new CGRect(10, 5, Width - 20, LineHeight), Editable = false, Identifier = "tooltipComment" };
 
-        public CustomTooltipWindowController() : base(IntPtr.Zero)
+        public CustomTooltipWindowController()
         {
             Window = new NSPanel();
             Window.SetFrame(new CGRect(0, 0, Width, 2 * LineHeight + 15), false);

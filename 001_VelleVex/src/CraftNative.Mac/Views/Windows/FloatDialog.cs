@@ -11,7 +11,7 @@ namespace CraftNative.Mac.Views.Windows
 
     public class FloatDialogController : NSWindowController
     {
-        public FloatDialogController(NSViewController contentViewController) : base(IntPtr.Zero)
+        public FloatDialogController(NSViewController contentViewController)
         {
             Window = new FloatDialog();
             ContentViewController = contentViewController;

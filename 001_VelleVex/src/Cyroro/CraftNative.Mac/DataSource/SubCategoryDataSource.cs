@@ -21,7 +21,7 @@ namespace CraftNative.Mac.DataSource
 
             if(objectCategory.IsActivated == false)
             {
-                return null;
+                return collectionView.MakeItem("SubCategoryItem", indexPath);
             }
 
             var cell =  (SubCategoryItemController)collectionView.MakeItem("SubCategoryItem", indexPath);

@@ -35,7 +35,7 @@ namespace CraftNative.Mac.DataSource
 			var model = viewModel.ControlModeCollection [(int)indexPath.Item];
 
 			if (!model.IsActivated)
-				return null;
+				return collectionView.MakeItem ("ControlItem", indexPath);
 
 			var item = collectionView.MakeItem ("ControlItem", indexPath) as ControlItemController;
 

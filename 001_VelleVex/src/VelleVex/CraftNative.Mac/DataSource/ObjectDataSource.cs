@@ -36,7 +36,7 @@ namespace CraftNative.Mac.DataSource
 			var model = viewModel.ObjectModeCollection [(int)indexPath.Item];
 
 			if (!model.IsActivated)
-				return null;
+				return collectionView.MakeItem ("ControlItem", indexPath);
 
 			var item = collectionView.MakeItem ("ControlItem", indexPath) as ControlItemController;
 			

@@ -335,7 +335,7 @@ namespace CraftNative.Core.ViewModels
 
         public bool ShouldEnableForMatVisible
         {
-            get { return !CanvasSettingManager.Instance.HasCanvasMat(Manager); }
+            get { return CanvasSettingManager.Instance.HasCanvasMat(Manager); }
         }
 
         public bool ShouldShowAreaSizeOption

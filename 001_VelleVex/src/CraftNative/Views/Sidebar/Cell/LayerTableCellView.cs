@@ -56,6 +56,10 @@ namespace CraftNative.Mac.Views.Cell
             get { return _content; }
             set
             {
+                if (_content != null)
+                {
+                    _content.OnPropertyChanged -= propertyChanged;
+                }
                 _content = value;
                 Content.OnPropertyChanged += propertyChanged;
                 if (TextField is Views.CustomControl.TextFieldWithBecomeKeyNotificationView)

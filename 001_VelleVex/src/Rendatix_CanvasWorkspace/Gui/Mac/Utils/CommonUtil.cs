@@ -46,7 +46,7 @@ namespace CraftNative.Mac.Utils
                 if (item.Children.Count > 0)
                 {
                     menu.Submenu = new NSMenu();
-                    CommonUtil.MakeMenuListFromList(item.Children, menu.Submenu);
+                    CommonUtil.MakeMenuListFromList(item.Children, menu.Submenu, target);
                 }
                 else if (item.Command.CanExecute(target))
                 {
@@ -73,7 +73,7 @@ namespace CraftNative.Mac.Utils
                     line = str.Substring(0, lineLength);
                 }
 
-                while (!check(line))
+                while (line.Length > 1 && !check(line))
                 {
                     line = line.Substring(0, line.Length - 1);
                 }
@@ -114,7 +114,7 @@ namespace CraftNative.Mac.Utils
                 sb.Append(new NSString(item));
                 sb.Append(new NSString(Environment.NewLine));
             }
-            sb.Append(new NSString(splitted.Last()));
+            sb.Append(new NSString(splitted.LastOrDefault() ?? string.Empty));
             return sb;
         }
     }
