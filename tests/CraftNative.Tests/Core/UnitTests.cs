@@ -48,6 +48,9 @@ namespace CraftNative.Tests.Core
                 units.BaseUnit = Unit.MM;
                 Assert.Equal(304.8, settings.GetCanvasAreaWidth(manager));
                 Assert.True(settings.IsRollFeederP(manager));
+                Assert.False(settings.HasCanvasMat(manager));
+                settings.SetCanvasType(manager, CanvasMatType.Inch12_Portrait);
+                Assert.True(settings.HasCanvasMat(manager));
                 Assert.True(settings.SetGridSize(manager, 5));
                 Assert.Equal(500, manager.CanvasManager.GridPitch);
             }

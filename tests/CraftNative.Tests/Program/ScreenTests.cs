@@ -1,4 +1,12 @@
+using System;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
+using AppKit;
+using BCL.Core.Interface;
+using CraftNative.Core.CommandObject;
+using CraftNative.Core.Services;
+using CraftNative.Mac.Utils;
 using Xunit;
 
 namespace CraftNative.Tests.Program
@@ -33,6 +41,27 @@ namespace CraftNative.Tests.Program
                 + "click buttonCancel\nmenu Application_Quit\nclick button1\n");
             ProgramRun.InOrder(output, screens.Select(s => s.Item2).ToArray());
             Assert.DoesNotMatch("no such id|blocked|disabled:", output);
+        }
+
+        // A dialog's title is wrapped to its width: an empty title stays empty, and a width under one character gives a character a line.
+        [Fact]
+        public void TitlesWrapToTheirWidth()
+        {
+            var font = NSFont.SystemFontOfSize(13);
+            Assert.Equal("", CommonUtil.SimpleWordWrap("", font, 186).ToString());
+            var narrow = Task.Run(() => CommonUtil.SimpleWordWrap("Add", font, 1).ToString());
+            Assert.True(narrow.Wait(10000), "the wrap does not end");
+            Assert.Equal(string.Join(Environment.NewLine, "A", "d", "d"), narrow.Result);
+        }
+
+        // The items of a submenu are checked against the target the menu was made for.
+        [Fact]
+        public void ASubmenuItemTakesTheMenusTarget()
+        {
+            var item = new ContextMenuItem("Line", new PropertyBindableCommand<object>(target => { }, target => target != null), true);
+            var menu = new NSMenu();
+            CommonUtil.MakeMenuListFromList(new ObservableCollection<IContextMenuItemContext> { new ContextMenuItem("Attribute", new[] { item }) }, menu, "row");
+            Assert.Equal(NSCellStateValue.On, menu.ItemAt(0).Submenu.ItemAt(0).State);
         }
     }
 }
