@@ -46,9 +46,9 @@ namespace CraftNative.Core.DisplayObjects
 
 		private static string GetFileName(string name, int column, int row)
 		{
-			var alphabet = (char)(65 + column);
+			var columnLetter = (char)('A' + column);
 
-			return string.Format("{0}{1:00}_{2}.fcm", alphabet, (row + 1), name);
+			return string.Format("{0}{1:00}_{2}.fcm", columnLetter, (row + 1), name);
 		}
 
 		public bool Check(int col, int row)
@@ -118,10 +118,9 @@ namespace CraftNative.Core.DisplayObjects
 
 		public static string GetError(this List<TilingFCMDisplayObject> result)
 		{
-			var defaultError = string.Join(Environment.NewLine, (from res in result
-												                where !string.IsNullOrEmpty(res.ErrorMessage)
-												                select res.ErrorMessage).ToList()).Trim();
-			return defaultError;
+			return string.Join(Environment.NewLine, (from res in result
+												     where !string.IsNullOrEmpty(res.ErrorMessage)
+												     select res.ErrorMessage).ToList()).Trim();
 		}
 
 		public static bool HasResult(this List<TilingFCMDisplayObject> result)

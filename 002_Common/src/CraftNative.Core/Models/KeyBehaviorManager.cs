@@ -40,7 +40,7 @@ namespace CraftNative.Core.Models
 
         // Of the behaviors of the key whose modifiers are all held, the one needing the most of them
         // (Shift+Control+S before Control+S); null when none fits.
-        public KeyBehavior GetKeyBehaivior(SCKeyEventArgs e)
+        public KeyBehavior GetKeyBehavior(SCKeyEventArgs e)
         {
             return behaviors
                 .Where(b => b.Key == e.Key && (!b.IsControl || e.Control) && (!b.IsShift || e.Shift))

@@ -144,7 +144,7 @@ namespace CraftNative.Core.Models
             {
                 manager.ClearSelection();
                 manager.MessageCenter.Enabled = false;
-                var image = manager.LayerManager.Create("_Thumbnail_");
+                var thumbnailLayer = manager.LayerManager.Create("_Thumbnail_");
 
                 if (addSeperator)
                 {
@@ -224,7 +224,7 @@ namespace CraftNative.Core.Models
                         line.Visible = false;
                     }
 
-                    manager.LayerManager.Selected = image;
+                    manager.LayerManager.Selected = thumbnailLayer;
                     manager.SCObjectImpl.AddFreeFormToCanvas(freeForms.Union(seps).ToArray(), null, false);
                     manager.LayerManager.Selected = manager.LayerManager.Layers[0];
                 }
@@ -243,7 +243,7 @@ namespace CraftNative.Core.Models
                                     StrokeThickness = 0.5,
                                     NeedCancelHistory = false
                                 });
-                manager.LayerManager.Remove(image);
+                manager.LayerManager.Remove(thumbnailLayer);
                 manager.MessageCenter.Enabled = true;
                 manager.HistoryManager.Cancel();
                 return thumb;

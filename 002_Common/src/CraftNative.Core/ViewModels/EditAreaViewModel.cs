@@ -204,7 +204,7 @@ namespace CraftNative.Core.ViewModels
             switch (type) {
                 case CanvasAreaType.Free:
                     {
-                        var defValue = UnitManager.Instance.ConvertUnitFromSC(63500d);
+                        var defValue = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_LARGE_TILING_LENGTH_SC);
 
                         CanvasSettingManager.Instance.SetCanvasType(Manager, CanvasMatType.LargeTiling, defValue, defValue);
                         break;
@@ -225,7 +225,7 @@ namespace CraftNative.Core.ViewModels
                             height = AreaWidth;
                         }
                         else if (prevType != CanvasAreaType.RollFeeder) {
-                            height = width = UnitManager.Instance.ConvertUnitFromSC(91440d);
+                            height = width = UnitManager.Instance.ConvertUnitFromSC(CanvasAreaSizeManager.DEFAULT_ROLLFEEDER_LENGTH_SC);
                         }
                         var roll = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(type, direction);
 
@@ -279,10 +279,10 @@ namespace CraftNative.Core.ViewModels
                     if (AreaWidth != value) {
 
                         // update area width size
-                        var roll = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(
+                        var matType = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(
                                        SelectedCanvasAreaType.ModelValue, SelectedDirection.ModelValue);
 
-                        CanvasSettingManager.Instance.SetCanvasType(Manager, roll, value, AreaHeight);
+                        CanvasSettingManager.Instance.SetCanvasType(Manager, matType, value, AreaHeight);
 
                         // notify area Type, height changes
                         RaisePropertyChanged(() => SelectedCanvasAreaType);
@@ -302,10 +302,10 @@ namespace CraftNative.Core.ViewModels
                 if (value.HasValue) {
                     if (AreaHeight != value) {
                         // update area height size
-                        var roll = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(
+                        var matType = CanvasAreaSizeManager.Instance.ConvertToCanvasMatType(
                                        SelectedCanvasAreaType.ModelValue, SelectedDirection.ModelValue);
 
-                        CanvasSettingManager.Instance.SetCanvasType(Manager, roll, AreaWidth, value);
+                        CanvasSettingManager.Instance.SetCanvasType(Manager, matType, AreaWidth, value);
 
                         // notify area Type, width changes
                         RaisePropertyChanged(() => SelectedCanvasAreaType);
@@ -653,8 +653,8 @@ namespace CraftNative.Core.ViewModels
                     ForceUpdateSelectedCanvasAreaType();
 
                     // notify
-                    var meesenger = Mvx.Resolve<IMvxMessenger>();
-                    meesenger.Publish(new UnitSettingUpdatedMessage(this));
+                    var messenger = Mvx.Resolve<IMvxMessenger>();
+                    messenger.Publish(new UnitSettingUpdatedMessage(this));
                 }
             }
         }

@@ -62,8 +62,8 @@ namespace CraftNative.Core.ViewModels
 
         public MainViewModel()
         {
-            CraftNative.Core.Models.HistoryProhibitManager.ProhibitionStarted += HistoryProhibitManager_ProhibitionStarted;
-            CraftNative.Core.Models.HistoryProhibitManager.ProhibitionEnded += HistoryProhibitManager_ProhibitionEnded;
+            HistoryProhibitManager.ProhibitionStarted += HistoryProhibitManager_ProhibitionStarted;
+            HistoryProhibitManager.ProhibitionEnded += HistoryProhibitManager_ProhibitionEnded;
 
             FcmxFile.IsLoadAsync = false;
             FileStateManager.Instance.NewFileName = CraftNative.Resources.Strings.Resources.TITLE_NEW_FILE;
@@ -108,8 +108,8 @@ namespace CraftNative.Core.ViewModels
         {
             FileStateManager.Instance.FileStateUpdated -= Instance_FileStateUpdated;
             CanvasViewModelInstance.ToolModeChanged -= CanvasViewModelInstance_ToolModeChanged;
-            CraftNative.Core.Models.HistoryProhibitManager.ProhibitionStarted -= HistoryProhibitManager_ProhibitionStarted;
-            CraftNative.Core.Models.HistoryProhibitManager.ProhibitionEnded -= HistoryProhibitManager_ProhibitionEnded;
+            HistoryProhibitManager.ProhibitionStarted -= HistoryProhibitManager_ProhibitionStarted;
+            HistoryProhibitManager.ProhibitionEnded -= HistoryProhibitManager_ProhibitionEnded;
 
             canvasDrawMessageReceiver.Dispose();
         }
@@ -363,7 +363,7 @@ namespace CraftNative.Core.ViewModels
                 else return;
             }
 
-            var action = keyBehaviorManager.GetKeyBehaivior(e)?.Action ?? (() => Manager.ToolManager.KeyDown(e));
+            var action = keyBehaviorManager.GetKeyBehavior(e)?.Action ?? (() => Manager.ToolManager.KeyDown(e));
 
             action?.Invoke();
         }
@@ -520,8 +520,8 @@ namespace CraftNative.Core.ViewModels
 
         void UpdateWindowTitle()
         {
-            var text = CDI.Resolve<IApplicationEnvironmentService>().IsBetaVersion() ? " (beta)" : "";
-            var newWindowTitle = FileStateManager.Instance.CurrentFileNameWithoutExtension + " - " + CraftNative.Resources.Strings.Resources.APP_APPLICATION_NAME + text;
+            var betaSuffix = CDI.Resolve<IApplicationEnvironmentService>().IsBetaVersion() ? " (beta)" : "";
+            var newWindowTitle = FileStateManager.Instance.CurrentFileNameWithoutExtension + " - " + CraftNative.Resources.Strings.Resources.APP_APPLICATION_NAME + betaSuffix;
             Mvx.Resolve<IMainWindowService>().SetMainWindowTitle(newWindowTitle);
         }
 
@@ -929,8 +929,6 @@ namespace CraftNative.Core.ViewModels
         /// </summary>
         void ShowActivationInfoMessageDialog(HttpErrorKind kind, CanvasResult canvasErrorCode)
         {
-            var gaService = CDI.Resolve<IGoogleAnalyticsService>();
-
             // 成功相当にでない場合に表示
             if (kind != HttpErrorKind.None || canvasErrorCode != CanvasResult.OK)
             {
@@ -993,8 +991,8 @@ namespace CraftNative.Core.ViewModels
 
             var bounds = TileSetting.GetBoundsForFcm(Manager);
 
-            if (bounds.Width > +UnitManager.Instance.ConvertUnitToSC(UnitManager.Instance.TilingAreaWidthMaxValue) + 1 ||
-                bounds.Height > +UnitManager.Instance.ConvertUnitToSC(UnitManager.Instance.TilingAreaHeightMaxValue) +1) {
+            if (bounds.Width > UnitManager.Instance.ConvertUnitToSC(UnitManager.Instance.TilingAreaWidthMaxValue) + 1 ||
+                bounds.Height > UnitManager.Instance.ConvertUnitToSC(UnitManager.Instance.TilingAreaHeightMaxValue) +1) {
                 set.Add(ErrorCode.E10010);
             }
 
@@ -1042,10 +1040,10 @@ namespace CraftNative.Core.ViewModels
                     var result = CanvasAccessUtil.CheckServerAppVersion();
                     if (result.Item2 != null)
                     {
-                        var forceUpdate = !VersionUtil.IsNewerUpdaterAvailable(result.Item2.version);
-                        if (atStart && forceUpdate) return;
+                        var isLatest = !VersionUtil.IsNewerUpdaterAvailable(result.Item2.version);
+                        if (atStart && isLatest) return;
                         // ダイアログを表示する
-                        var updateResult = CDI.Resolve<ILoginService>().ShowUpdateDialog(false, forceUpdate);
+                        var updateResult = CDI.Resolve<ILoginService>().ShowUpdateDialog(false, isLatest);
                         var executeUpdate = updateResult.Item1;
 
                         // ダイアログの結果を反映
@@ -1140,7 +1138,7 @@ namespace CraftNative.Core.ViewModels
                     }
                     // 確認ダイアログを表示
                     var startUpdate = messageDialogService.ShowQuestion(CraftNative.Resources.Strings.Resources.MESSAGE_TITLE_FIRM_UPDATE, CraftNative.Resources.Strings.Resources.MESSAGE_BODY_FIRM_UPDATE_EXIST);
-                    if (startUpdate == true)
+                    if (startUpdate)
                     {
                         messageDialogService.Dismiss(); // ダイアログを消して待たせる
                         updateFirmware(updater);
@@ -1169,18 +1167,18 @@ namespace CraftNative.Core.ViewModels
         void updateFirmware(FirmwareUpdater updater)
         {
             //　サーバー通信・USB転送を含めた処理（作業ダイアログ表示）
-            var updated = updater.Update();
-            if (updated.Item1 != HttpErrorKind.None)
+            var updateResult = updater.Update();
+            if (updateResult.Item1 != HttpErrorKind.None)
             {
                 // サーバー側に出力エラーがあった
-                messageDialogService.ShowError(updated.Item1.GetAppErrorCode());
+                messageDialogService.ShowError(updateResult.Item1.GetAppErrorCode());
             }
             else
             {
-                if (updated.Item2 != TransferStatus.NoErr)
+                if (updateResult.Item2 != TransferStatus.NoErr)
                 {
                     // マシン側に接続エラーがあった
-                    messageDialogService.ShowUsbTransferError(updated.Item2, TransferKind.Firmware);
+                    messageDialogService.ShowUsbTransferError(updateResult.Item2, TransferKind.Firmware);
                 }
                 else
                 {
@@ -1248,7 +1246,7 @@ namespace CraftNative.Core.ViewModels
 
         void LoadInitializeFileIfNeeded()
         {
-            var args = CraftNative.Core.Models.CDI.Resolve<IApplicationEnvironmentService>().GetCommandLineArgs();
+            var args = CDI.Resolve<IApplicationEnvironmentService>().GetCommandLineArgs();
             string path = GetInitialFilePath(args);
 
             if (path != string.Empty && BXL.FileIO.FileExistsAsync(path).Result)
@@ -1262,7 +1260,7 @@ namespace CraftNative.Core.ViewModels
         {
             if (args.Length < 2) return string.Empty;
 
-            return args[1].ToString();
+            return args[1];
         }
 
         void createObjectList()

@@ -7,7 +7,7 @@ namespace CraftNative.Core.ViewModels
 	{
 		public ObjectViewModel FloatedObjectViewModel { get; set; }
 		
-		public ObjectFloatViewModel (ObjectViewModel vm) : base()
+		public ObjectFloatViewModel (ObjectViewModel vm)
 		{
 			this.FloatedObjectViewModel = vm;
 		}

@@ -172,7 +172,7 @@ namespace CraftNative.Core.ViewModels
 
         public void ViewPreviewKeyDownHandler(object sender, SCKeyEventArgs e)
         {
-            var behavior = keyBehaviorManager.GetKeyBehaivior(e);
+            var behavior = keyBehaviorManager.GetKeyBehavior(e);
             if (behavior != null)
             {
                 behavior.Action();

@@ -66,7 +66,7 @@ namespace CraftNative.Core.ViewModels
 		}
 		#endregion
 
-		#region Color Setting
+		#region File Name
 		public string FileName
 		{
 			get { return this.tilingSettingManager.FileName; }

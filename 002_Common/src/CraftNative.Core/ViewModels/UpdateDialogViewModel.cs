@@ -8,16 +8,16 @@ namespace CraftNative.Core.ViewModels
 	public class UpdateDialogViewModel : MvxViewModel
 	{
 		private ILoginService service;
-	    public bool IsMondateyUpdate { get; set; }
+	    public bool IsMandatoryUpdate { get; set; }
 	    public bool NeedUpdate { get; set; }
         public bool AlwaysCheckUpdate { get; set; }
 
         public bool IsLatest { get; set; }
 	    
 
-		public UpdateDialogViewModel(bool isMondateyUpdate, ILoginService service, bool isLatest)
+		public UpdateDialogViewModel(bool isMandatoryUpdate, ILoginService service, bool isLatest)
 		{
-			this.IsMondateyUpdate = isMondateyUpdate;
+			this.IsMandatoryUpdate = isMandatoryUpdate;
 		    this.NeedUpdate = false;
 		    this.service = service;
 		    this.IsLatest = isLatest;
@@ -33,7 +33,7 @@ namespace CraftNative.Core.ViewModels
                     return CraftNative.Resources.Strings.Resources.MESSAGE_BODY_UP_TO_DATE;
                 }
 
-		        if (IsMondateyUpdate)
+		        if (IsMandatoryUpdate)
 		        {
 		            return CraftNative.Resources.Strings.Resources.MESSAGE_BODY_UPDATE_REQUIRED;
 		        }
