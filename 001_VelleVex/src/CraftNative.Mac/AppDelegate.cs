@@ -296,7 +296,7 @@ namespace CraftNative.Mac
 
     public class Setup : MvxMacSetup
     {
-        public Setup(MvxApplicationDelegate applicatenDelegate, NSWindow window) : base(applicatenDelegate, window) {
+        public Setup(MvxApplicationDelegate applicationDelegate, NSWindow window) : base(applicationDelegate, window) {
         }
 
         protected override IMvxApplication CreateApp()

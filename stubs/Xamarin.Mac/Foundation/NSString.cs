@@ -38,11 +38,6 @@ namespace Foundation
         }
 
         internal double DoubleValue { get; }
-        public static implicit operator NSNumber(long value) => new NSNumber(value);
-        public static implicit operator NSNumber(ulong value) => new NSNumber(value);
-        public static implicit operator NSNumber(double value) => new NSNumber(value);
-        public static explicit operator int(NSNumber number) => (int)number.DoubleValue;
-        public static explicit operator ulong(NSNumber number) => (ulong)number.DoubleValue;
         public override bool Equals(object obj) => obj is NSNumber other && other.DoubleValue.Equals(DoubleValue);
         public override int GetHashCode() => DoubleValue.GetHashCode();
         public override string ToString() => DoubleValue.ToString(CultureInfo.InvariantCulture);

@@ -12,9 +12,9 @@ namespace CraftNative.Mac.DataSource
 	public class ControlModeDelegate : CustomCollectionViewDelegate
 	{
         public ControlModeDelegate(ControlViewModel viewModel, NSCollectionView collectionView)
-			: base(new Func<int, bool>(i => viewModel.ControlModeCollection[i].IsActivated), 
-				new Func<int, bool>(i => viewModel.ControlModeCollection[i].IsItemEnabled),
-				new Action<int>(i => { viewModel.SelectedControlModeIndex = i; }))
+			: base(i => viewModel.ControlModeCollection[i].IsActivated, 
+				i => viewModel.ControlModeCollection[i].IsItemEnabled,
+				i => { viewModel.SelectedControlModeIndex = i; })
 		{
 			CollectionView = collectionView;
 			foreach(var item in viewModel.ControlModeCollection)

@@ -24,10 +24,10 @@ namespace CraftNative.Mac.DataSource
 
 		public override NSObject GetChild (NSOutlineView outlineView, nint childIndex, NSObject item)
 		{
-			nuint ptr = (nuint)childIndex;
+			nuint index = (nuint)childIndex;
 			return item as LayerDisplayObject_Mac != null ?
-				(item as LayerDisplayObject_Mac).Children.GetItem<LayerDisplayObject_Mac> (ptr) :
-				MacTreeKeeper.Instance.LayerTree.Children.GetItem<LayerDisplayObject_Mac> (ptr);
+				(item as LayerDisplayObject_Mac).Children.GetItem<LayerDisplayObject_Mac> (index) :
+				MacTreeKeeper.Instance.LayerTree.Children.GetItem<LayerDisplayObject_Mac> (index);
 		}
 
 		public override nint GetChildrenCount (NSOutlineView outlineView, NSObject item)

@@ -56,8 +56,8 @@ namespace CraftNative.Mac.DataSource
 			else if (modifier.HasFlag(NSEventModifierMask.CommandKeyMask))
 			{
 				var point = NSEvent.CurrentMouseLocation;
-				var rect2de = new CGRect(point, CGSize.Empty);
-				var windowPoint = outlineView.Window.ConvertRectFromScreen(rect2de).Location;
+				var mouseRect = new CGRect(point, CGSize.Empty);
+				var windowPoint = outlineView.Window.ConvertRectFromScreen(mouseRect).Location;
 				var outlinePoint = outlineView.ConvertPointFromView(windowPoint, null);
 				var obj = (LayerDisplayObject_Mac)outlineView.ItemAtRow(outlineView.GetRow(outlinePoint));
 

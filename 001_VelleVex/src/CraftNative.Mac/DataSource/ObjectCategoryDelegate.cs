@@ -13,9 +13,9 @@ namespace CraftNative.Mac.DataSource
 	public class ObjectCategoryDelegate : CustomCollectionViewDelegate
 	{	
 		public ObjectCategoryDelegate(ObjectViewModel viewModel, NSCollectionView collectionView)
-			: base(new Func<int, bool>(i => viewModel.ObjectCategoryCollection[i].IsActivated),
-				new Func<int, bool>(i => viewModel.ObjectCategoryCollection[i].IsItemEnabled),
-				new Action<int>(i => { viewModel.SelectedCategory = viewModel.ObjectCategoryCollection[i]; }))
+			: base(i => viewModel.ObjectCategoryCollection[i].IsActivated,
+				i => viewModel.ObjectCategoryCollection[i].IsItemEnabled,
+				i => { viewModel.SelectedCategory = viewModel.ObjectCategoryCollection[i]; })
 		
 		{
             CollectionView = collectionView;

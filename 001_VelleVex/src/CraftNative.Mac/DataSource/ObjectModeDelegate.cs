@@ -12,9 +12,9 @@ namespace CraftNative.Mac.DataSource
 	public class ObjectModeDelegate : CustomCollectionViewDelegate
 	{
         public ObjectModeDelegate(MainViewModel viewModel, NSCollectionView collectionView)
-			: base(new Func<int, bool>(i => viewModel.ObjectModeCollection[i].IsActivated), 
-				new Func<int, bool>(i => viewModel.ObjectModeCollection[i].IsItemEnabled),
-				new Action<int>(i => { viewModel.SelectedObjectMode = viewModel.ObjectModeCollection[i]; }))
+			: base(i => viewModel.ObjectModeCollection[i].IsActivated, 
+				i => viewModel.ObjectModeCollection[i].IsItemEnabled,
+				i => { viewModel.SelectedObjectMode = viewModel.ObjectModeCollection[i]; })
 		{
 			CollectionView = collectionView;
 			foreach(var item in viewModel.ObjectModeCollection)

@@ -86,7 +86,7 @@ namespace CraftNative.Mac.DataSource
         private static NSImage CreateMultiPathImage(ObjectData objectData, bool useSVGProperty) {
             var svgData = SvgParser.ParseXml(objectData.SvgData).PathDataList.Ungroup();
 
-            NSLineJoinStyle lineJoinStyle = default(NSLineJoinStyle);
+            NSLineJoinStyle lineJoinStyle;
             Enum.TryParse(objectData.StrokeLineJoin, out lineJoinStyle);
             var rect = new ScanCanvas.Structures.Rect();
             var multiPathData = new List<PathData>();

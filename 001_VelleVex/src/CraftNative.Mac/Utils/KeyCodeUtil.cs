@@ -13,17 +13,17 @@ namespace CraftNative.Mac.Utils
         /// <returns>対象ならtrue。</returns>
         public static bool IsSpecifiedKeyCode(ushort code)
         {
-            if (   code == 17 // T
-                || code ==  4 // H
-                || code == 6  // Z
-                || code == 35 // P
-                || code == 3  // F
-                || code == 9  // V
-                || code == 49 // SPACE
-                || code == 123// LeftArrow
-                || code == 124// RightArrow
-                || code == 125// BottomArrow
-                || code == 126// TopArrow
+            if (   code == (ushort)KeyCodeMap.keyCode_T
+                || code == (ushort)KeyCodeMap.keyCode_H
+                || code == (ushort)KeyCodeMap.keyCode_Z
+                || code == (ushort)KeyCodeMap.keyCode_P
+                || code == (ushort)KeyCodeMap.keyCode_F
+                || code == (ushort)KeyCodeMap.keyCode_V
+                || code == (ushort)KeyCodeMap.keyCode_Space
+                || code == (ushort)KeyCodeMap.keyCode_Left
+                || code == (ushort)KeyCodeMap.keyCode_Right
+                || code == (ushort)KeyCodeMap.keyCode_Down
+                || code == (ushort)KeyCodeMap.keyCode_Up
                 )
                 return true;
             return false;

@@ -977,8 +977,8 @@ namespace CraftNative.Mac.Utils
 			UpdateVisibility(vm, item);
 			if (item.Submenu != null) {
 				for (int i = 0; i < item.Submenu.Count; i++) {
-					var iitem = item.Submenu.ItemAt(i);
-					setHidden(vm, iitem);
+					var subItem = item.Submenu.ItemAt(i);
+					setHidden(vm, subItem);
 				}
 			}
 		}
@@ -988,8 +988,8 @@ namespace CraftNative.Mac.Utils
 			if (item.Submenu != null) {
 				item.Submenu.Title = item.Title;
 				for (int i = 0; i < item.Submenu.Count; i++) {
-					var iitem = item.Submenu.ItemAt(i);
-					setLabel(iitem);
+					var subItem = item.Submenu.ItemAt(i);
+					setLabel(subItem);
 				}
 			}
 		}
@@ -1003,8 +1003,8 @@ namespace CraftNative.Mac.Utils
 			item.Target = target;
 			if (item.Submenu != null) {
 				for (int i = 0; i < item.Submenu.Count; i++) {
-					var iitem = item.Submenu.ItemAt(i);
-					setTarget(iitem, target);
+					var subItem = item.Submenu.ItemAt(i);
+					setTarget(subItem, target);
 				}
 			}
 		}

@@ -46,7 +46,7 @@ namespace CraftNative.Mac.Utils
         public static void MakeLinePatternList(NSPopUpButton popupButton, PropertyViewModelBase pvmb, double width)
         {
             popupButton.RemoveAllItems();
-            foreach (var item in pvmb.LinePatternDisplayInfoCollection.Select(i => (object)i.DashPattern).Where(i => i != null).OfType<nfloat[]>().ToArray())
+            foreach (var item in pvmb.LinePatternDisplayInfoCollection.Select(i => i.DashPattern).Where(i => i != null).OfType<nfloat[]>().ToArray())
             {
                 var menu = new NSMenuItem("");
                 menu.Image = LinePatternService.DrawLinePatternToImage(item, width);
@@ -147,7 +147,7 @@ namespace CraftNative.Mac.Utils
         {
             // info nullはなし use NSMenuItem.SeparatorItemのパターン。
             if (info is null) return false;
-            // IsSeparatorあり use Rendatix.SystemNative.Forms.ToolStripSeparatorのパターン。
+            // IsSeparatorあり use System.Windows.Forms.ToolStripSeparatorのパターン。
             if (info.IsSeparator) return false;
             return true;
         }

@@ -38,20 +38,20 @@ namespace CraftNative.Mac.Views
 
         public CanvasViewModel canvasViewModel;
 
-        public void CreateManager(CanvasViewModel ViewModel)
+        public void CreateManager(CanvasViewModel viewModel)
 		{
-            var manager = ViewModel.AddNewManager(
+            var manager = viewModel.AddNewManager(
                 creator: new CanvasCreator(view: this),
                 diService: new DependencyInjectionService(),
                 canvasSize: new UnitVec2(6d, 12d, Unit.Inch),
                 managerType: DrawableViewModel.ManagerType.Main,
-                selectorSize: 0.0435900017619133
+                selectorSize: 0.04359f
                 );
             manager.ElementManager.ElementPointMultipleSelectionConfig.Register(new ModifierKeyCombination(false, false, true, false));
             manager.ElementManager.ElementPointMultipleSelectionConfig.Register(new ModifierKeyCombination(false, false, false, true));
 
             TextPath.OS = OsType.macOS;
-            StartCaptureDrag(ViewModel);
+            StartCaptureDrag(viewModel);
 		}
         public override void MouseUp(NSEvent theEvent)
         {
@@ -68,9 +68,9 @@ namespace CraftNative.Mac.Views
         void EndEditing()
         {
             var windows = WindowManager.Windows;
-            foreach (NSWindow tmp in windows)
+            foreach (NSWindow window in windows)
             {
-                tmp.MakeFirstResponder(null);
+                window.MakeFirstResponder(null);
             }
         }
 

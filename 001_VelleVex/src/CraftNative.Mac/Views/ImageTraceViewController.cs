@@ -201,10 +201,10 @@ namespace CraftNative.Mac.Views
 		{
 			ViewModel.ImageTraceCanvasViewModel.AddNewManager (new CanvasCreator (canvasView), new DependencyInjectionService () ,
 				new UnitVec2 (50, 40, Unit.Pixel), DrawableViewModel.ManagerType.Empty, null);
-			ViewModel.ImageTraceCanvasViewModel.ImageTraceCanvasManager.UIContext.BeginInvoke (new Action(()=>{
-				CanvasSettingManager.Instance.FitMatScaleToScreen(ViewModel.ImageTraceCanvasViewModel.ImageTraceCanvasManager as IManager);
+			ViewModel.ImageTraceCanvasViewModel.ImageTraceCanvasManager.UIContext.BeginInvoke (()=>{
+				CanvasSettingManager.Instance.FitMatScaleToScreen(ViewModel.ImageTraceCanvasViewModel.ImageTraceCanvasManager);
 				ViewModel.ImageTraceCanvasViewModel.ImageTraceCanvasManager.CanvasManager.Show ();
-			}));
+			});
 		}
 
 		void ViewModel_PropertyChanged (object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -96,7 +96,7 @@ namespace CraftNative.Mac.Views
             this.ViewModel.CanvasViewModel.LayerTreeCollection.TreeChanged += treeChangedHandler;
             MacTreeKeeper.Instance.WillStartUpdate += beforeUpdateList;
             MacTreeKeeper.Instance.DidFinishUpdate += afterUpdateList;
-            MacTreeKeeper.Instance.OnPropertyChanged += onItemPropetyChanged;
+            MacTreeKeeper.Instance.OnPropertyChanged += onItemPropertyChanged;
            
             outlineViewLayer.ReloadData();
             // 展開
@@ -106,7 +106,7 @@ namespace CraftNative.Mac.Views
             // コマンド更新
             this.treeChangedHandler();
 
-            itemExpandedNotification = NSNotificationCenter.DefaultCenter.AddObserver((NSString)NSOutlineView.ItemDidExpandNotification, (notification) =>
+            itemExpandedNotification = NSNotificationCenter.DefaultCenter.AddObserver(NSOutlineView.ItemDidExpandNotification, (notification) =>
             {
                 this.updateSelection();
             });
@@ -121,7 +121,7 @@ namespace CraftNative.Mac.Views
         public override void ViewDidDisappear()
         {
             NSNotificationCenter.DefaultCenter.RemoveObserver(itemExpandedNotification);
-            MacTreeKeeper.Instance.OnPropertyChanged -= onItemPropetyChanged;
+            MacTreeKeeper.Instance.OnPropertyChanged -= onItemPropertyChanged;
             MacTreeKeeper.Instance.WillStartUpdate -= beforeUpdateList;
             MacTreeKeeper.Instance.DidFinishUpdate -= afterUpdateList;
             this.ViewModel.CanvasViewModel.LayerTreeCollection.TreeChanged -= treeChangedHandler;
@@ -270,7 +270,7 @@ namespace CraftNative.Mac.Views
             }
         }
 
-        private void onItemPropetyChanged(LayerDisplayObject_Mac obj)
+        private void onItemPropertyChanged(LayerDisplayObject_Mac obj)
         {
             changeSelection(outlineViewLayer.RowForItem(obj), obj.IsSelected);
         }
@@ -333,7 +333,7 @@ namespace CraftNative.Mac.Views
         public string ToolTipDuplicate => CraftNative.Resources.Strings.Resources.TOOLTIP_DUPLICATE;
 
         [Export("ToolTipDelete")]
-        public string ToolTipShow => CraftNative.Resources.Strings.Resources.TOOLTIP_DELETE;
+        public string ToolTipDelete => CraftNative.Resources.Strings.Resources.TOOLTIP_DELETE;
 
         [Export("TitleLayer")]
         public string TitleLayer => CraftNative.Resources.Strings.Resources.TITLE_LAYER;

@@ -434,7 +434,7 @@ namespace CraftNative.Mac.Views
 	    {
             return Manager.ElementManager.IsActive()
                 && ViewModel.ToolBarViewModelInstance.CanExecutePointControl
-                && theEvent.KeyCode == 51;
+                && theEvent.KeyCode == (ushort)KeyCodeMap.keyCode_Delete;
 	    }
 
         /// <summary>
@@ -450,10 +450,10 @@ namespace CraftNative.Mac.Views
             {
                 // Shift+矢印キーは特殊キーとして扱う
                 var keyCode = theEvent.KeyCode;
-                if (keyCode == 123
-                || keyCode == 124
-                || keyCode == 125
-                || keyCode == 126)
+                if (keyCode == (ushort)KeyCodeMap.keyCode_Left
+                || keyCode == (ushort)KeyCodeMap.keyCode_Right
+                || keyCode == (ushort)KeyCodeMap.keyCode_Down
+                || keyCode == (ushort)KeyCodeMap.keyCode_Up)
                 {
                     return true;
                 }
@@ -480,7 +480,7 @@ namespace CraftNative.Mac.Views
         /// <param name="theEvent">Event.</param>
         bool shouldSendKeyEvent(NSEvent theEvent)
         {
-            if (theEvent.KeyCode == 49 &&
+            if (theEvent.KeyCode == (ushort)KeyCodeMap.keyCode_Space &&
                 ((NSEvent.CurrentPressedMouseButtons & (1 << 0)) != 0 ||
                 (NSEvent.CurrentPressedMouseButtons & (1 << 1)) != 0))
             {
@@ -528,7 +528,7 @@ namespace CraftNative.Mac.Views
             NSEventModifierMask mask = theEvent.ModifierFlags;
 
             return new ScanCanvas.Structures.SCKeyEventArgs
-                (ScanCanvas.Structures.KeyCodeConverter.ToSCKey((int)theEvent.KeyCode),
+                (ScanCanvas.Structures.KeyCodeConverter.ToSCKey(theEvent.KeyCode),
                  isDown,
                  !isDown,
                  ((mask & NSEventModifierMask.ShiftKeyMask) != 0),
@@ -580,9 +580,9 @@ namespace CraftNative.Mac.Views
         }
 
         //最近使ったファイル
-        static void updateRecentFilesSubmenu(NSMenuItem item, List<RecentFilesMenuItem> RecentFilesMenuItems)
+        static void updateRecentFilesSubmenu(NSMenuItem item, List<RecentFilesMenuItem> recentFiles)
         {
-            if (RecentFilesMenuItems.Count > 0)
+            if (recentFiles.Count > 0)
             {
                 if (item.HasSubmenu)
                 {
@@ -593,13 +593,13 @@ namespace CraftNative.Mac.Views
                     item.Submenu = new NSMenu();
                 }
 
-                foreach (var RecentFilesMenuItem in RecentFilesMenuItems)
+                foreach (var recentFile in recentFiles)
                 {
-                    var subItem = new NSMenuItem(RecentFilesMenuItem.DisplayName, "", (o, e) =>
+                    var subItem = new NSMenuItem(recentFile.DisplayName, "", (o, e) =>
                     {
-                        RecentFilesMenuItem.Command.Execute();
+                        recentFile.Command.Execute();
                     })
-                    { ToolTip = RecentFilesMenuItem.ToolTip };
+                    { ToolTip = recentFile.ToolTip };
 
                     item.Submenu.AddItem(subItem);
                 }

@@ -85,7 +85,7 @@ namespace CraftNative.Mac.Views
                         ViewModel.ButtonSelectedCommand.Execute(ViewModel.CommonButtonList[1]);
                     };
 
-            setupPopupButtoMenus();
+            setupPopupButtonMenus();
 
             checkBoxOption.State = ViewModel.OnlyOuterEdge ? NSCellStateValue.On : NSCellStateValue.Off;
         }
@@ -153,7 +153,7 @@ namespace CraftNative.Mac.Views
             }
         }
 
-        private void setupPopupButtoMenus()
+        private void setupPopupButtonMenus()
         {
             //offset direction
             NSMenu offsetDirectionMenu = new NSMenu();

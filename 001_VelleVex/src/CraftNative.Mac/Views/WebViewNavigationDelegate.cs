@@ -23,11 +23,11 @@ namespace CraftNative.Mac.Views
         public override void DecidePolicy (WKWebView webView, WKNavigationAction navigationAction, Action<WKNavigationActionPolicy> decisionHandler)
         {
             NSDictionary headers = navigationAction.Request.Headers;
-            string authHeader = AuthHeaderKeyAndValue.Split (':').First ();
-            string authKey = AuthHeaderKeyAndValue.Split (':').Last ().Trim ();
+            string authHeaderName = AuthHeaderKeyAndValue.Split (':').First ();
+            string authHeaderValue = AuthHeaderKeyAndValue.Split (':').Last ().Trim ();
 
             // Do nothing if the auth header already exists
-            if (headers [authHeader] != null) {
+            if (headers [authHeaderName] != null) {
                 decisionHandler (WKNavigationActionPolicy.Allow);
                 return;
             }
@@ -35,7 +35,7 @@ namespace CraftNative.Mac.Views
             // Add auth info to the header and reload url
             NSMutableUrlRequest mutableRequest = (NSMutableUrlRequest)navigationAction.Request.MutableCopy ();
             NSMutableDictionary mutableHeaders = new NSMutableDictionary (headers, true);
-            mutableHeaders.SetValueForKey (new NSString (authKey), new NSString (authHeader));
+            mutableHeaders.SetValueForKey (new NSString (authHeaderValue), new NSString (authHeaderName));
             mutableRequest.Headers = mutableHeaders;
 
             string requestUrl = mutableRequest.Url.AbsoluteString;

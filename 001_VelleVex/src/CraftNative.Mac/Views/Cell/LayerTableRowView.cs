@@ -36,7 +36,7 @@ namespace CraftNative.Mac.Views.Cell
         void fillRect(CGRect dirtyRect, NSColor color)
         {
             color.Set();
-            NSBezierPath.FillRect(new CGRect(dirtyRect.X, dirtyRect.Y, dirtyRect.Width, dirtyRect.Height));
+            NSBezierPath.FillRect(dirtyRect);
 
             lineColor.Set();
             NSBezierPath.StrokeLine(new CGPoint(0, Bounds.Height), new CGPoint(Bounds.Width, Bounds.Height));

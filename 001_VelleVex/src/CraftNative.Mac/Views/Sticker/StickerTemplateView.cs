@@ -32,10 +32,10 @@ namespace CraftNative.Mac.Views.Sticker
                 {
                     if (this.templateData != null)
                     {
-                        this.templateData.PropertyChanged -= new PropertyChangedEventHandler(this.TemplateData_PropertyChanged);
+                        this.templateData.PropertyChanged -= this.TemplateData_PropertyChanged;
                     }
                     this.templateData = value;
-                    this.templateData.PropertyChanged += new PropertyChangedEventHandler(this.TemplateData_PropertyChanged);
+                    this.templateData.PropertyChanged += this.TemplateData_PropertyChanged;
                     this.TemplateData_PropertyChanged(null, null);
                 }
             }
@@ -116,8 +116,8 @@ namespace CraftNative.Mac.Views.Sticker
 
             NSFont font = NSFontManager.SharedFontManager.FontWithFamily(
                 TemplateData.FontFamily.FontFamilySourceName,
-                (NSFontTraitMask)(UInt64)(NSNumber)TemplateData.FontStyle.FontStyle,
-                (nint)(int)(NSNumber)TemplateData.FontStyle.FontWeight,
+                (NSFontTraitMask)TemplateData.FontStyle.FontStyle,
+                (nint)TemplateData.FontStyle.FontWeight,
                 (nfloat)TemplateData.FontSize
             );
             aString.AddAttribute(NSStringAttributeKey.Font, font, range);

@@ -277,7 +277,7 @@ namespace CraftNative.Mac.Views.Sticker
         {
             var modifierKey = theEvent.ModifierFlags;
             return new SCKeyEventArgs(
-                KeyCodeConverter.ToSCKey((int)theEvent.KeyCode),
+                KeyCodeConverter.ToSCKey(theEvent.KeyCode),
                 isDown,
                 !isDown,
                 (modifierKey & NSEventModifierMask.ShiftKeyMask) != 0,
