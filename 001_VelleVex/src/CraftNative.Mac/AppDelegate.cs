@@ -77,7 +77,7 @@ namespace CraftNative.Mac
         /// </remarks>
         private void showEmptyWindowIfNeeded() {
             NSOperatingSystemVersion version = NSProcessInfo.ProcessInfo.OperatingSystemVersion;
-            if (version.Major == 10 && version.Minor >= 14) {
+            if (version.Major > 10 || version.Major == 10 && version.Minor >= 14) {
                 NSWindow window = new NSWindow();
                 var rect = window.Frame;
                 rect.Width = 0;

@@ -158,10 +158,13 @@ namespace AppKit
             }
         }
 
+        public event EventHandler WillClose;
+
         public void Close()
         {
             var notification = new NSNotification(willClose, this);
             Delegate?.WillClose(notification);
+            WillClose?.Invoke(this, EventArgs.Empty);
             NSNotificationCenter.DefaultCenter.PostNotification(notification);
             OrderOut(this);
         }

@@ -122,6 +122,8 @@ namespace CraftNative.Tests.Jobs
             // A second layer, as a document may have.
             Manager.LayerManager.Selected = Manager.LayerManager.Create("Front");
             Shape(0);
+            User.Paths.Enqueue(FileIn("Work.v2.fcmx"));
+            Main.SaveCommand.Execute();
             User.Paths.Enqueue(FileIn("Work.pdf"));
             User.Paths.Enqueue(FileIn("Layers"));
 
@@ -130,6 +132,8 @@ namespace CraftNative.Tests.Jobs
 
             Assert.Equal(1, PdfPages(FileIn("Work.pdf")));
             Assert.Equal(2, PdfPages(FileIn("Layers.pdf")));
+            // The document's name, dots and all, is offered for the PDF.
+            Assert.Equal("Work.v2.pdf", User.Offered.Last());
         }
 
         [Fact]

@@ -47,11 +47,16 @@ namespace CraftNative.Tests.Core
     {
         public readonly Queue<string> Paths = new Queue<string>();
         public readonly List<MessageData> Shown = new List<MessageData>();
+        public readonly List<string> Offered = new List<string>();
         public int Press;
 
         public string ShowFolderBrowserDialog(string initialFolder, string title) => Paths.Dequeue();
 
-        public string ShowFileDialog(SelectableFile file, string defaultFileName = null) => Paths.Dequeue();
+        public string ShowFileDialog(SelectableFile file, string defaultFileName = null)
+        {
+            Offered.Add(defaultFileName);
+            return Paths.Dequeue();
+        }
 
         // Through the dialog's view model, as the dialog window does.
         public void Show(MessageData messageData)

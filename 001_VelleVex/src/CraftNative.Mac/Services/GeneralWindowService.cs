@@ -2,6 +2,7 @@ using CraftNative.Core.Services;
 using CraftNative.Core.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using CraftNative.Mac.Views.Windows;
 using CoreGraphics;
@@ -19,7 +20,7 @@ namespace CraftNative.Mac.Services
 
         public void Dismiss()
         {
-            foreach (var window in WindowDictionary.Values)
+            foreach (var window in WindowDictionary.Values.ToList())
             {
                 window.Close();
             }
@@ -36,7 +37,9 @@ namespace CraftNative.Mac.Services
             var window = DialogWindow(viewmodel);
             window.SetFrame(new CGRect(window.Frame.Location, new CGSize(w, h)), true);
             window.Title = string.IsNullOrEmpty(title) ? window.Title : title;
-            WindowDictionary[Guid.NewGuid()] = window;
+            var id = Guid.NewGuid();
+            WindowDictionary[id] = window;
+            window.WillClose += (sender, e) => WindowDictionary.Remove(id);
             ShowWindow(window, type == WindowTypes.Modal);
         }
     }

@@ -22,7 +22,7 @@ namespace CraftNative.Mac.Utils
             int thumbHeight,
             CGSize imgSize)
         {
-            var pth = SKPath.ParseSvgPathData(PathData);
+            using var pth = SKPath.ParseSvgPathData(PathData);
             //縦横比維持
             int imgWidth, imgHeight;                        //サムネイルのバイトマップの幅および高さを決める
             float wfactor = thumbWidth / pth.Bounds.Width, hfactor = thumbHeight / pth.Bounds.Height;
@@ -46,7 +46,7 @@ namespace CraftNative.Mac.Utils
                 canvas.Clear();
 
                 //輪郭線を描くためのpaint
-                var strokePaint = new SKPaint
+                using var strokePaint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
                     Color = new SKColor(convertColor(stroke)),
@@ -56,7 +56,7 @@ namespace CraftNative.Mac.Utils
 
 
                 //塗りつぶし用のpaint
-                var fillPaint = new SKPaint
+                using var fillPaint = new SKPaint
                 {
                     Style = SKPaintStyle.Fill,
                     Color = new SKColor(convertColor(fill))
@@ -66,10 +66,11 @@ namespace CraftNative.Mac.Utils
                 canvas.DrawPath(pth, fillPaint);
                 canvas.DrawPath(pth, strokePaint);
 
-                var data = surface.Snapshot().Encode();                 //SkiaSharpの画像
+                using var snapshot = surface.Snapshot();
+                using var data = snapshot.Encode();                     //SkiaSharpの画像
+                using var stream = data.AsStream();
 
-                var imgData = NSData.FromStream(data.AsStream());       //SkiaSharpの画像をNSImageにするための変換
-                data.AsStream().Close();
+                var imgData = NSData.FromStream(stream);                //SkiaSharpの画像をNSImageにするための変換
                 var baseImage = new NSImage(imgData);                   //最終的な画像
 
                 // imgSizeが指定されていなかったら、元のサイズで返す
@@ -100,9 +101,9 @@ namespace CraftNative.Mac.Utils
             var fillRGB = convertColor(fillColor);
             if (fillRGB > clearColorMax)
             {
-                var fillPath = SKPath.ParseSvgPathData(path);
+                using var fillPath = SKPath.ParseSvgPathData(path);
 
-                var fillPaint = new SKPaint
+                using var fillPaint = new SKPaint
                 {
                     Style = SKPaintStyle.Fill,
                     IsAntialias = true,
@@ -114,9 +115,9 @@ namespace CraftNative.Mac.Utils
             var strokeRGB = convertColor(strokeColor);
             if (strokeRGB > clearColorMax)
             {
-                var strokePath = SKPath.ParseSvgPathData(path);
+                using var strokePath = SKPath.ParseSvgPathData(path);
 
-                var strokePaint = new SKPaint
+                using var strokePaint = new SKPaint
                 {
                     Style = SKPaintStyle.Stroke,
                     StrokeWidth = (float)strokeWidth,

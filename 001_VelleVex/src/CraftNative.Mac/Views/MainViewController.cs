@@ -71,7 +71,7 @@ namespace CraftNative.Mac.Views
         public override void ViewWillLayout()
         {
             base.ViewWillLayout();
-            if(!(View.Window.FirstResponder is MainWindow))
+            if(!(View.Window.FirstResponder is MainWindow) && !shouldIgnoreKeyEvent())
             {
                 View.Window.MakeFirstResponder(View.Window);
             }
@@ -382,7 +382,7 @@ namespace CraftNative.Mac.Views
 
         NSEvent localKeyDown(NSEvent theEvent)
         {
-            var removePoint = isRemovePoint(theEvent);
+            var removePoint = !shouldIgnoreKeyEvent() && isRemovePoint(theEvent);
             if (!shouldIgnoreKeyEvent())
             {
                 if (removePoint || isSpecialKey(theEvent))

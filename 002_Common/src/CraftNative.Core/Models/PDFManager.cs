@@ -32,7 +32,7 @@ namespace CraftNative.Core.Models
         public void SelectAndSaveFile(Manager manager, PDFExportMode mode)
         {
             if (!CanvasAccessUtil.ActivatedPrintToCut) return;
-            SelectAndSaveFile(FileStateManager.Instance.CurrentFileNameWithoutExtension, path => Write(manager, mode, path));
+            SelectAndSaveFile(FileStateManager.Instance.CurrentFileNameWithoutExtension + FileType.Pdf.GetExtensions()[0], path => Write(manager, mode, path));
         }
 
         // `save` writes the PDF to the path the user chooses; a waiting indicator shown before closes first.

@@ -457,7 +457,7 @@ namespace CraftNative.Core.Services
             switch (ak)
             {
                 case LayerTreeViewModel.ArrangeKind.BringForward:
-                    return "BrintForward";
+                    return "BringForward";
                 case LayerTreeViewModel.ArrangeKind.BringToFront:
                     return "BringToFront";
                 case LayerTreeViewModel.ArrangeKind.SendBackward:

@@ -23,7 +23,7 @@ namespace CraftNative.Mac.Views.Base
             Initialize();
         }
 
-        public TextFieldMonitoringViewController(string viewName, NSBundle bundle) : base(viewName, NSBundle.MainBundle)
+        public TextFieldMonitoringViewController(string viewName, NSBundle bundle) : base(viewName, bundle)
         {
             Initialize();
         }

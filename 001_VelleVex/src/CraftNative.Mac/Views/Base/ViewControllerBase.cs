@@ -63,7 +63,7 @@ namespace CraftNative.Mac.Views.Base
 		public override void ViewDidAppear()
 		{
 			base.ViewDidAppear();
-			notificationToken = NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, (obj) =>
+			notificationToken ??= NSNotificationCenter.DefaultCenter.AddObserver(NSWindow.WillCloseNotification, (obj) =>
 			{
 				if (notificationToken != null)
 				{

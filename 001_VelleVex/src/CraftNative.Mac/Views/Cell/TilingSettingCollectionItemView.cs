@@ -29,6 +29,7 @@ namespace CraftNative.Mac.Views.Cell
         {
             labelFileName.StringValue = tile.FileName;
             imageWarning.Hidden = !tile.HasWarning;
+            imageThumbnail.Image = null;
             if (!string.IsNullOrEmpty(tile.ThumbnailImage))
             {
                 NSImage img = new NSImage(new NSData(tile.ThumbnailImage, NSDataBase64DecodingOptions.IgnoreUnknownCharacters));
