@@ -58,7 +58,7 @@ namespace CraftNative.Mac.Views
                 decisionHandler (WKNavigationResponsePolicy.Cancel);
 
                 // Get file name
-                string fileName = httpResponse.SuggestedFilename;
+                string fileName = System.IO.Path.GetFileNameWithoutExtension(httpResponse.SuggestedFilename);
 
                 // Save the cookie
                 webView.Configuration.WebsiteDataStore.HttpCookieStore.GetAllCookies ((cookies) => {

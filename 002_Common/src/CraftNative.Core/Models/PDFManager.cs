@@ -32,15 +32,15 @@ namespace CraftNative.Core.Models
         public void SelectAndSaveFile(Manager manager, PDFExportMode mode)
         {
             if (!CanvasAccessUtil.ActivatedPrintToCut) return;
-            SelectAndSaveFile(FileStateManager.Instance.CurrentFileNameWithoutExtension + FileType.Pdf.GetExtensions()[0], path => Write(manager, mode, path));
+            SelectAndSaveFile(FileStateManager.Instance.CurrentFileNameWithoutExtension, path => Write(manager, mode, path));
         }
 
-        // `save` writes the PDF to the path the user chooses; a waiting indicator shown before closes first.
+        // `save` writes the PDF to the path the user chooses, offered as `fileName` (no extension); a waiting indicator shown before closes first.
         // True once it is written.
         public bool SelectAndSaveFile(string fileName, Func<string, ReturnValue> save)
         {
             CDI.Resolve<IIndicatorDialogService>().Dismiss();
-            var path = Mvx.Resolve<IFileDialogService>().ShowSaveDialog(FileType.Pdf, Path.GetFileNameWithoutExtension(fileName));
+            var path = Mvx.Resolve<IFileDialogService>().ShowSaveDialog(FileType.Pdf, fileName);
             if (path == null) return false;
             var result = save(path);
             if (!result)
